@@ -1,0 +1,116 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Single ambient player that fades in at start and cross-fades between ambient sources; a second
+/// instance logs an error and does not replace the first.
+/// </summary>
+public class AudioAmbientController : MonoBehaviour {
+
+	static private AudioAmbientController _instance;
+	static public AudioAmbientController instance { get { return _instance; } }
+
+	public float crossFadeDuration = 2f;
+
+	public AnimationCurve fadeoutCurve;
+
+	AudioSource actualAudioSource;
+	AudioSource oldAudioSource;
+	AudioSource defaultAudioSource;
+
+	float normalVolume;
+
+	bool fadeInCompleted;
+	bool defaultAudio = true;
+
+	void Awake () {
+		if (_instance != null) {
+			Debug.LogError ("AudioAmbientController should be singleton!!!");
+		} else {
+			_instance = this;
+		}
+		defaultAudioSource = oldAudioSource = actualAudioSource = GetComponent <AudioSource> ();
+		StartCoroutine (FadeIn());
+	}
+
+	public void ActivateCustomAmbient (AudioSource audioSource) {
+		if (actualAudioSource == audioSource) {
+			return;
+		}
+		oldAudioSource = actualAudioSource;
+		actualAudioSource = audioSource;
+
+		// Before the initial fade-in ends the new source is only recorded; it is not faded in.
+		if (fadeInCompleted) {
+			// Stops any cross-fade in progress so two fades never write the same volumes.
+			StopAllCoroutines ();
+			StartCoroutine (CrossFade ());
+		}
+	}
+
+	public void DeactivateToDefaultAmbient () {
+		ActivateCustomAmbient (defaultAudioSource);
+	}
+
+	IEnumerator FadeIn () {
+		float direction = 1f;
+		float target = 1f;
+		bool end = false;
+
+		normalVolume = 0f;
+		while (true) {
+			// Advances linearly over crossFadeDuration seconds; with 2 seconds it reaches 0.5
+			// after one second, then the curve shapes the volume.
+			normalVolume += Time.deltaTime / crossFadeDuration;
+			if (normalVolume >= target) {
+				normalVolume = target;
+				end = true;
+				actualAudioSource.volume = normalVolume;
+			} else {
+				actualAudioSource.volume = fadeoutCurve.Evaluate (normalVolume);
+			}
+
+			Audio.CheckMuted (actualAudioSource);
+
+			if (end == true) {
+				break;
+			}
+
+			yield return new WaitForEndOfFrame ();
+		}
+
+		fadeInCompleted = true;
+	}
+
+	IEnumerator CrossFade () {
+		float direction = 1f;
+		float target = 1f;
+		float v = 0f;
+		bool end = false;
+
+		normalVolume = 0f;
+		while (true) {
+			normalVolume += Time.deltaTime / crossFadeDuration;
+			if (normalVolume >= target) {
+				normalVolume = target;
+				end = true;
+				actualAudioSource.volume = normalVolume;
+				// The old source fades by the mirror of the same curve, so both volumes add up to
+				// 1 at each step.
+				oldAudioSource.volume = 1f - normalVolume;
+			} else {
+				actualAudioSource.volume = fadeoutCurve.Evaluate (normalVolume);
+				oldAudioSource.volume = 1f - fadeoutCurve.Evaluate (normalVolume);
+			}
+
+			Audio.CheckMuted (actualAudioSource);
+			Audio.CheckMuted (oldAudioSource);
+
+			if (end == true) {
+				break;
+			}
+
+			yield return new WaitForEndOfFrame ();
+		}
+	}
+}
