@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using CodeStage.AntiCheat.Storage;
 using SVGImporter;
 using UnityEngine.Serialization;
 

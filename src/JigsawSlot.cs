@@ -15,7 +15,7 @@ public class JigsawSlot : UIBehaviour
 	}
 	
 	[Tooltip("Select a DragPlatform which should be placed in the slot.")]
-	public DragPlatform targetTile;
+	public DragAndDropPlatform targetTile;
 
 	protected bool _completed;
 

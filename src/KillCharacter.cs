@@ -24,7 +24,7 @@ public class KillCharacter : MonoBehaviour
     {
         // Statistics are recorded before either death path runs.
         KillStats();
-        if(Melderel.SceneManager.gameType == Melderel.SceneManager.GameType.NONE)
+        if(Melderel.SceneManager.gameType == Melderel.SceneManager.GameType.STANDARD)
         {
             // Set before Respawn so the death effect started there can call it when it finishes;
             // control and time scale are restored only after the camera transition ends.

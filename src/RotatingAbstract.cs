@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Serialization;
 
-using Vexe.Runtime.Types;
 
 /// <summary>
 /// Base for timed rotators. Subclasses define how an angle or a progress value is applied, and this

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Vexe.Runtime.Types;
 
 public class RotationPlatform : RotatingAbstract
 {

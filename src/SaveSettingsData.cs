@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Melderel.Core;
 
 /// <summary>
 /// Save settings data.

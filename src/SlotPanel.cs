@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;
-using DG.Tweening;
 
 public class SlotPanel : MonoBehaviour 
 {

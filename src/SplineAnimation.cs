@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Dreamteck.Splines;
 
 /// <summary>
 /// Runs in the editor too, so enabling also sets animationOverride there.

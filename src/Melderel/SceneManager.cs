@@ -418,7 +418,7 @@ namespace Melderel
             character.RespawnTime();
             character.caldazaAnimationController.WakeUp();
 			character.EnableAllTriggers ();
-            checkpoint.onRespawn(checkpoint);
+            checkpoint.onRespawn.Invoke(checkpoint);
         }
 
         protected static IEnumerator StartGameInternal()

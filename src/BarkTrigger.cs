@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Static hooks a bark goes through; BarkEffect listens on both while enabled.
+/// </summary>
+public class BarkTrigger : MonoBehaviour
+{
+    public delegate void BarkDelegate(Transform target);
+
+    public static BarkDelegate barkDelegate;
+    public static BarkDelegate barkWithoutEffectDelegate;
+}

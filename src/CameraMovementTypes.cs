@@ -1,0 +1,9 @@
+/// <summary>
+/// The camera behaviours CameraController switches between.
+/// </summary>
+public enum CameraMovementTypes
+{
+    target,
+    trajectory,
+    custom
+}

@@ -1,0 +1,5 @@
+public enum DialogMessageType
+{
+    MESSAGE,
+    QUESTION
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Which of two scores is the better one.
+/// </summary>
+public enum HighscoreSortOrder
+{
+    lowToHigh,
+    highToLow
+}

@@ -1,0 +1,18 @@
+// The project's fork of SVG Importer's SVGImage: a UI graphic that shows a VrSVGAsset (state only, nothing drawn).
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SVGImporter
+{
+    public class VrSVGImage : MaskableGraphic
+    {
+        [SerializeField]
+        protected VrSVGAsset _vectorGraphics;
+
+        public VrSVGAsset vectorGraphics
+        {
+            get { return _vectorGraphics; }
+            set { _vectorGraphics = value; }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// The project's fork of SVG Importer's SVGRenderer: a component showing a VrSVGAsset in a tint colour (state only, nothing drawn).
+using UnityEngine;
+
+namespace SVGImporter
+{
+    public class VrSVGRenderer : MonoBehaviour
+    {
+        [SerializeField]
+        protected Color _color = Color.white;
+
+        public Color color
+        {
+            get { return _color; }
+            set { _color = value; }
+        }
+    }
+}
