@@ -358,7 +358,7 @@ public class CloudController : UIBehaviour, ICraftable
                 float distance = SaveManager.AddCloudDistance (Vector2.Distance (destinationTransform, lastUpdatePosition) * 0.05f);
 
                 if (distance >= 200) {
-                    AchievementManager.ReportAchievement ("com.brarelia.melderel2.cloudriderexpert\t");
+                    AchievementManager.ReportAchievement ("com.brarelia.melderel2.cloudriderexpert");
                 }
                 else if (distance >= 50) {
                     AchievementManager.ReportAchievement ("com.brarelia.melderel2.cloudridermaster");

@@ -1,4 +1,4 @@
-// Stand-in for Unity's RectTransform and RectTransformUtility (UnityEngine.UI module): rect maths on top of Transform.
+// Stand-in for Unity's RectTransform and RectTransformUtility (UnityEngine core/UI modules): rect maths on top of Transform.
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 
