@@ -64,6 +64,17 @@ public class CanvasControl : ScreenControl
         switcher.showScreen(CanvasSwitcher.GAME);
     }
 
+    // Buttons in a screen prefab can't reach the live switcher, so the prompts go through the screen.
+    public void showMainMenuPrompt()
+    {
+        switcher.showMainMenuPrompt();
+    }
+
+    public void showQuitPrompt()
+    {
+        switcher.showQuitPrompt();
+    }
+
     public void ShowHint()
     {
         switcher.showScreen(CanvasSwitcher.HINT);
