@@ -20,6 +20,8 @@ public class CorePlatform : MonoBehaviour, ITeleportable
 
     [System.NonSerialized]
     public List<CALDAZACharacterController> characters = new List<CALDAZACharacterController>();
+    // The body's position (x, y) and rotation (z) when each character last asked MoveCharacter.
+    Dictionary<CALDAZACharacterController, Vector3> _characterPoses = new Dictionary<CALDAZACharacterController, Vector3>();
 
     protected Rigidbody2D _masterRigidBody;
 
@@ -139,9 +141,9 @@ public class CorePlatform : MonoBehaviour, ITeleportable
     }
 
     /// <summary>
-    /// The velocity (units per second) the platform gives a character standing on it over the last
-    /// step, its own movement plus the turn around its position; controllerAngle is the turn in
-    /// degrees per second.
+    /// The velocity (units per second) that carries a character standing on the platform along for
+    /// one step: the body's own movement plus its turn around its position; controllerAngle is the
+    /// turn in degrees per second.
     /// </summary>
     public virtual Vector2 MoveCharacter(CALDAZACharacterController controller, out float controllerAngle)
     {
@@ -150,16 +152,19 @@ public class CorePlatform : MonoBehaviour, ITeleportable
         float dt = Time.fixedDeltaTime;
         if (!gameObject.activeInHierarchy || affectCharacters == false || dt == 0) return Vector2.zero;
 
+        // How the point under the character moved since it last asked, so the order in which
+        // platforms and characters step does not matter.
         Vector2 current = bodyPosition;
-        Vector2 move = current - _positionBuffer[1];
+        float currentAngle = currentRotation;
+        Vector3 last;
+        if (!_characterPoses.TryGetValue(controller, out last))
+            last = new Vector3(current.x, current.y, currentAngle);
+        _characterPoses[controller] = new Vector3(current.x, current.y, currentAngle);
 
-        float angle = Mathf.DeltaAngle(_lastRotation, _recordedRotation);
-        if (angle != 0)
-        {
-            Vector2 arm = controller.position - current;
-            Vector2 turned = Quaternion.Euler(0, 0, angle) * arm;
-            move += turned - arm;
-        }
+        float angle = Mathf.DeltaAngle(last.z, currentAngle);
+        Vector2 arm = controller.position - new Vector2(last.x, last.y);
+        Vector2 turned = Quaternion.Euler(0, 0, angle) * arm;
+        Vector2 move = current + turned - controller.position;
 
         controllerAngle = angle / dt;
         return move / dt;
@@ -188,14 +193,13 @@ public class CorePlatform : MonoBehaviour, ITeleportable
         _positionBuffer[0] = _positionBuffer[1] = to;
         _lastRotation = _recordedRotation = r;
 
-        if (teleportChildren)
+        Vector2 delta = to - from;
+        for (int i = 0; i < characters.Count; i++)
         {
-            Vector2 delta = to - from;
-            for (int i = 0; i < characters.Count; i++)
-            {
-                if (characters[i] != null)
-                    characters[i].MoveWithPlatform(delta);
-            }
+            // No one is carried by the jump itself; with teleportChildren they jump along.
+            _characterPoses[characters[i]] = new Vector3(to.x, to.y, r);
+            if (teleportChildren && characters[i] != null)
+                characters[i].MoveWithPlatform(delta);
         }
     }
 
@@ -205,12 +209,15 @@ public class CorePlatform : MonoBehaviour, ITeleportable
             return;
 
         characters.Add(character);
+        Vector2 current = bodyPosition;
+        _characterPoses[character] = new Vector3(current.x, current.y, currentRotation);
         if (onCharacterEnter != null)
             onCharacterEnter(character);
     }
 
     internal void RemoveCharacter(CALDAZACharacterController character)
     {
+        _characterPoses.Remove(character);
         if (!characters.Remove(character))
             return;
 

@@ -221,9 +221,8 @@ public class VisibilityTrigger : MonoBehaviour
 	public void ForceHide() {
 		Hide();
 		tween.Stop();
-		// Progress is set to 1 just as in ForceShow; the played direction set by Hide decides
-		// which end that is.
-		tween.normalizedProgress = 1f;
+		// Jumps to the start of the fade, i.e. minAlpha.
+		tween.normalizedProgress = 0f;
 		OnTweenUpdate(tween);
 	}
 }

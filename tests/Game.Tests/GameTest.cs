@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -9,10 +11,14 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Starts each test on an empty world with its own save folder.
+    /// Starts each test on an empty world with its own save folder, and with the game's and the
+    /// plugins' static fields as a fresh start of the program has them.
     /// </summary>
     public abstract class GameTest : IDisposable
     {
+        static readonly List<KeyValuePair<FieldInfo, object>> initialStatics =
+            Snapshot(typeof(SaveManager).Assembly, typeof(I2.Loc.LocalizationManager).Assembly);
+
         protected readonly string dataPath;
 
         protected GameTest()
@@ -20,12 +26,33 @@ namespace Game.Tests
             dataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataPath);
             EngineLoop.Reset(dataPath);
+            foreach (var field in initialStatics)
+                field.Key.SetValue(null, field.Value);
+            SaveManager.globalSettings = new GlobalSettingsData();
+            SaveManager.data = new SaveData(0);
+            Application.internetReachability = NetworkReachability.NotReachable;
+            UnityEngine.Random.InitState(0);
         }
 
         public void Dispose()
         {
             EngineLoop.Reset();
             try { Directory.Delete(dataPath, true); } catch (IOException) { }
+        }
+
+        static List<KeyValuePair<FieldInfo, object>> Snapshot(params Assembly[] assemblies)
+        {
+            var fields = new List<KeyValuePair<FieldInfo, object>>();
+            foreach (Assembly assembly in assemblies)
+                foreach (Type type in assembly.GetTypes())
+                {
+                    if (type.ContainsGenericParameters)
+                        continue;
+                    foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsInitOnly && !f.IsLiteral)
+                            fields.Add(new KeyValuePair<FieldInfo, object>(f, f.GetValue(null)));
+                }
+            return fields;
         }
     }
 }

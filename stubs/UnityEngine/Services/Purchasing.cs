@@ -130,13 +130,22 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        // Initialization succeeds at once, with every configured product listed and none owned.
+        // Initialization succeeds, answered on the next frame, with every configured product listed and none owned.
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var list = new List<Product>();
             foreach (var d in builder.products) list.Add(new Product(d));
             var store = new StoreStandIn(listener, new ProductCollection(list));
             Debug.Log("UnityPurchasing.Initialize: store stand-in ready with " + list.Count + " product(s)");
+            // The store answers on a later frame, as Unity IAP's initialization is asynchronous.
+            var runner = listener as MonoBehaviour;
+            if (runner != null) runner.StartCoroutine(AnswerLater(listener, store));
+            else listener.OnInitialized(store, store);
+        }
+
+        static IEnumerator AnswerLater(IStoreListener listener, StoreStandIn store)
+        {
+            yield return null;
             listener.OnInitialized(store, store);
         }
     }

@@ -1,0 +1,156 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J33: screen transitions and post-processing driven through CameraController's static API.
+    public class CameraEffectsTests : GameTest, System.IDisposable
+    {
+        readonly CameraController controller;
+        readonly Transform player;
+
+        public CameraEffectsTests()
+        {
+            controller = CameraRig.Make(out player);
+        }
+
+        // Leaves no registered player or changed settings behind for later tests.
+        void System.IDisposable.Dispose()
+        {
+            Melderel.SceneManager.ClearAllPlayers();
+            SaveManager.data = new SaveData(0);
+            Dispose();
+        }
+
+        [Fact]
+        public void IrisClosesOnTheTargetInPausedTimeThenOpensAgain()
+        {
+            BlackCam.Create();
+            Assert.True(BlackCam.visible);
+            Time.timeScale = 0;
+            var closed = 0;
+            CameraController.ShowTransition(true, 0.5f, player, () => closed++, TransitionType.DEATH);
+            Assert.False(BlackCam.visible);
+            var mask = controller.circleMaskController;
+            Assert.Equal(30, mask.gameObject.layer);
+            var fullRadius = mask.radius;
+            Assert.True(fullRadius > 1f);
+
+            EngineLoop.RunSeconds(0.25f);
+            Assert.True(mask.gameObject.activeSelf);
+            Assert.InRange(mask.radius, 0.01f, fullRadius - 0.01f);
+            EngineLoop.RunSeconds(0.35f);
+            Assert.Equal(0f, mask.radius, 3);
+            Assert.Equal(1, closed);
+            Assert.True(mask.gameObject.activeSelf);
+            var vertices = mask.GetComponent<MeshFilter>().sharedMesh.vertices;
+            Assert.Equal(0f, vertices[0].x, 3);
+
+            CameraController.ShowTransition(false, 0.5f, player);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.Equal(fullRadius, mask.radius, 3);
+            Assert.False(mask.gameObject.activeSelf);
+            Time.timeScale = 1;
+            BlackCam.Destroy();
+            Assert.False(BlackCam.visible);
+        }
+
+        [Fact]
+        public void LetterboxSlidesInAndOut()
+        {
+            var shown = 0;
+            CameraController.ShowCinematic(true, 0.5f, () => shown++);
+            var bars = controller.cinemaMaskController;
+            Assert.Equal(0f, bars.progress);
+
+            EngineLoop.RunSeconds(0.25f);
+            Assert.InRange(bars.progress, 0.1f, 0.9f);
+            EngineLoop.RunSeconds(0.35f);
+            Assert.Equal(1f, bars.progress);
+            Assert.True(bars.gameObject.activeSelf);
+            Assert.Equal(1, shown);
+
+            CameraController.ShowCinematic(false, 0.5f);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.Equal(0f, bars.progress);
+            Assert.False(bars.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void BlurDrawsTheSceneTextureThroughTheTintedMenuMaterialOnlyWithPostprocessing()
+        {
+            var deform = controller.deformViewController;
+            var quad = deform.overlayCamera.transform.GetChild(0).GetComponent<MeshRenderer>();
+            Assert.Equal(30, quad.gameObject.layer);
+            EngineLoop.Step();
+            Assert.Equal("Unlit/Texture", quad.sharedMaterial.shader.name);
+            Assert.NotNull(controller.camera.targetTexture);
+
+            var done = 0;
+            CameraController.BlurEffect(true, 0.5f, () => done++);
+            EngineLoop.RunSeconds(0.6f);
+            Assert.Equal(1f, deform.blurRadius);
+            Assert.Equal(1, done);
+            Assert.Equal("Melderel/Menu", quad.sharedMaterial.shader.name);
+            controller.DoPostprocess();
+            Assert.Equal(deform.blurColor, deform.menuMaterial.GetColor("_Color"));
+
+            CameraController.BlurEffect(false, 0, () => done++);
+            Assert.Equal(0f, deform.blurRadius);
+            Assert.Equal(2, done);
+
+            QualitySettingsManager.postprocess = false;
+            CameraController.BlurEffect(true, 0, () => done++);
+            Assert.Equal(0f, deform.blurRadius);
+            Assert.Equal(2, done);
+        }
+
+        [Fact]
+        public void CameraShakeJittersTheBehaviourOffsetThenResetsIt()
+        {
+            var shake = new GameObject("Shake").AddComponent<CameraShakeTrigger>();
+            shake.intensity = 0.5f;
+            shake.ShakeCamera();
+            EngineLoop.RunSeconds(0.2f);
+            var offset = controller.activeBehavior.offset;
+            Assert.NotEqual(Vector2.zero, offset);
+            Assert.True(offset.magnitude <= 0.5f + 1e-4f);
+
+            EngineLoop.RunSeconds(0.4f);
+            Assert.Equal(Vector2.zero, controller.activeBehavior.offset);
+        }
+    }
+
+    // A scene camera as levels hold it: CameraController with both follow behaviours, following a
+    // stand-in player that is registered with the scene manager but never activated.
+    static class CameraRig
+    {
+        public static CameraController Make(out Transform player)
+        {
+            SaveManager.data = new SaveData(0);
+            QualitySettingsManager.postprocess = true;
+            Melderel.SceneManager.ClearAllPlayers();
+            var playerGo = new GameObject("Player");
+            playerGo.SetActive(false);
+            var character = playerGo.AddComponent<CALDAZACharacterController>();
+            character.trigger = playerGo.AddComponent<CircleCollider2D>();
+            Melderel.SceneManager.AddPlayer(character);
+            player = playerGo.transform;
+
+            var go = new GameObject("Main Camera") { tag = "MainCamera" };
+            go.SetActive(false);
+            var cam = go.AddComponent<Camera>();
+            cam.orthographic = true;
+            cam.orthographicSize = 5;
+            go.transform.position = new Vector3(0, 0, -10);
+            go.AddComponent<CameraTrajectoryFollow>();
+            go.AddComponent<CameraObjectFollow>().target = player;
+            var controller = go.AddComponent<CameraController>();
+            controller.paralaxCameraNear = new GameObject("near").AddComponent<Camera>();
+            controller.paralaxCameraFar = new GameObject("far").AddComponent<Camera>();
+            go.SetActive(true);
+            EngineLoop.Step();
+            return controller;
+        }
+    }
+}

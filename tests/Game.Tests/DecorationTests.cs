@@ -1,0 +1,180 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J35: ambient decoration animation.
+    public class DecorationTests : GameTest, System.IDisposable
+    {
+        static Transform Child(string name, Transform parent)
+        {
+            var t = new GameObject(name).transform;
+            t.SetParent(parent, false);
+            return t;
+        }
+
+        // Leaves no registered player or changed settings behind for later tests.
+        void System.IDisposable.Dispose()
+        {
+            Melderel.SceneManager.ClearAllPlayers();
+            SaveManager.data = new SaveData(0);
+            Dispose();
+        }
+
+        [Fact]
+        public void EyePupilTracksThePlayerAndTheEyeBlinks()
+        {
+            Melderel.SceneManager.ClearAllPlayers();
+            var playerGo = new GameObject("Player");
+            playerGo.SetActive(false);
+            Melderel.SceneManager.AddPlayer(playerGo.AddComponent<CALDAZACharacterController>());
+            playerGo.transform.position = new Vector3(1.5f, 0, 0);
+
+            var go = new GameObject("Eye");
+            go.SetActive(false);
+            var eye = go.AddComponent<EyeController>();
+            eye.eyeGraphics = Child("eye", go.transform);
+            eye.blinkGraphics = Child("blink", go.transform);
+            eye.pupilGraphics = Child("pupil", go.transform);
+            go.SetActive(true);
+            EngineLoop.RunFrames(2);
+
+            Assert.Equal(0.125f, eye.pupilGraphics.localPosition.x, 3);
+            Assert.Equal(0f, eye.pupilGraphics.localPosition.y, 3);
+            Assert.True(eye.eyeGraphics.gameObject.activeSelf);
+            Assert.False(eye.blinkGraphics.gameObject.activeSelf);
+
+            playerGo.transform.position = new Vector3(0, -10, 0);
+            EngineLoop.Step();
+            Assert.Equal(-0.25f, eye.pupilGraphics.localPosition.y, 3);
+
+            eye.Blink();
+            for (int i = 0; i < 8 && !eye.blinkGraphics.gameObject.activeSelf; i++)
+                EngineLoop.Step();
+            Assert.True(eye.blinkGraphics.gameObject.activeSelf);
+            Assert.False(eye.pupilGraphics.gameObject.activeSelf);
+            EngineLoop.RunSeconds(0.2f);
+            Assert.True(eye.eyeGraphics.gameObject.activeSelf);
+            Assert.False(eye.blinkGraphics.gameObject.activeSelf);
+
+            eye.eyeOpen = false;
+            EngineLoop.Step();
+            Assert.True(eye.blinkGraphics.gameObject.activeSelf);
+            Assert.False(eye.eyeGraphics.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void LevitationPingPongsTargetsBetweenTheirOffsets()
+        {
+            var go = new GameObject("Levitation");
+            go.SetActive(false);
+            var lev = go.AddComponent<Levitation>();
+            var target = Child("stone", go.transform);
+            target.localPosition = new Vector3(1, 1, 0);
+            lev.targets = new[] { target };
+            lev.animationCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            lev.rotationCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            lev.localEndOffset = new Vector3(0, 2, 0);
+            lev.localEndRotation = 90f;
+            go.SetActive(true);
+
+            EngineLoop.RunSeconds(0.5f);
+            Assert.InRange(target.localPosition.y, 1.9f, 2.1f);
+            Assert.InRange(target.localRotation.eulerAngles.z, 40f, 50f);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.InRange(target.localPosition.y, 2.9f, 3f);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.InRange(target.localPosition.y, 1.9f, 2.1f);
+            Assert.Equal(1f, target.localPosition.x);
+        }
+
+        [Fact]
+        public void SwayingStaysBetweenItsAnglesStartingAtTheGivenPhase()
+        {
+            var go = new GameObject("Grass");
+            go.SetActive(false);
+            var sway = go.AddComponent<SwayingAnimation>();
+            sway.minAngle = -10;
+            sway.maxAngle = 20;
+            sway.randomOffset = false;
+            sway.offset = 0.25f;
+            go.SetActive(true);
+            EngineLoop.Step();
+            Assert.InRange(Mathf.DeltaAngle(0, go.transform.localRotation.eulerAngles.z), 19.9f, 20f);
+
+            for (int i = 0; i < 400; i++)
+            {
+                EngineLoop.Step();
+                Assert.InRange(Mathf.DeltaAngle(0, go.transform.localRotation.eulerAngles.z), -10.01f, 20.01f);
+            }
+        }
+
+        [Fact]
+        public void CloudPartsCircleAroundTheirStartAndPulse()
+        {
+            var go = new GameObject("Cloud");
+            go.SetActive(false);
+            var cloud = go.AddComponent<AnimatedCloud>();
+            var part = Child("puff", go.transform);
+            part.localPosition = new Vector3(2, 3, 0);
+            cloud.cloudParts = new List<AnimatedCloudPart> { new AnimatedCloudPart { transform = part, movementSize = 0.5f, scaleSize = 0.2f } };
+            go.SetActive(true);
+
+            for (int i = 0; i < 5; i++)
+            {
+                EngineLoop.RunSeconds(0.3f);
+                Assert.Equal(0.5f, Vector3.Distance(new Vector3(2, 3, 0), part.localPosition), 3);
+                Assert.Equal(part.localScale.x, part.localScale.y, 4);
+                Assert.InRange(part.localScale.x, 0.8f, 1.2f);
+            }
+        }
+
+        [Fact]
+        public void MeshUVAnimatorScrollsTheSharedMaterialOffset()
+        {
+            var go = new GameObject("River");
+            go.SetActive(false);
+            go.AddComponent<MeshRenderer>().sharedMaterial = new Material();
+            go.AddComponent<MeshUVAnimator>().speed = 0.5f;
+            go.SetActive(true);
+            var material = go.GetComponent<MeshRenderer>().sharedMaterial;
+
+            EngineLoop.RunSeconds(1f);
+            Assert.InRange(material.GetTextureOffset("_MainTex").x, 0.49f, 0.51f);
+            EngineLoop.RunSeconds(1.2f);
+            Assert.InRange(material.GetTextureOffset("_MainTex").x, 0.09f, 0.11f);
+        }
+
+        [Fact]
+        public void SparksFlashEmitAndRepeatAfterTheirDelay()
+        {
+            var go = new GameObject("Sparks");
+            go.SetActive(false);
+            var sparks = go.AddComponent<Sparks>();
+            sparks.sparkParticles = new GameObject("particles").AddComponent<ParticleSystem>();
+            sparks.sparkIgnite = new GameObject("flash").AddComponent<SpriteRenderer>();
+            sparks.sparkIgniteAlphaCurve = AnimationCurve.Constant(0, 1, 1);
+            sparks.sparkIgniteSizeCurve = AnimationCurve.Constant(0, 1, 1);
+            sparks.sparkParticles.startLifetime = 0.5f;
+            sparks.delayMin = sparks.delayMax = 1f;
+            go.SetActive(true);
+            EngineLoop.Step();
+
+            Assert.InRange(sparks.sparkParticles.particleCount, 5, 30);
+            var size = sparks.sparkIgnite.transform.localScale.x;
+            Assert.InRange(size, 0.5f, 1.5f);
+            Assert.InRange(sparks.sparkIgnite.color.a, 0.25f, 0.5f);
+
+            EngineLoop.RunSeconds(0.7f);
+            Assert.Equal(0, sparks.sparkParticles.particleCount);
+            EngineLoop.RunSeconds(0.4f);
+            Assert.InRange(sparks.sparkParticles.particleCount, 5, 30);
+
+            go.SetActive(false);
+            EngineLoop.RunSeconds(0.7f);
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(0, sparks.sparkParticles.particleCount);
+        }
+    }
+}

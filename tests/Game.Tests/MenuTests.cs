@@ -1,0 +1,114 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J01 boot, J02 the level menu, J03 screens, dialogs and the Back action (T5).
+    public class MenuTests : GameTest
+    {
+        // The splash-to-MAIN path itself is BootTests' (developer J); this is what the splash scene starts on the way.
+        [Fact]
+        public void BootStartsTheServicesAndAReceiptFoundByTheStoreMakesThePlayerPremium()
+        {
+            Flow.ResetStatics();
+            StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
+            Flow.Start();
+
+            Assert.NotNull(GameObject.Find("IAP"));
+            Assert.NotNull(Flow.Static<BlackCam>("_instance"));
+            Assert.NotNull(GameObject.Find("Quality Settings Manager"));
+            Assert.Equal(60, Application.targetFrameRate);
+            Assert.Null(Object.FindObjectOfType<SplashScreenManager>());
+            Assert.True(SaveManager.isPremium());
+        }
+
+        [Fact]
+        public void TheLevelMenuBuildsOneButtonAndScreenPerLevelAfterTheChallengeSlot()
+        {
+            Flow.ResetStatics();
+            SaveManager.AddLevel(Flow.levels[1].guid, Flow.levels[1].checkpoints[1].guid);
+            SaveManager.Save();
+            Flow.Start();
+
+            LevelMenu menu = Flow.menu;
+            LevelAsset[] levels = Flow.levels;
+            Assert.Equal(levels.Length + 1, menu.levelButtons.Length);
+            Assert.Equal(levels.Length + 1, menu.levelScreens.Length);
+            Assert.IsType<ChallengeScreen>(menu.levelScreens[0]);
+            Assert.Same(levels[0], menu.levelScreens[0].level);
+            for (int i = 0; i < levels.Length; i++)
+            {
+                Assert.Same(levels[i], menu.levelScreens[i + 1].level);
+                Assert.Equal(i + 1, menu.levelButtons[i + 1].index);
+                Assert.Equal(levels[i].checkpoints.Length, Flow.Page(i).checkpointButtons.Length);
+            }
+            // The first checkpoint is always open; later ones only once visited in the save.
+            Assert.False(Flow.Page(0).checkpointButtons[0].lockImage.enabled);
+            Assert.True(Flow.Page(0).checkpointButtons[1].lockImage.enabled);
+            Assert.False(Flow.Page(1).checkpointButtons[1].lockImage.enabled);
+            // Not premium: Go-Premium offered, the menu opens on the challenge slot.
+            Assert.True(menu.goPremiumButton.gameObject.activeSelf);
+            Assert.Equal(0, menu.levelScreenScroll.currentIndex);
+
+            Flow.Click(menu.levelButtons[3].button.gameObject);
+            EngineLoop.RunSeconds(1);
+            Assert.Equal(3, menu.levelScreenScroll.currentIndex);
+        }
+
+        [Fact]
+        public void BackClosesTheTopScreenAndTheQuitDialogsOkQuits()
+        {
+            Flow.Boot();
+
+            Flow.Tap(CanvasSwitcher.MAIN, "SettingsButton");
+            EngineLoop.RunFrames(3);
+            Assert.Equal(CanvasSwitcher.SETTINGS, Flow.top.screenID);
+            Assert.False(CanvasSwitcher.isScreenActive(CanvasSwitcher.MAIN));
+
+            Flow.Back();
+            Assert.Equal(CanvasSwitcher.MAIN, Flow.top.screenID);
+            Assert.False(CanvasSwitcher.isScreenActive(CanvasSwitcher.SETTINGS));
+
+            // Back on MAIN asks before quitting; Back again cancels and MAIN is rebuilt.
+            Flow.Back();
+            var dialog = Assert.IsType<DialogControl>(Flow.top);
+            Assert.Equal(32767, dialog.canvas.sortingOrder);
+            Assert.True(dialog.okButton.gameObject.activeSelf && dialog.cancelButton.gameObject.activeSelf);
+            Flow.Back();
+            Assert.Equal(CanvasSwitcher.MAIN, Flow.top.screenID);
+            Assert.Null(Object.FindObjectOfType<DialogControl>());
+            Assert.False(EngineLoop.quitRequested);
+
+            Flow.Tap(CanvasSwitcher.MAIN, "QuitButton");
+            EngineLoop.RunFrames(2);
+            Flow.Click(Assert.IsType<DialogControl>(Flow.top).okButton.gameObject);
+            Assert.True(EngineLoop.quitRequested);
+        }
+
+        [Fact]
+        public void TheMainMenuPromptUnloadsTheLevelAndAPremiumMenuReturnsToIt()
+        {
+            Flow.ResetStatics();
+            SaveManager.globalSettings.premium = true;
+            SaveManager.Save();
+            Flow.Start();
+            Flow.Click(Flow.Page(2).checkpointButtons[0].button.gameObject);
+            EngineLoop.RunSeconds(2.5f);
+            Assert.Same(Flow.levels[2], Melderel.SceneManager.loadedScene.level);
+
+            Flow.Back();
+            Flow.Tap(CanvasSwitcher.PAUSE, "MenuButton");
+            EngineLoop.RunFrames(2);
+            Flow.Click(Assert.IsType<DialogControl>(Flow.top).okButton.gameObject);
+            EngineLoop.RunSeconds(1.5f);
+
+            Assert.Null(Melderel.SceneManager.loadedScene);
+            Assert.Null(Object.FindObjectOfType<Melderel.SceneManager>());
+            Assert.Equal(CanvasSwitcher.MAIN, Flow.top.screenID);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(Flow.menu.goPremiumButton.gameObject.activeSelf);
+            Assert.Equal(3, Flow.menu.levelScreenScroll.currentIndex);
+        }
+    }
+}

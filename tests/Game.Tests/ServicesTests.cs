@@ -1,0 +1,172 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Analytics;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Jobs on service stand-ins: cloud save (J24), premium purchase (J25), analytics (J26).
+    public class ServicesTests : GameTest, System.IDisposable
+    {
+        const BindingFlags Statics = BindingFlags.NonPublic | BindingFlags.Static;
+
+        void System.IDisposable.Dispose()
+        {
+            SaveTests.ClearStatics();
+            Dispose();
+        }
+
+        public ServicesTests()
+        {
+            SaveTests.ClearStatics();
+            SaveManager.Load();
+            // The game starts the store and Parse once per run; these statics outlive the world reset.
+            typeof(IAP).GetField("m_StoreController", Statics).SetValue(null, null);
+            typeof(IAP).GetField("m_StoreExtensionProvider", Statics).SetValue(null, null);
+            typeof(CanvasGoPremium).GetField("paymentInProgress", Statics).SetValue(null, false);
+            typeof(ParseController).GetField("_initialised", Statics).SetValue(null, false);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+
+        static string[] DialogTexts()
+        {
+            return Object.FindObjectsOfType<DialogControl>().Select(d => d.textField.text).ToArray();
+        }
+
+        static void PressBuy()
+        {
+            var screen = SaveTests.OpenScreen<CanvasGoPremium>(CanvasSwitcher.GOPREMIUMSCREEN);
+            screen.transform.Find("BuyButton").GetComponent<Button>().onClick.Invoke();
+            EngineLoop.RunFrames(2);
+        }
+
+        [Fact]
+        public void BuyingPremiumTheStoreReportsOwnedSetsAndSavesPremium()
+        {
+            IAP.Instance.InitializePurchasing();
+            EngineLoop.RunFrames(2);
+            Assert.False(SaveManager.isPremium());
+            StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
+
+            PressBuy();
+
+            Assert.True(SaveManager.isPremium());
+            Assert.Contains(I2.Loc.ScriptLocalization.POPUP.IAP_STORE_SUCCESS, DialogTexts());
+            SaveManager.globalSettings = new GlobalSettingsData();
+            SaveManager.Load();
+            Assert.True(SaveManager.isPremium());
+        }
+
+        [Fact]
+        public void StoreAnsweringUnpaidLeavesPremiumOff()
+        {
+            IAP.Instance.InitializePurchasing();
+            EngineLoop.RunFrames(2);
+            PressBuy();
+
+            Assert.False(SaveManager.isPremium());
+            Assert.Contains(I2.Loc.ScriptLocalization.POPUP.IAP_STORE_FAILED, DialogTexts());
+            Assert.Null(IAP.Instance.onPurchaseComplete);
+
+            // A second try is allowed and fails the same way; offline, the store is not asked.
+            PressBuy();
+            Assert.Contains(I2.Loc.ScriptLocalization.POPUP.IAP_STORE_FAILED, DialogTexts());
+            Application.internetReachability = NetworkReachability.NotReachable;
+            PressBuy();
+            Assert.Equal(new[] { I2.Loc.ScriptLocalization.POPUP.NO_INTERNET_CONNECTION }, DialogTexts());
+            SaveManager.Load();
+            Assert.False(SaveManager.isPremium());
+        }
+
+        [Fact]
+        public void StoreStartWithAReceiptSetsPremium()
+        {
+            StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
+            IAP.Instance.InitializePurchasing();
+            EngineLoop.RunFrames(2);
+            Assert.True(SaveManager.isPremium());
+        }
+
+        [Fact]
+        public void FacebookButtonStaysSignedOutWhereFacebookIsNotSupported()
+        {
+            SaveTests.OpenScreen<CanvasControl>(CanvasSwitcher.MAIN);
+            var go = new GameObject("FacebookButton");
+            go.SetActive(false);
+            var fb = go.AddComponent<FacebookButton>();
+            fb.button = go.AddComponent<Button>();
+            fb.buttonText = new GameObject("Text").AddComponent<Text>();
+            fb.screenControl = CanvasSwitcher.getActiveScreen(CanvasSwitcher.MAIN);
+            go.SetActive(true);
+            EngineLoop.RunFrames(1);
+            Assert.Equal("FB Login", fb.buttonText.text);
+
+            fb.button.onClick.Invoke();
+            EngineLoop.RunFrames(2);
+            Assert.Equal("FB Login", fb.buttonText.text);
+            Assert.False(FacebookManager.isFacebookLoggedIn());
+
+            CanvasSwitcher.instance.showFacebookPrompt();
+            var prompt = Object.FindObjectOfType<DialogControl>();
+            Assert.Equal(I2.Loc.ScriptLocalization.UI_FACEBOOK.INFO, prompt.textField.text);
+            prompt.okButton.onClick.Invoke();
+            EngineLoop.RunFrames(2);
+            Assert.False(FacebookManager.isFacebookLoggedIn());
+            Assert.True(CanvasSwitcher.isScreenActive(CanvasSwitcher.MAIN));
+        }
+
+        [Fact]
+        public void ParseLoginFailsAtTheStandInAndReportsNoUser()
+        {
+            bool? success = null;
+            Parse.ParseUser user = new Parse.ParseUser();
+            ParseController.Login("user", "token", System.DateTime.UtcNow, (ok, u) => { success = ok; user = u; });
+            EngineLoop.RunFrames(2);
+
+            Assert.Equal("YOUR_PARSE_APPLICATION_ID", Parse.ParseClient.ApplicationId);
+            Assert.False(success);
+            Assert.Null(user);
+        }
+
+        [Fact]
+        public void CloudSaveTextReplacesTheSlotItNamesAndUnreadableTextIsIgnored()
+        {
+            LevelAsset forest = GameAsset.Instance.levels[0];
+            SaveManager.SaveBone(forest.bones[0]);
+            SaveManager.Save();
+            string cloudText = PlayerPrefs.GetString("saveSlot0");
+            SaveManager.DeleteSlot(0);
+            Assert.False(SaveManager.HasBone(forest.bones[0]));
+
+            SaveManager.UpdateSlotsInternal("not a save");
+            Assert.False(SaveManager.UserExists(0));
+            SaveManager.UpdateSlotsInternal(cloudText);
+            Assert.True(SaveManager.HasBone(forest.bones[0]));
+            SaveManager.Load();
+            Assert.True(SaveManager.HasBone(forest.bones[0]));
+        }
+
+        [Fact]
+        public void AnalyticsEventsCarryLevelCheckpointDeathsAndGameType()
+        {
+            Melderel.SceneManager.gameType = Melderel.SceneManager.GameType.STANDARD;
+            AnalyticsManager.Init();
+            AnalyticsManager.ClearDeaths();
+            AnalyticsManager.AddDeath();
+            AnalyticsManager.AddDeath();
+            AnalyticsManager.CompletedCheckpoint("Forest", "Checkpoint 2", 3, AnalyticsManager.deaths);
+            AnalyticsManager.CompletedLevel("Forest");
+            AnalyticsManager.UseHint("Forest", "Hint 1");
+
+            var events = Analytics.recordedEvents;
+            Assert.Equal(new[] { "completedCheckpoint Forest Checkpoint 2", "completedLevel Forest", "usedHint Forest Hint 1" }, events.Select(e => e.name));
+            Assert.Equal(2, events[0].data["deaths"]);
+            Assert.Equal(3, events[0].data["checkpointDuration"]);
+            Assert.Equal("STANDARD", events[0].data["gameType"]);
+            Assert.Empty(events[1].data);
+        }
+    }
+}

@@ -1,0 +1,165 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    // J12: sharing screenshots (Screenshot, EndScreenManager, CanvasDeathScreen) and opening external links.
+    public class ShareTests : GameTest
+    {
+        string SharedFile { get { return Path.Combine(dataPath, "MelderelDreams.jpg"); } }
+
+        static string CaptureConsole(System.Action action)
+        {
+            var old = System.Console.Out;
+            var log = new StringWriter();
+            System.Console.SetOut(log);
+            try { action(); } finally { System.Console.SetOut(old); }
+            return log.ToString();
+        }
+
+        static Button Button(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent);
+            return go.AddComponent<Button>();
+        }
+
+        static EndScreenManager EndScreen()
+        {
+            var go = new GameObject("ENDSCREEN");
+            go.SetActive(false);
+            var end = go.AddComponent<EndScreenManager>();
+            end.subscribeButton = Button(go.transform, "Subscribe");
+            end.shareButton = Button(go.transform, "Share");
+            end.mainMenuButton = Button(go.transform, "Main Menu");
+            end.mainText = new GameObject("Text").AddComponent<Text>();
+            go.SetActive(true);
+            return end;
+        }
+
+        [Fact]
+        public void CapturedScreenshotIsSharedAsJpgUnderPersistentDataPathAndTheAndroidFailureIsCaught()
+        {
+            Hero.ResetStatics();
+            Texture2D captured = null;
+            Screenshot.Capture(t => captured = t);
+            Assert.Null(captured);
+            EngineLoop.Step();
+            Assert.Same(Screenshot.texture, captured);
+            Assert.Equal(Screen.width, captured.width);
+            Assert.Equal(Screen.height, captured.height);
+
+            string log = CaptureConsole(() => Screenshot.ShareScreenshot("ignored"));
+            Assert.True(File.Exists(SharedFile));
+            Assert.Equal(Screen.width * Screen.height * 3, File.ReadAllBytes(SharedFile).Length);
+            Assert.Contains("only available on Android", log);
+
+            Screenshot.Clear();
+            Assert.Null(Screenshot.texture);
+            EngineLoop.Step();
+            Assert.True(captured == null);
+        }
+
+        [Fact]
+        public void EndScreenSharesACentredSquareButTheUncaughtAndroidFailureLeavesItsButtonsOff()
+        {
+            Hero.ResetStatics();
+            var end = EndScreen();
+            end.ClickShare();
+            Assert.False(end.shareButton.interactable);
+
+            EngineLoop.RunFrames(6);
+            Assert.True(File.Exists(SharedFile));
+            Assert.Equal(Screen.height * Screen.height * 3, File.ReadAllBytes(SharedFile).Length);
+            Assert.True(end.shareButton.gameObject.activeSelf);
+            Assert.False(end.shareButton.interactable);
+            Assert.False(end.mainMenuButton.interactable);
+        }
+
+        [Fact]
+        public void WinScreenSharesFromItsButtonAndTheRatePopupAnswersAreHandled()
+        {
+            Hero.ResetStatics();
+            var scene = LevelScene.Load(null, "Levels/003_fairytale");
+            scene.camera.audioListener = scene.camera.gameObject.AddComponent<AudioListener>();
+            SaveManager.globalSettings.showRateUsPopup = true;
+            CanvasSwitcher.instance.showScreen(CanvasSwitcher.WINSCREEN);
+            EngineLoop.RunFrames(3);
+            var win = Object.FindObjectOfType<WinScreenManager>();
+
+            PointerSimulator.Click(win.shareButton.gameObject);
+            EngineLoop.RunFrames(6);
+            Assert.Equal(Screen.height * Screen.height * 3, File.ReadAllBytes(SharedFile).Length);
+            Assert.False(win.nextLevelButton.interactable, "the uncaught Android failure leaves the buttons off");
+
+            string log = CaptureConsole(() => Object.FindObjectOfType<AndroidRateUsPopUp>().Answer(AndroidDialogResult.REMIND));
+            Assert.Contains("OpenURL: " + WinScreenManager.supportPage, log);
+            Assert.True(SaveManager.globalSettings.showRateUsPopup);
+
+            CanvasSwitcher.instance.showScreen(CanvasSwitcher.WINSCREEN);
+            EngineLoop.RunFrames(3);
+            Object.FindObjectOfType<AndroidRateUsPopUp>().Answer(AndroidDialogResult.YES);
+            Assert.False(SaveManager.globalSettings.showRateUsPopup);
+        }
+
+        [Fact]
+        public void SubscribeAndSupportOpenTheirPages()
+        {
+            Hero.ResetStatics();
+            var end = EndScreen();
+            string log = CaptureConsole(() => { end.ClickSubscribe(); end.ClickSupport(); });
+            Assert.Contains("OpenURL: http://www.game-news.example/subscribe?", log);
+            Assert.Contains("OpenURL: https://www.reddit.com/r/melderel", log);
+        }
+
+        [Fact]
+        public void ContinuingAfterDeathSharesTheShotAndRespawnsThePlayerInTheGame()
+        {
+            Hero.ResetStatics();
+            var scene = LevelScene.Load();
+            scene.camera.audioListener = scene.camera.gameObject.AddComponent<AudioListener>();
+            Melderel.SceneManager.continuedChallengeMode = false;
+            var player = scene.player;
+            player.Teleport(new Vector3(6, 0, 0));
+            Screenshot.Capture(null);
+            CanvasSwitcher.instance.showScreen(CanvasSwitcher.DEATHSCREEN);
+            EngineLoop.RunFrames(3);
+            var death = Object.FindObjectOfType<CanvasDeathScreen>();
+            Assert.True(death.continueButton.gameObject.activeSelf);
+
+            // EngineLoop.Reset leaves this static as it is, so it is put back below.
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            try { death.ContinueGame(); }
+            finally { Application.internetReachability = NetworkReachability.NotReachable; }
+            Assert.True(Melderel.SceneManager.continuedChallengeMode);
+            Assert.True(File.Exists(SharedFile));
+            Assert.Null(Screenshot.texture);
+            EngineLoop.RunSeconds(1f);
+            Assert.True(CanvasSwitcher.isGame);
+            Assert.True(Mathf.Abs(player.transform.position.x) < 0.5f, "respawned at the checkpoint");
+        }
+
+        [Fact]
+        public void ContinueAfterDeathNeedsTheInternetBeforeSharing()
+        {
+            Hero.ResetStatics();
+            Melderel.SceneManager.continuedChallengeMode = false;
+            Screenshot.Capture(null);
+            EngineLoop.Step();
+            var go = new GameObject("DEATHSCREEN");
+            go.SetActive(false);
+            var death = go.AddComponent<CanvasDeathScreen>();
+
+            Application.internetReachability = NetworkReachability.NotReachable;
+            death.ContinueGame();
+            EngineLoop.RunFrames(2);
+            Assert.NotNull(Object.FindObjectOfType<DialogControl>());
+            Assert.False(Melderel.SceneManager.continuedChallengeMode);
+            Assert.NotNull(Screenshot.texture);
+            Assert.False(File.Exists(SharedFile));
+        }
+    }
+}

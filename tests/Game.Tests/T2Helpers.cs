@@ -1,0 +1,78 @@
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Game.Tests
+{
+    // Small scene pieces for the platform and puzzle tests (T2).
+    static class T2
+    {
+        // Sets a field as a scene or prefab would (private serialized fields included).
+        public static void Set(object target, string field, object value)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new System.MissingFieldException(target.GetType().Name, field);
+        }
+
+        // A straight spline from a to b (one bezier segment).
+        public static BezierSplineComponent Line(Vector3 a, Vector3 b, BaseSpline.SplineWrapMode wrap)
+        {
+            var go = new GameObject("Spline");
+            var c = go.AddComponent<BezierSplineComponent>();
+            Set(c.Spline, "points", new[] { a, Vector3.Lerp(a, b, 1f / 3), Vector3.Lerp(a, b, 2f / 3), b });
+            Set(c.Spline, "wrapMode", wrap);
+            return c;
+        }
+
+        // A kinematic body with a box collider and the platform component T.
+        public static T Platform<T>(Vector2 pos, Vector2 size, bool active = true) where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            go.transform.position = pos;
+            go.AddComponent<Rigidbody2D>().isKinematic = true;
+            go.AddComponent<BoxCollider2D>().size = size;
+            var p = go.AddComponent<T>();
+            if (active) go.SetActive(true);
+            return p;
+        }
+
+        // A minimal character standing at pos: body, box collider and the controller.
+        public static CALDAZACharacterController Character(Vector2 pos)
+        {
+            var go = new GameObject("Character");
+            go.SetActive(false);
+            go.transform.position = pos;
+            go.AddComponent<Rigidbody2D>();
+            go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 1f);
+            var c = go.AddComponent<CALDAZACharacterController>();
+            c.platformMask = -1;
+            go.SetActive(true);
+            return c;
+        }
+
+        // Main camera (orthographic size 5 at z -10, 1280x720: 72 px a unit, centre 640,360) with a 2D
+        // raycaster, and an EventSystem.
+        public static Camera Camera()
+        {
+            var go = new GameObject("Camera");
+            go.tag = "MainCamera";
+            go.transform.position = new Vector3(0, 0, -10);
+            var cam = go.AddComponent<Camera>();
+            cam.orthographic = true;
+            cam.orthographicSize = 5;
+            go.AddComponent<Physics2DRaycaster>();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            return cam;
+        }
+
+        public static Vector2 Screen(Vector2 world)
+        {
+            return new Vector2(640 + world.x * 72, 360 + world.y * 72);
+        }
+    }
+}

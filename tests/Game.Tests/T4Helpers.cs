@@ -1,0 +1,81 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Game.Tests
+{
+    // The player character and the pieces around it, for the character, input, hint, skin and share tests (T4).
+    static class Hero
+    {
+        // Static game state these tests depend on, set as a fresh game would have it.
+        public static void ResetStatics()
+        {
+            Melderel.SceneManager.OnInputEnabled = null;
+            Melderel.SceneManager.OnInputDisabled = null;
+            Melderel.SceneManager.ClearAllPlayers();
+            TutorialTrigger.showContols = true;
+            TutorialTrigger.showMoveLeftButton = true;
+            TutorialTrigger.showMoveRightButton = true;
+            TutorialTrigger.showJumpButtonButton = true;
+            BarkTrigger.barkDelegate = null;
+            BarkTrigger.barkWithoutEffectDelegate = null;
+            SaveManager.globalSettings = new GlobalSettingsData();
+            SaveManager.data = new SaveData(0);
+            SaveManager.debugMode = false;
+            SaveManager.onSpentBulbChanged = null;
+            Screenshot.texture = null;
+            // GameAsset keeps its instance while EngineLoop.Reset empties the Resources cache; reloaded
+            // here so its assets are the ones Resources.Load returns, as in one run of the game.
+            typeof(GameAsset).GetField("_Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+        }
+
+        // A static floor whose top is at y = 0, on the default layer (in the character's platformMask).
+        public static GameObject Floor(float width = 40f)
+        {
+            var go = new GameObject("Floor");
+            go.transform.position = new Vector3(0, -0.5f, 0);
+            go.AddComponent<BoxCollider2D>().size = new Vector2(width, 1f);
+            return go;
+        }
+
+        // The MainCharacter prefab spawned as Melderel.SceneManager does (instantiated, inactive while
+        // InitCharacter picks its input, then placed and activated), standing on a floor at x.
+        public static CALDAZACharacterController Spawn(float x = 0f)
+        {
+            ResetStatics();
+            Floor();
+            return SpawnOnly(x);
+        }
+
+        public static CALDAZACharacterController SpawnOnly(float x = 0f)
+        {
+            var character = Object.Instantiate(Resources.Load<CALDAZACharacterController>("MainCharacter"));
+            Melderel.SceneManager.AddPlayer(character);
+            character.gameObject.SetActive(false);
+            character.InitCharacter();
+            character.Teleport(new Vector3(x, 0.05f, 0));
+            character.gameObject.SetActive(true);
+            EngineLoop.RunFrames(5);
+            return character;
+        }
+
+        // A UI object under a screen-space canvas.
+        public static T UI<T>(Transform canvas, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.AddComponent<RectTransform>();
+            go.transform.SetParent(canvas, false);
+            return go.AddComponent<T>();
+        }
+
+        public static Transform Canvas()
+        {
+            var go = new GameObject("Canvas");
+            go.AddComponent<RectTransform>();
+            go.AddComponent<Canvas>();
+            go.AddComponent<UnityEngine.UI.GraphicRaycaster>();
+            if (EventSystem.current == null)
+                new GameObject("EventSystem").AddComponent<EventSystem>();
+            return go.transform;
+        }
+    }
+}

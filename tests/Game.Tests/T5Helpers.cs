@@ -1,0 +1,103 @@
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Purchasing;
+using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
+
+namespace Game.Tests
+{
+    // The game as the host starts it (T5): splash scene, menu, the real screens, the host's placeholder levels.
+    static class Flow
+    {
+        public static LevelAsset[] levels { get { return GameAsset.Instance.levels; } }
+        public static CALDAZACharacterController player { get { return Melderel.SceneManager.GetPlayer(); } }
+        public static LevelMenu menu { get { return Object.FindObjectOfType<LevelMenu>(); } }
+
+        // Game statics that outlive a test, set as a fresh start has them.
+        public static void ResetStatics()
+        {
+            LevelScene.ResetStatics();
+            CanvasSwitcher.ResetHistory();
+            Melderel.SceneManager.ResetLastLoadedScene();
+            Melderel.SceneManager.continuedChallengeMode = false;
+            ScreenControl.CanPauseGame = true;
+            DeathBehaviour.onDeathComplete = null;
+            Screenshot.Clear();
+            StoreStandIn.ResetForTest();
+            Application.internetReachability = NetworkReachability.NotReachable;
+            foreach (string f in new[] { "_players", "_scenes" })
+                typeof(Melderel.SceneManager).GetField(f, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            foreach (string f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+                typeof(IAP).GetField(f, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        }
+
+        // Loads build index 0 (the splash scene) and runs until the main menu is up.
+        public static void Start()
+        {
+            Scenes.Register();
+            UnitySceneManager.LoadScene(0);
+            EngineLoop.RunSeconds(1.5f);
+        }
+
+        public static void Boot()
+        {
+            ResetStatics();
+            Start();
+        }
+
+        // From the main menu: the level page's checkpoint button, then frames until the player has spawned.
+        public static void Play(int level, int checkpoint = 0)
+        {
+            Boot();
+            Click(Page(level).checkpointButtons[checkpoint].button.gameObject);
+            EngineLoop.RunSeconds(2.5f);
+        }
+
+        public static LevelCheckpointsScreen Page(int level)
+        {
+            return (LevelCheckpointsScreen)menu.levelScreens[level + 1];
+        }
+
+        public static void Click(GameObject go)
+        {
+            PointerSimulator.Click(go);
+            EngineLoop.Step();
+        }
+
+        // A named button of an open screen.
+        public static GameObject Button(string screen, string name)
+        {
+            ScreenControl s = CanvasSwitcher.getActiveScreen(screen);
+            Assert(s != null, screen + " is not open");
+            foreach (Transform t in s.GetComponentsInChildren<Transform>(true))
+                if (t.name == name) return t.gameObject;
+            throw new System.ArgumentException(name);
+        }
+
+        public static void Tap(string screen, string name)
+        {
+            Click(Button(screen, name));
+        }
+
+        // The Rewired Back action.
+        public static void Back()
+        {
+            Input.SetKey(KeyCode.Escape, true);
+            EngineLoop.Step();
+            Input.SetKey(KeyCode.Escape, false);
+            EngineLoop.RunFrames(3);
+        }
+
+        public static object Static<T>(string field)
+        {
+            return typeof(T).GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
+        }
+
+        public static ScreenControl top { get { return CanvasSwitcher.getCurrentScreen(); } }
+
+        static void Assert(bool ok, string message)
+        {
+            if (!ok) throw new Xunit.Sdk.XunitException(message);
+        }
+    }
+}
