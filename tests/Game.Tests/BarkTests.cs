@@ -14,7 +14,6 @@ namespace Game.Tests
         // A loaded level (T6's LevelScene) whose camera carries the 2D touch raycaster.
         static CameraController Level(out CALDAZACharacterController c)
         {
-            Hero.ResetStatics();
             var scene = LevelScene.Load();
             scene.camera.raycaster = scene.camera.gameObject.AddComponent<UnityEngine.EventSystems.Physics2DRaycaster>();
             c = scene.player;

@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J33: screen transitions and post-processing driven through CameraController's static API.
-    public class CameraEffectsTests : GameTest, System.IDisposable
+    public class CameraEffectsTests : GameTest
     {
         readonly CameraController controller;
         readonly Transform player;
@@ -12,14 +12,6 @@ namespace Game.Tests
         public CameraEffectsTests()
         {
             controller = CameraRig.Make(out player);
-        }
-
-        // Leaves no registered player or changed settings behind for later tests.
-        void System.IDisposable.Dispose()
-        {
-            Melderel.SceneManager.ClearAllPlayers();
-            SaveManager.data = new SaveData(0);
-            Dispose();
         }
 
         [Fact]

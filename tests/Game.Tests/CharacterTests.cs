@@ -135,7 +135,6 @@ namespace Game.Tests
         [Fact]
         public void ShadowShrinksWithHeightAndHidesWithNoGroundBelow()
         {
-            Hero.ResetStatics();
             Hero.Floor();
             var shadowPrefab = new GameObject("Shadow").AddComponent<SpriteRenderer>();
             var body = new GameObject("Body") { layer = 2 };

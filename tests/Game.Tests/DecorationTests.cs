@@ -5,21 +5,13 @@ using Xunit;
 namespace Game.Tests
 {
     // J35: ambient decoration animation.
-    public class DecorationTests : GameTest, System.IDisposable
+    public class DecorationTests : GameTest
     {
         static Transform Child(string name, Transform parent)
         {
             var t = new GameObject(name).transform;
             t.SetParent(parent, false);
             return t;
-        }
-
-        // Leaves no registered player or changed settings behind for later tests.
-        void System.IDisposable.Dispose()
-        {
-            Melderel.SceneManager.ClearAllPlayers();
-            SaveManager.data = new SaveData(0);
-            Dispose();
         }
 
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     // J31: record and share a gameplay video on the Everyplay stand-in.
-    public class EveryplayTests : GameTest, System.IDisposable
+    public class EveryplayTests : GameTest
     {
         readonly EveryplayManager manager;
         readonly CanvasControl screen;
@@ -30,17 +30,6 @@ namespace Game.Tests
         static T Image<T>(string name) where T : Component
         {
             return new GameObject(name).AddComponent<T>();
-        }
-
-        // Leaves no registered player or changed settings behind for later tests.
-        void System.IDisposable.Dispose()
-        {
-            Everyplay.StopRecording();
-            Everyplay.FaceCamStopSession();
-            SaveManager.globalSettings = new GlobalSettingsData();
-            Melderel.SceneManager.ClearAllPlayers();
-            SaveManager.data = new SaveData(0);
-            Dispose();
         }
 
         [Fact]

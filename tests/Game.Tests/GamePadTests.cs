@@ -71,7 +71,6 @@ namespace Game.Tests
         // A loaded level with the Apple TV remote as the player's input.
         static CALDAZAAppleTVInput UseRemote(out CALDAZACharacterController c)
         {
-            Hero.ResetStatics();
             var scene = LevelScene.Load();
             // The level camera carries the in-game AudioListener that showing GAME switches to.
             scene.camera.audioListener = scene.camera.gameObject.AddComponent<AudioListener>();

@@ -159,7 +159,6 @@ namespace Game.Tests
         [Fact]
         public void BulbCounterShowsWhatIsLeftAndTellsWhetherAnyIsLeft()
         {
-            Hero.ResetStatics();
             var go = new GameObject("Counter");
             go.SetActive(false);
             var counter = go.AddComponent<BulbCounter>();

@@ -11,7 +11,7 @@ namespace Game.Tests
         [Fact]
         public void ACheckpointButtonLoadsItsLevelAtThatCheckpoint()
         {
-            Flow.ResetStatics();
+            SaveManager.Load();
             LevelAsset level = Flow.levels[1];
             SaveManager.AddLevel(level.guid, level.checkpoints[1].guid);
             SaveManager.Save();

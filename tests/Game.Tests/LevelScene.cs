@@ -21,7 +21,7 @@ namespace Game.Tests
         // addChildren adds the test's own objects under the (still inactive) root before it is activated.
         public static LevelScene Load(Action<Transform> addChildren = null, string level = "Levels/001_tutorial")
         {
-            ResetStatics();
+            SaveManager.Load();
             var scene = new LevelScene();
             scene.root = new GameObject("Level");
             scene.root.SetActive(false);
@@ -64,19 +64,6 @@ namespace Game.Tests
             go.transform.SetParent(parent);
             go.transform.position = position;
             return go;
-        }
-
-        // Game statics that outlive a level, set as a fresh start has them.
-        public static void ResetStatics()
-        {
-            SaveManager.Load();
-            Melderel.SceneManager.OnAddSceneHandler = null;
-            Melderel.SceneManager.OnFirstSpawn = null;
-            Melderel.SceneManager.OnInputEnabled = null;
-            Melderel.SceneManager.OnInputDisabled = null;
-            Melderel.SceneManager.gameType = Melderel.SceneManager.GameType.STANDARD;
-            Melderel.SceneManager.respawnCheckpointAsset = null;
-            typeof(Melderel.SceneManager).GetField("_spawning", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         }
 
         // Sets a serialized field as a scene or prefab would (private ones included).

@@ -11,7 +11,7 @@ namespace Game.Tests
         [Fact]
         public void BootStartsTheServicesAndAReceiptFoundByTheStoreMakesThePlayerPremium()
         {
-            Flow.ResetStatics();
+            SaveManager.Load();
             StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
             Flow.Start();
 
@@ -26,7 +26,7 @@ namespace Game.Tests
         [Fact]
         public void TheLevelMenuBuildsOneButtonAndScreenPerLevelAfterTheChallengeSlot()
         {
-            Flow.ResetStatics();
+            SaveManager.Load();
             SaveManager.AddLevel(Flow.levels[1].guid, Flow.levels[1].checkpoints[1].guid);
             SaveManager.Save();
             Flow.Start();
@@ -89,7 +89,7 @@ namespace Game.Tests
         [Fact]
         public void TheMainMenuPromptUnloadsTheLevelAndAPremiumMenuReturnsToIt()
         {
-            Flow.ResetStatics();
+            SaveManager.Load();
             SaveManager.globalSettings.premium = true;
             SaveManager.Save();
             Flow.Start();

@@ -5,21 +5,13 @@ using Xunit;
 namespace Game.Tests
 {
     // J34: procedural lines, ropes and water.
-    public class ProceduralTests : GameTest, System.IDisposable
+    public class ProceduralTests : GameTest
     {
         static Transform Point(string name, float x, float y)
         {
             var t = new GameObject(name).transform;
             t.position = new Vector3(x, y, 0);
             return t;
-        }
-
-        // Leaves no registered player or changed settings behind for later tests.
-        void System.IDisposable.Dispose()
-        {
-            Melderel.SceneManager.ClearAllPlayers();
-            SaveManager.data = new SaveData(0);
-            Dispose();
         }
 
         [Fact]

@@ -6,9 +6,9 @@ namespace Game.Tests
 {
     // Save data jobs: collectibles (J18), achievements (J20), highscores (J21), stats (J22),
     // slots and autosave (J23), debug unlocks (J27).
-    public class SaveTests : GameTest, System.IDisposable
+    public class SaveTests : GameTest
     {
-        const string AllBones = "com.brarelia.melderel2.forestallbones";
+        const string AllBones = "level.forest.allbones";
 
         static LevelAsset Forest { get { return GameAsset.Instance.levels[0]; } }
 
@@ -16,22 +16,6 @@ namespace Game.Tests
         {
             SaveManager.debugMode = false;
             SaveManager.Load();
-            ClearStatics();
-        }
-
-        void System.IDisposable.Dispose()
-        {
-            ClearStatics();
-            Dispose();
-        }
-
-        // Game statics outlive the world reset: toasts queued earlier, and GameData kept while
-        // Resources.Load hands later tests fresh copies of the same assets.
-        internal static void ClearStatics()
-        {
-            const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
-            typeof(ToastManager).GetField("notifications", statics).SetValue(null, null);
-            typeof(GameAsset).GetField("_Instance", statics).SetValue(null, null);
         }
 
         // The level scene's root, as a level scene has it: Melderel.SceneManager with its level.

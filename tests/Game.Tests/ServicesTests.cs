@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
@@ -9,25 +8,11 @@ using Xunit;
 namespace Game.Tests
 {
     // Jobs on service stand-ins: cloud save (J24), premium purchase (J25), analytics (J26).
-    public class ServicesTests : GameTest, System.IDisposable
+    public class ServicesTests : GameTest
     {
-        const BindingFlags Statics = BindingFlags.NonPublic | BindingFlags.Static;
-
-        void System.IDisposable.Dispose()
-        {
-            SaveTests.ClearStatics();
-            Dispose();
-        }
-
         public ServicesTests()
         {
-            SaveTests.ClearStatics();
             SaveManager.Load();
-            // The game starts the store and Parse once per run; these statics outlive the world reset.
-            typeof(IAP).GetField("m_StoreController", Statics).SetValue(null, null);
-            typeof(IAP).GetField("m_StoreExtensionProvider", Statics).SetValue(null, null);
-            typeof(CanvasGoPremium).GetField("paymentInProgress", Statics).SetValue(null, false);
-            typeof(ParseController).GetField("_initialised", Statics).SetValue(null, false);
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
 

@@ -7,17 +7,10 @@ using Xunit;
 namespace Game.Tests
 {
     // Settings jobs: audio (J28), graphics quality and video (J29), language (J30).
-    public class SettingsTests : GameTest, System.IDisposable
+    public class SettingsTests : GameTest
     {
-        void System.IDisposable.Dispose()
-        {
-            SaveTests.ClearStatics();
-            Dispose();
-        }
-
         public SettingsTests()
         {
-            SaveTests.ClearStatics();
             SaveManager.Load();
         }
 

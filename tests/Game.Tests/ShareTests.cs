@@ -43,7 +43,6 @@ namespace Game.Tests
         [Fact]
         public void CapturedScreenshotIsSharedAsJpgUnderPersistentDataPathAndTheAndroidFailureIsCaught()
         {
-            Hero.ResetStatics();
             Texture2D captured = null;
             Screenshot.Capture(t => captured = t);
             Assert.Null(captured);
@@ -66,7 +65,6 @@ namespace Game.Tests
         [Fact]
         public void EndScreenSharesACentredSquareButTheUncaughtAndroidFailureLeavesItsButtonsOff()
         {
-            Hero.ResetStatics();
             var end = EndScreen();
             end.ClickShare();
             Assert.False(end.shareButton.interactable);
@@ -82,7 +80,6 @@ namespace Game.Tests
         [Fact]
         public void WinScreenSharesFromItsButtonAndTheRatePopupAnswersAreHandled()
         {
-            Hero.ResetStatics();
             var scene = LevelScene.Load(null, "Levels/003_fairytale");
             scene.camera.audioListener = scene.camera.gameObject.AddComponent<AudioListener>();
             SaveManager.globalSettings.showRateUsPopup = true;
@@ -108,7 +105,6 @@ namespace Game.Tests
         [Fact]
         public void SubscribeAndSupportOpenTheirPages()
         {
-            Hero.ResetStatics();
             var end = EndScreen();
             string log = CaptureConsole(() => { end.ClickSubscribe(); end.ClickSupport(); });
             Assert.Contains("OpenURL: http://www.game-news.example/subscribe?", log);
@@ -118,7 +114,6 @@ namespace Game.Tests
         [Fact]
         public void ContinuingAfterDeathSharesTheShotAndRespawnsThePlayerInTheGame()
         {
-            Hero.ResetStatics();
             var scene = LevelScene.Load();
             scene.camera.audioListener = scene.camera.gameObject.AddComponent<AudioListener>();
             Melderel.SceneManager.continuedChallengeMode = false;
@@ -145,7 +140,6 @@ namespace Game.Tests
         [Fact]
         public void ContinueAfterDeathNeedsTheInternetBeforeSharing()
         {
-            Hero.ResetStatics();
             Melderel.SceneManager.continuedChallengeMode = false;
             Screenshot.Capture(null);
             EngineLoop.Step();

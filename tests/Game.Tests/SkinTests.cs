@@ -82,7 +82,6 @@ namespace Game.Tests
         [Fact]
         public void ANewCharacterWearsTheSavedSkinAndDestroyingItRestoresTheSharedTexture()
         {
-            Hero.ResetStatics();
             Hero.Floor();
             SaveManager.SelectSkin(Ocean);
             var c = Hero.SpawnOnly();

@@ -6,28 +6,6 @@ namespace Game.Tests
     // The player character and the pieces around it, for the character, input, hint, skin and share tests (T4).
     static class Hero
     {
-        // Static game state these tests depend on, set as a fresh game would have it.
-        public static void ResetStatics()
-        {
-            Melderel.SceneManager.OnInputEnabled = null;
-            Melderel.SceneManager.OnInputDisabled = null;
-            Melderel.SceneManager.ClearAllPlayers();
-            TutorialTrigger.showContols = true;
-            TutorialTrigger.showMoveLeftButton = true;
-            TutorialTrigger.showMoveRightButton = true;
-            TutorialTrigger.showJumpButtonButton = true;
-            BarkTrigger.barkDelegate = null;
-            BarkTrigger.barkWithoutEffectDelegate = null;
-            SaveManager.globalSettings = new GlobalSettingsData();
-            SaveManager.data = new SaveData(0);
-            SaveManager.debugMode = false;
-            SaveManager.onSpentBulbChanged = null;
-            Screenshot.texture = null;
-            // GameAsset keeps its instance while EngineLoop.Reset empties the Resources cache; reloaded
-            // here so its assets are the ones Resources.Load returns, as in one run of the game.
-            typeof(GameAsset).GetField("_Instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-        }
-
         // A static floor whose top is at y = 0, on the default layer (in the character's platformMask).
         public static GameObject Floor(float width = 40f)
         {
@@ -41,7 +19,6 @@ namespace Game.Tests
         // InitCharacter picks its input, then placed and activated), standing on a floor at x.
         public static CALDAZACharacterController Spawn(float x = 0f)
         {
-            ResetStatics();
             Floor();
             return SpawnOnly(x);
         }

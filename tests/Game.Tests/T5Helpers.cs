@@ -13,24 +13,6 @@ namespace Game.Tests
         public static CALDAZACharacterController player { get { return Melderel.SceneManager.GetPlayer(); } }
         public static LevelMenu menu { get { return Object.FindObjectOfType<LevelMenu>(); } }
 
-        // Game statics that outlive a test, set as a fresh start has them.
-        public static void ResetStatics()
-        {
-            LevelScene.ResetStatics();
-            CanvasSwitcher.ResetHistory();
-            Melderel.SceneManager.ResetLastLoadedScene();
-            Melderel.SceneManager.continuedChallengeMode = false;
-            ScreenControl.CanPauseGame = true;
-            DeathBehaviour.onDeathComplete = null;
-            Screenshot.Clear();
-            StoreStandIn.ResetForTest();
-            Application.internetReachability = NetworkReachability.NotReachable;
-            foreach (string f in new[] { "_players", "_scenes" })
-                typeof(Melderel.SceneManager).GetField(f, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            foreach (string f in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-                typeof(IAP).GetField(f, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        }
-
         // Loads build index 0 (the splash scene) and runs until the main menu is up.
         public static void Start()
         {
@@ -41,7 +23,7 @@ namespace Game.Tests
 
         public static void Boot()
         {
-            ResetStatics();
+            SaveManager.Load();
             Start();
         }
 

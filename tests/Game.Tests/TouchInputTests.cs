@@ -27,7 +27,6 @@ namespace Game.Tests
         // As the game starts a level: the GAME screen is up before the character is spawned.
         CALDAZACharacterController StartLevel()
         {
-            Hero.ResetStatics();
             Hero.Floor();
             TouchUI();
             return Hero.SpawnOnly();
@@ -37,7 +36,6 @@ namespace Game.Tests
         public void HoldingTheGameScreensTouchButtonsWalksAndJumpsTheCharacter()
         {
             // As a level starts: the scene spawns the player, then the GAME screen comes up with its phone controls.
-            Hero.ResetStatics();
             var scene = LevelScene.Load();
             scene.camera.audioListener = scene.camera.gameObject.AddComponent<AudioListener>();
             var c = scene.player;
@@ -102,7 +100,6 @@ namespace Game.Tests
         public void ButtonsFollowTheTouchInputOnlyWhileItIsActive()
         {
             // A touch UI made after the player hooks its buttons up in Awake.
-            Hero.ResetStatics();
             Hero.Floor();
             var c = Hero.SpawnOnly();
             TouchUI();
