@@ -23,6 +23,32 @@ namespace Game.Tests
             Assert.True(SaveManager.isPremium());
         }
 
+        // Each screen name spawns its prefab from Resources (the settings prefab also serves SKINS,
+        // SLOTS and STATS; HINT, which needs a hint zone, is HintTests'); the controls map opens from its
+        // settings module and Done returns.
+        [Fact]
+        public void EveryScreenNameOpensItsPrefab()
+        {
+            Flow.Play(0);
+            foreach (string name in new[] { CanvasSwitcher.MAIN, CanvasSwitcher.SETTINGS, CanvasSwitcher.SLOTS, CanvasSwitcher.SKINS,
+                CanvasSwitcher.STATS, CanvasSwitcher.LOADING, CanvasSwitcher.GAME, CanvasSwitcher.PAUSE,
+                CanvasSwitcher.WINSCREEN, CanvasSwitcher.ENDSCREEN, CanvasSwitcher.DEATHSCREEN, CanvasSwitcher.GOPREMIUMSCREEN })
+            {
+                CanvasSwitcher.instance.showScreen(name);
+                EngineLoop.RunFrames(2);
+                bool settingsPage = name == CanvasSwitcher.SKINS || name == CanvasSwitcher.SLOTS || name == CanvasSwitcher.STATS;
+                Assert.Equal(settingsPage ? CanvasSwitcher.SETTINGS : name, Flow.top.screenID);
+            }
+
+            // The settings page does not place this module; its prefab is made as a module would be.
+            Object.Instantiate(Resources.Load<ControlsMapSettingsModule>("Screens/Settings/ControlsMapModule")).OpenControlsMapping();
+            EngineLoop.RunFrames(2);
+            Assert.Equal(CanvasSwitcher.MAPCONTROLS, Flow.top.screenID);
+            Object.FindObjectOfType<ControlsMappingDoneButton>().Done();
+            EngineLoop.RunFrames(2);
+            Assert.Equal(CanvasSwitcher.SETTINGS, Flow.top.screenID);
+        }
+
         [Fact]
         public void TheLevelMenuBuildsOneButtonAndScreenPerLevelAfterTheChallengeSlot()
         {

@@ -355,6 +355,31 @@ namespace Game.Tests
             return f;
         }
 
+        // The king's animator (Resources/Animators/ChessKing): after the fight animation its walk
+        // state turns the king round and starts the path mover it stands on.
+        [Fact]
+        public void ChessKingFightEndsInAWalkAlongItsPath()
+        {
+            var path = new GameObject("King Path");
+            path.SetActive(false);
+            var mover = path.AddComponent<MovingObject>();
+            mover.spline = T2.Line(Vector3.zero, new Vector3(4, 0, 0), BaseSpline.SplineWrapMode.Once);
+            var kingGo = new GameObject("King");
+            kingGo.transform.SetParent(path.transform);
+            var king = kingGo.AddComponent<ChessKing>();
+            king.animator = kingGo.AddComponent<Animator>();
+            king.animator.runtimeAnimatorController = Resources.Load<RuntimeAnimatorController>("Animators/ChessKing");
+            path.SetActive(true);
+            EngineLoop.RunFrames(2);
+            Assert.False(mover.movementActivated);
+
+            king.Fight();
+            EngineLoop.RunSeconds(3f);
+            Assert.True(king.animator.GetCurrentAnimatorStateInfo(0).IsName("4 walk like boss"));
+            Assert.Equal(-1f, kingGo.transform.localScale.x);
+            Assert.True(mover.movementActivated);
+        }
+
         [Fact]
         public void ChessFiguresFightByRockPaperScissors()
         {
