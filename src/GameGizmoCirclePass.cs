@@ -6,7 +6,6 @@ public class GameGizmoCirclePass : GameGizmoPass
     public float radius;
     public float minAngle;
     public float maxAngle;
-    public Color fillColor;
 
     public GameGizmoCirclePass(Vector3 center, float radius, float minAngle, float maxAngle, Color borderColor, Color fillColor, Matrix4x4 matrix)
     {
@@ -15,7 +14,6 @@ public class GameGizmoCirclePass : GameGizmoPass
         this.minAngle = minAngle;
         this.maxAngle = maxAngle;
         this.color = borderColor;
-        this.fillColor = fillColor;
         this.matrix = matrix;
     }
 

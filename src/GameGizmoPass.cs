@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// One queued debug drawing of GameGizmos, drawn through Gizmos.
+/// One queued debug drawing of GameGizmos, drawn as an outline through Gizmos; fill colours are
+/// not drawn.
 /// </summary>
 public abstract class GameGizmoPass
 {

@@ -4,14 +4,12 @@ public class GameGizmoRectanglePass : GameGizmoPass
 {
     public Vector3 center;
     public Vector2 size;
-    public Color fillColor;
 
     public GameGizmoRectanglePass(Vector3 center, Vector2 size, Color borderColor, Color fillColor, Matrix4x4 matrix)
     {
         this.center = center;
         this.size = size;
         this.color = borderColor;
-        this.fillColor = fillColor;
         this.matrix = matrix;
     }
 

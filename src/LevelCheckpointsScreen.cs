@@ -2,8 +2,9 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The page of one level: a button per checkpoint, unlocked once the save has visited it (the
-/// first one always is). Play starts the level at its first checkpoint.
+/// The page of one level: a button per checkpoint. The first one is always open; a later one opens
+/// for premium players once the save has visited it (CheckpointRenderer shows others it locked).
+/// Play starts the level at its first checkpoint.
 /// </summary>
 public class LevelCheckpointsScreen : LevelScreen
 {
@@ -28,7 +29,7 @@ public class LevelCheckpointsScreen : LevelScreen
             button.checkpointScreen = this;
             button.Init(canvasControl, level, checkpoints[i]);
 
-            if (i == 0 || (levelData != null && levelData.GetLevelStageData(checkpoints[i].guid) != null))
+            if (i == 0 || (SaveManager.isPremium() && levelData != null && levelData.GetLevelStageData(checkpoints[i].guid) != null))
             {
                 button.setUnlocked();
             }

@@ -106,7 +106,8 @@ public static class SaveManager
 
     /// <summary>
     /// Takes a slot's save text (the same JSON Save writes, e.g. the cloud copy) and stores it in
-    /// the slot named by its ID; the current slot's data is replaced too. Unreadable text is ignored.
+    /// the slot named by its ID; when that is the current slot, its data is replaced too. Unreadable
+    /// text is ignored.
     /// </summary>
     public static void UpdateSlotsInternal(string json)
     {

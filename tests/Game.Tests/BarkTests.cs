@@ -6,11 +6,6 @@ namespace Game.Tests
     // J16: barking at objects (BarkTrigger's delegates -> BarkEffect -> CameraController.BarkEffect -> the character's bark state).
     public class BarkTests : GameTest
     {
-        static bool InState(CALDAZACharacterController c, string state)
-        {
-            return c.caldazaAnimationController.animator.GetCurrentAnimatorStateInfo(0).IsName(state);
-        }
-
         // A loaded level (T6's LevelScene) whose camera carries the 2D touch raycaster.
         static CameraController Level(out CALDAZACharacterController c)
         {
@@ -36,7 +31,7 @@ namespace Game.Tests
             Assert.True(camera.barkEffectTween.isPlaying);
             EngineLoop.RunFrames(3);
             Assert.True(effect.barkEffectAnimation.GetCurrentAnimatorStateInfo(0).IsName("Bark"));
-            Assert.True(InState(c, "bark"));
+            Assert.True(Hero.InState(c, "bark"));
             Assert.True(c.caldazaAnimationController.skeletonAnimator.skeleton.FlipX);
             Assert.False(c.inputControled);
             Assert.False(camera.raycaster.enabled);
@@ -44,7 +39,7 @@ namespace Game.Tests
 
             EngineLoop.RunSeconds(1.5f);
             Assert.False(camera.barkEffectTween.isPlaying);
-            Assert.True(InState(c, "idle"));
+            Assert.True(Hero.InState(c, "idle"));
             Assert.True(c.inputControled);
             Assert.True(camera.raycaster.enabled);
             Assert.False(c.caldazaAnimationController.cinematic);
@@ -63,11 +58,11 @@ namespace Game.Tests
             EngineLoop.RunFrames(3);
             Assert.Equal(1, plain);
             Assert.False(camera.barkEffectTween.isPlaying);
-            Assert.True(InState(c, "idle"));
+            Assert.True(Hero.InState(c, "idle"));
 
             BarkTrigger.barkDelegate(null);
             EngineLoop.RunFrames(3);
-            Assert.True(InState(c, "bark"));
+            Assert.True(Hero.InState(c, "bark"));
             c.caldazaAnimationController.cinematic = false;
             BarkTrigger.barkDelegate(null);
             EngineLoop.Step();

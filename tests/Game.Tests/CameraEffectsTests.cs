@@ -119,7 +119,6 @@ namespace Game.Tests
     {
         public static CameraController Make(out Transform player)
         {
-            SaveManager.data = new SaveData(0);
             QualitySettingsManager.postprocess = true;
             Melderel.SceneManager.ClearAllPlayers();
             var playerGo = new GameObject("Player");

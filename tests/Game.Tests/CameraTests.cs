@@ -6,15 +6,6 @@ namespace Game.Tests
     // J32: the level camera following the MainCharacter prefab (orthographic size 5 at 16:9: 17.8 x 10 units).
     public class CameraTests : GameTest
     {
-        static void Walk(CALDAZACharacterController p, float direction, float seconds)
-        {
-            for (int i = 0; i < seconds * 60; i++)
-            {
-                p.MoveHorizontal(direction);
-                EngineLoop.Step();
-            }
-        }
-
         [Fact]
         public void CameraFollowsTheWalkingPlayerLookingAheadInItsDirection()
         {
@@ -23,7 +14,7 @@ namespace Game.Tests
             var cam = scene.camera.transform;
             Assert.Equal(0f, cam.position.x, 2);
 
-            Walk(scene.player, 1, 3);
+            Hero.Walk(scene.player, 1, 180);
             EngineLoop.RunSeconds(1);
             float x = scene.player.position.x;
             Assert.True(x > 5);
@@ -31,7 +22,7 @@ namespace Game.Tests
             Assert.Equal(0f, cam.position.y, 1);
             Assert.Equal(-10f, cam.position.z);
 
-            Walk(scene.player, -1, 4);
+            Hero.Walk(scene.player, -1, 240);
             EngineLoop.RunSeconds(1);
             Assert.True(cam.position.x < scene.player.position.x - 0.05f);
         }
@@ -81,7 +72,7 @@ namespace Game.Tests
             var cam = scene.camera.transform;
             var follow = scene.camera.GetComponent<CameraTrajectoryFollow>();
             var spline = LevelScene.Child(null, "Trajectory", Vector3.zero).AddComponent<BezierSplineComponent>();
-            LevelScene.Set(spline.Spline, "points", new[] { new Vector3(-20, 3, 0), new Vector3(-5, 3, 0), new Vector3(5, 3, 0), new Vector3(20, 3, 0) });
+            T2.Set(spline.Spline, "points", new[] { new Vector3(-20, 3, 0), new Vector3(-5, 3, 0), new Vector3(5, 3, 0), new Vector3(20, 3, 0) });
             follow.trajectory = spline;
             follow.moveAlongY = false;
 

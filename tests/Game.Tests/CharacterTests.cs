@@ -6,42 +6,32 @@ namespace Game.Tests
     // J15: character animation, idles, shadow and sounds, on the MainCharacter prefab.
     public class CharacterTests : GameTest
     {
-        static bool InState(CALDAZACharacterController c, string state)
-        {
-            return c.caldazaAnimationController.animator.GetCurrentAnimatorStateInfo(0).IsName(state);
-        }
-
-        static void Walk(CALDAZACharacterController c, float direction, int frames)
-        {
-            for (int i = 0; i < frames; i++) { c.MoveHorizontal(direction); EngineLoop.Step(); }
-        }
-
         [Fact]
         public void WalkJumpAndStandingStillDriveAnimatorFlipSoundAndRandomIdle()
         {
             var c = Hero.Spawn();
             var anim = c.caldazaAnimationController;
 
-            Walk(c, -1, 30);
+            Hero.Walk(c, -1, 30);
             Assert.True(c.transform.position.x < -0.5f);
             Assert.True(anim.animator.GetInteger("horizontalSpeed") > 0);
-            Assert.True(InState(c, "walk"));
+            Assert.True(Hero.InState(c, "walk"));
             Assert.True(anim.skeletonAnimator.skeleton.FlipX);
 
             c.Jump();
             EngineLoop.RunFrames(3);
-            Assert.True(InState(c, "jump"));
+            Assert.True(Hero.InState(c, "jump"));
             Assert.True(anim.jumpAudioSource.GetComponent<AudioSource>().isPlaying);
 
             EngineLoop.RunSeconds(1.5f);
             Assert.True(c.collisionState.below);
-            Assert.True(InState(c, "idle"));
+            Assert.True(Hero.InState(c, "idle"));
             Assert.True(anim.skeletonAnimator.skeleton.FlipX, "keeps facing the last walk direction");
 
             EngineLoop.RunSeconds(3f);
-            Assert.True(InState(c, "idle"), "no idle before 4 s standing still");
+            Assert.True(Hero.InState(c, "idle"), "no idle before 4 s standing still");
             EngineLoop.RunSeconds(1.5f);
-            Assert.True(InState(c, "sit") || InState(c, "sniff") || InState(c, "howl"));
+            Assert.True(Hero.InState(c, "sit") || Hero.InState(c, "sniff") || Hero.InState(c, "howl"));
         }
 
         [Fact]
@@ -52,23 +42,23 @@ namespace Game.Tests
 
             anim.Idle(IDLE_TYPE.HOWL);
             EngineLoop.RunFrames(2);
-            Assert.True(InState(c, "howl"));
+            Assert.True(Hero.InState(c, "howl"));
             Assert.True(anim.howlAudioSource.GetComponent<AudioSource>().isPlaying);
             Assert.Equal(IDLE_TYPE.DEFAULT, anim.idleType);
 
             EngineLoop.RunSeconds(2.5f);
             anim.Idle(IDLE_TYPE.SNIFF);
             EngineLoop.RunFrames(2);
-            Assert.True(InState(c, "sniff"));
+            Assert.True(Hero.InState(c, "sniff"));
             Assert.True(anim.sniffingAudioSource.GetComponent<AudioSource>().isPlaying);
 
             anim.cinematic = true;
             anim.WakeUp();
             EngineLoop.RunFrames(2);
-            Assert.True(InState(c, "wake up"));
+            Assert.True(Hero.InState(c, "wake up"));
             Assert.True(anim.wakeUpAudioSource.GetComponent<AudioSource>().isPlaying);
             EngineLoop.RunSeconds(1.5f);
-            Assert.True(InState(c, "idle"));
+            Assert.True(Hero.InState(c, "idle"));
             Assert.False(anim.cinematic);
         }
 
@@ -82,13 +72,13 @@ namespace Game.Tests
             Assert.True(c.collisionState.below);
             Assert.True(c.collisionState.standindOnLeftSide && !c.collisionState.standindOnRightSide);
             Assert.True(anim.animator.GetBool("standingOnEdgeLeft"));
-            Assert.True(InState(c, "edge"));
+            Assert.True(Hero.InState(c, "edge"));
             Assert.True(anim.edgeAudioSource.GetComponent<AudioSource>().isPlaying);
             Assert.False(anim.skeletonAnimator.skeleton.FlipX, "faces +x, away from the drop on its left foot");
 
             EngineLoop.RunSeconds(5f);
             Assert.Equal(IDLE_TYPE.DEFAULT, anim.idleType);
-            Assert.True(InState(c, "edge"));
+            Assert.True(Hero.InState(c, "edge"));
         }
 
         [Fact]
@@ -107,15 +97,15 @@ namespace Game.Tests
             // While walking the request is dropped; standing still it plays at once.
             c.MoveHorizontal(1);
             zone.Piss(c.GetComponent<BoxCollider2D>());
-            Walk(c, 1, 10);
-            Assert.False(InState(c, "piss"));
+            Hero.Walk(c, 1, 10);
+            Assert.False(Hero.InState(c, "piss"));
             EngineLoop.RunSeconds(1f);
-            Assert.False(InState(c, "piss"));
+            Assert.False(Hero.InState(c, "piss"));
 
             zone.Piss(c.GetComponent<BoxCollider2D>());
             Assert.Equal(IDLE_TYPE.PISS, anim.idleType);
             EngineLoop.RunFrames(2);
-            Assert.True(InState(c, "piss"));
+            Assert.True(Hero.InState(c, "piss"));
             Assert.Equal(IDLE_TYPE.DEFAULT, anim.idleType);
         }
 

@@ -154,7 +154,6 @@ namespace Game.Tests
         [Fact]
         public void PuzzleRestartReclonesTheTemplateOnRespawnAtItsCheckpoint()
         {
-            SaveManager.data = new SaveData(0);
             var level = Resources.Load<LevelAsset>("Levels/001_tutorial");
             var asset = level.checkpoints[0];
             var cpGo = new GameObject("Checkpoint");
@@ -162,10 +161,7 @@ namespace Game.Tests
             var checkpoint = cpGo.AddComponent<Checkpoint>();
             checkpoint.checkpointAsset = asset;
             cpGo.SetActive(true);
-            var sceneGo = new GameObject("Scene");
-            sceneGo.SetActive(false);
-            sceneGo.AddComponent<Melderel.SceneManager>().level = level;
-            sceneGo.SetActive(true);
+            SaveTests.LoadLevelScene(level);
 
             var root = new GameObject("Puzzle root");
             var template = new GameObject("Puzzle");

@@ -188,10 +188,7 @@ namespace Game.Tests
             dialog.StartDialog();
             EngineLoop.RunSeconds(2);
             Assert.True(Shown(dialog, 0).activeSelf);
-            Input.SetKey(KeyCode.Return, true);
-            EngineLoop.Step();
-            Input.SetKey(KeyCode.Return, false);
-            EngineLoop.Step();
+            Flow.Press(KeyCode.Return);
             Assert.True(Shown(dialog, 1).activeSelf);
 
             dialog.dialog.messages[1].answers[1].answer.SelectAnswer();

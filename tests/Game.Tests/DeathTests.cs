@@ -42,27 +42,20 @@ namespace Game.Tests
             Assert.Contains("com.brarelia.melderel2.resurected", SaveManager.GetAchievements());
         }
 
+        // A challenge death shows the death screen instead of respawning; continuing needs the internet
+        // and is offered once; restart begins the first level again.
         [Fact]
-        public void AChallengeDeathShowsTheDeathScreenInsteadOfRespawning()
+        public void AChallengeDeathShowsTheDeathScreenWhereContinueIsOfferedOnceAndRestartBeginsAgain()
         {
             StartChallenge();
-
             CALDAZACharacterController player = Die();
-
             Assert.Equal(CanvasSwitcher.DEATHSCREEN, Flow.top.screenID);
             Assert.Equal(10f, player.transform.position.x, 1);
             Assert.NotNull(Screenshot.texture);
             Assert.True(Flow.Button(CanvasSwitcher.DEATHSCREEN, "ContinueButton").activeSelf);
             Assert.True(Flow.Button(CanvasSwitcher.DEATHSCREEN, "GoPremiumButton").activeSelf);
-        }
 
-        [Fact]
-        public void ContinueNeedsInternetIsOfferedOnceAndRestartBeginsTheFirstLevelAgain()
-        {
-            StartChallenge();
-            Die();
             // Offline (the stand-in's default): continuing is refused with a dialog.
-
             Flow.Tap(CanvasSwitcher.DEATHSCREEN, "ContinueButton");
             EngineLoop.RunFrames(2);
             var dialog = Assert.IsType<DialogControl>(Flow.top);
@@ -70,6 +63,7 @@ namespace Game.Tests
             Flow.Click(dialog.okButton.gameObject);
             EngineLoop.RunFrames(2);
             Assert.Equal(CanvasSwitcher.DEATHSCREEN, Flow.top.screenID);
+            Assert.False(GameSceneManager.continuedChallengeMode);
 
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Flow.Tap(CanvasSwitcher.DEATHSCREEN, "ContinueButton");

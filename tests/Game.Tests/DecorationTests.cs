@@ -7,13 +7,6 @@ namespace Game.Tests
     // J35: ambient decoration animation.
     public class DecorationTests : GameTest
     {
-        static Transform Child(string name, Transform parent)
-        {
-            var t = new GameObject(name).transform;
-            t.SetParent(parent, false);
-            return t;
-        }
-
         [Fact]
         public void EyePupilTracksThePlayerAndTheEyeBlinks()
         {
@@ -26,9 +19,9 @@ namespace Game.Tests
             var go = new GameObject("Eye");
             go.SetActive(false);
             var eye = go.AddComponent<EyeController>();
-            eye.eyeGraphics = Child("eye", go.transform);
-            eye.blinkGraphics = Child("blink", go.transform);
-            eye.pupilGraphics = Child("pupil", go.transform);
+            eye.eyeGraphics = LevelScene.Child(go.transform, "eye", Vector3.zero).transform;
+            eye.blinkGraphics = LevelScene.Child(go.transform, "blink", Vector3.zero).transform;
+            eye.pupilGraphics = LevelScene.Child(go.transform, "pupil", Vector3.zero).transform;
             go.SetActive(true);
             EngineLoop.RunFrames(2);
 
@@ -62,7 +55,7 @@ namespace Game.Tests
             var go = new GameObject("Levitation");
             go.SetActive(false);
             var lev = go.AddComponent<Levitation>();
-            var target = Child("stone", go.transform);
+            var target = LevelScene.Child(go.transform, "stone", Vector3.zero).transform;
             target.localPosition = new Vector3(1, 1, 0);
             lev.targets = new[] { target };
             lev.animationCurve = AnimationCurve.Linear(0, 0, 1, 1);
@@ -108,7 +101,7 @@ namespace Game.Tests
             var go = new GameObject("Cloud");
             go.SetActive(false);
             var cloud = go.AddComponent<AnimatedCloud>();
-            var part = Child("puff", go.transform);
+            var part = LevelScene.Child(go.transform, "puff", Vector3.zero).transform;
             part.localPosition = new Vector3(2, 3, 0);
             cloud.cloudParts = new List<AnimatedCloudPart> { new AnimatedCloudPart { transform = part, movementSize = 0.5f, scaleSize = 0.2f } };
             go.SetActive(true);
@@ -164,8 +157,7 @@ namespace Game.Tests
             Assert.InRange(sparks.sparkParticles.particleCount, 5, 30);
 
             go.SetActive(false);
-            EngineLoop.RunSeconds(0.7f);
-            EngineLoop.RunSeconds(1f);
+            EngineLoop.RunSeconds(1.7f);
             Assert.Equal(0, sparks.sparkParticles.particleCount);
         }
     }

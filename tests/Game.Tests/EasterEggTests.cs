@@ -20,7 +20,7 @@ namespace Game.Tests
             egg.target.AddComponent<Animator>();
 
             var spline = LevelScene.Child(go.transform, "Spline", Vector3.zero).AddComponent<BezierSplineComponent>();
-            LevelScene.Set(spline.Spline, "points", new[] { Vector3.zero, Vector3.up, Vector3.up * 2, Vector3.up * 3 });
+            T2.Set(spline.Spline, "points", new[] { Vector3.zero, Vector3.up, Vector3.up * 2, Vector3.up * 3 });
             var button = LevelScene.Child(go.transform, "Egg Button", Vector3.zero);
             egg.eggButton = button.AddComponent<MovingObject>();
             egg.eggButton.spline = spline;
@@ -37,19 +37,11 @@ namespace Game.Tests
             return egg;
         }
 
-        static void Press(KeyCode key)
-        {
-            Input.SetKey(key, true);
-            EngineLoop.Step();
-            Input.SetKey(key, false);
-            EngineLoop.Step();
-        }
-
         [Fact]
         public void PlayerNearingTheEggFillsTheMeterAndSubmitRevealsItWithTheLevelsAchievement()
         {
             var scene = LevelScene.Load();
-            SaveManager.globalSettings.premium = true;
+            OwnPremium();
             var egg = Egg();
             Assert.True(egg.collider.enabled);
 
@@ -63,7 +55,7 @@ namespace Game.Tests
             egg.ShowEggButton();
             Assert.True(Cutscene.inCutscene);
             Assert.True(egg.eggButton.gameObject.activeSelf);
-            Press(KeyCode.Return);
+            Flow.Press(KeyCode.Return);
             Assert.Equal(EasterEggController.EasterEggState.PLAY_ANIMATION, egg.state);
             Assert.True(egg.target.activeSelf);
             Assert.True(egg.shareButton.activeSelf);
@@ -71,7 +63,7 @@ namespace Game.Tests
             Assert.False(AchievementManager.GetUnlockedAchievement("com.brarelia.melderel2.alleastereggs"));
 
             // Next (selected first) closes it and the cutscene ends.
-            Press(KeyCode.Return);
+            Flow.Press(KeyCode.Return);
             EngineLoop.RunSeconds(1.5f);
             Assert.Equal(EasterEggController.EasterEggState.NONE, egg.state);
             Assert.False(egg.target.activeSelf);
@@ -82,11 +74,10 @@ namespace Game.Tests
         public void EggCanOnlyBeTriggeredByPremiumPlayersAndTheLastEggFoundUnlocksAllEggs()
         {
             var scene = LevelScene.Load();
-            SaveManager.globalSettings.premium = false;
             var egg = Egg();
             Assert.False(egg.collider.enabled);
 
-            SaveManager.globalSettings.premium = true;
+            OwnPremium();
             egg.gameObject.SetActive(false);
             egg.gameObject.SetActive(true);
             Assert.True(egg.collider.enabled);

@@ -13,10 +13,6 @@ namespace Game.Tests
 
         public EveryplayTests()
         {
-            Everyplay.StopRecording();
-            Everyplay.FaceCamStopSession();
-            SaveManager.data = new SaveData(0);
-            SaveManager.globalSettings = new GlobalSettingsData();
             var go = new GameObject("CanvasSwitcher");
             go.SetActive(false);
             var switcher = go.AddComponent<CanvasSwitcher>();
@@ -35,10 +31,7 @@ namespace Game.Tests
         [Fact]
         public void RecordButtonStartsThenStopsRecordingAndTagsTheLevel()
         {
-            var sceneGo = new GameObject("Scene");
-            sceneGo.SetActive(false);
-            sceneGo.AddComponent<Melderel.SceneManager>().level = Resources.Load<LevelAsset>("Levels/001_tutorial");
-            sceneGo.SetActive(true);
+            SaveTests.LoadLevelScene(Resources.Load<LevelAsset>("Levels/001_tutorial"));
             var go = new GameObject("Record");
             go.SetActive(false);
             var record = go.AddComponent<EveryplayRecordButton>();
@@ -102,12 +95,9 @@ namespace Game.Tests
             Assert.False(Everyplay.FaceCamIsSessionRunning());
 
             SaveManager.globalSettings.useEveryPlay = true;
-            if (!Everyplay.FaceCamIsRecordingPermissionGranted())
-            {
-                extra.Click();
-                Assert.True(Everyplay.FaceCamIsRecordingPermissionGranted());
-                Assert.False(Everyplay.FaceCamIsSessionRunning());
-            }
+            extra.Click();
+            Assert.True(Everyplay.FaceCamIsRecordingPermissionGranted());
+            Assert.False(Everyplay.FaceCamIsSessionRunning());
             extra.Click();
             Assert.True(manager.faceCameraRunning);
             Assert.True(Everyplay.FaceCamPreviewVisible);

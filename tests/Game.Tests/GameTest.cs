@@ -34,6 +34,15 @@ namespace Game.Tests
             UnityEngine.Random.InitState(0);
         }
 
+        // Premium as a buyer has it: the store stand-in's own test call owns the product, and the
+        // game's IAP finds its receipt when the store starts.
+        protected static void OwnPremium()
+        {
+            UnityEngine.Purchasing.StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
+            IAP.Instance.InitializePurchasing();
+            EngineLoop.RunFrames(2);
+        }
+
         public void Dispose()
         {
             EngineLoop.Reset();

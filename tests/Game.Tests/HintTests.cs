@@ -25,13 +25,6 @@ namespace Game.Tests
             return hint;
         }
 
-        static HintScreenControl OpenHintScreen()
-        {
-            CanvasSwitcher.instance.showScreen(CanvasSwitcher.HINT);
-            EngineLoop.RunFrames(3);
-            return Object.FindObjectOfType<HintScreenControl>();
-        }
-
         [Fact]
         public void EnteringAHintZoneThenUnlockingOnTheHintScreenSavesTheHintAndSpendsABulb()
         {
@@ -42,11 +35,11 @@ namespace Game.Tests
             zone.onTriggerEnter.AddListener(h => entered++);
             SaveManager.SaveBulb(Ocean.bulbs[0]);
 
-            for (int i = 0; i < 60; i++) { c.MoveHorizontal(1); EngineLoop.Step(); }
+            Hero.Walk(c, 1, 60);
             Assert.Same(asset, Hint.activeHintAsset);
             Assert.True(entered > 0);
 
-            var screen = OpenHintScreen();
+            var screen = SaveTests.OpenScreen<HintScreenControl>(CanvasSwitcher.HINT);
             Assert.True(screen.locked);
             Assert.False(screen.unlockedContainer.activeSelf);
             // On this desktop player PlayerInput.focusable holds, so the screen offers the pad's unlock button.
@@ -122,38 +115,28 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASavedHintOpensUnlockedWithoutSpendingAgain()
+        public void WithNoBulbsLeftTheHintScreenRefusesTheUnlockAndASavedHintOpensUnlockedWithoutSpending()
         {
-            var c = Hero.Spawn();
-            var asset = Ocean.hints[1];
-            HintZone(asset, 0f);
-            EngineLoop.RunFrames(3);
-            Assert.Same(asset, Hint.activeHintAsset);
-            SaveManager.SaveHint(asset);
-
-            var screen = OpenHintScreen();
-            Assert.False(screen.locked);
-            Assert.False(screen.bulbCounter.gameObject.activeSelf);
-            Assert.Equal(0, SaveManager.GetSpentBulbs());
-            Assert.True(screen.radialLayout.GetComponentsInChildren<HintItemControl>().All(h => !h.locked));
-        }
-
-        [Fact]
-        public void WithNoBulbsLeftTheHintScreenRefusesTheUnlock()
-        {
-            var c = Hero.Spawn();
+            Hero.Spawn();
             var asset = Ocean.hints[0];
             HintZone(asset, 0f);
             EngineLoop.RunFrames(3);
 
-            var screen = OpenHintScreen();
+            var screen = SaveTests.OpenScreen<HintScreenControl>(CanvasSwitcher.HINT);
             Assert.True(screen.locked);
             PointerSimulator.Click(screen.lockedContainerGamePadSelectButton.gameObject);
             EngineLoop.RunFrames(2);
-
             Assert.True(screen.locked);
             Assert.Null(SaveManager.GetHint(asset));
             Assert.Equal(0, SaveManager.GetSpentBulbs());
+
+            SaveManager.SaveHint(asset);
+            CanvasSwitcher.instance.closeAll();
+            screen = SaveTests.OpenScreen<HintScreenControl>(CanvasSwitcher.HINT);
+            Assert.False(screen.locked);
+            Assert.False(screen.bulbCounter.gameObject.activeSelf);
+            Assert.Equal(0, SaveManager.GetSpentBulbs());
+            Assert.True(screen.radialLayout.GetComponentsInChildren<HintItemControl>().All(h => !h.locked));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 using GameSceneManager = Melderel.SceneManager;
 
@@ -15,6 +16,8 @@ namespace Game.Tests
             LevelAsset level = Flow.levels[1];
             SaveManager.AddLevel(level.guid, level.checkpoints[1].guid);
             SaveManager.Save();
+            // A premium player may start at a visited checkpoint.
+            StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
             Flow.Start();
 
             // A locked checkpoint button does nothing.
@@ -170,13 +173,7 @@ namespace Game.Tests
             // On a desktop (focusable input) the HUD's pause button is hidden; Back pauses.
             Assert.False(Flow.Button(CanvasSwitcher.GAME, "PauseButton").activeSelf);
 
-            var bone = new GameObject("Bone");
-            bone.SetActive(false);
-            Collectible collectible = bone.AddComponent<Collectible>();
-            collectible.collectibleAsset = level.bones[0];
-            collectible.audioSource = bone.AddComponent<AudioSource>();
-            bone.SetActive(true);
-            collectible.Collect();
+            SaveTests.MakeCollectible(level.bones[0]).Collect();
             EngineLoop.RunSeconds(0.5f);
             var hud = Object.FindObjectOfType<CanvasGameControlls>();
             Assert.Equal("1/" + level.bones.Length, hud.boneCountLabel.text);

@@ -178,7 +178,7 @@ namespace Game.Tests
             Assert.Equal(Vector3.zero, plain.transform.position);
         }
 
-        static Spawner MakeSpawner(bool usePool, float spawnByTime)
+        internal static Spawner MakeSpawner(bool usePool, float spawnByTime)
         {
             var prefab = new GameObject("Enemy");
             var point = new GameObject("Point").transform;
@@ -290,7 +290,6 @@ namespace Game.Tests
                 Assert.Equal(!match, off.activeSelf);
                 Assert.Equal(match, activated);
             }
-            Melderel.SceneManager.gameType = Melderel.SceneManager.GameType.STANDARD;
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 
 namespace Game.Tests
@@ -14,7 +13,6 @@ namespace Game.Tests
         public Melderel.SceneManager manager;
         public CameraController camera;
         public Checkpoint checkpoint;
-        public BoxCollider2D ground;
 
         public CALDAZACharacterController player { get { return Melderel.SceneManager.GetPlayer(); } }
 
@@ -38,7 +36,7 @@ namespace Game.Tests
             scene.camera = cam.AddComponent<CameraController>();
             scene.camera.paralaxCameraNear = Child(cam.transform, "Near", Vector3.zero).AddComponent<Camera>();
             scene.camera.paralaxCameraFar = Child(cam.transform, "Far", Vector3.zero).AddComponent<Camera>();
-            Set(scene.camera, "_activeMovementType", CameraMovementTypes.trajectory);
+            T2.Set(scene.camera, "_activeMovementType", CameraMovementTypes.trajectory);
 
             var cp = Child(scene.root.transform, "Checkpoint", new Vector3(0, 0.5f, 0));
             var trigger = cp.AddComponent<BoxCollider2D>();
@@ -46,8 +44,7 @@ namespace Game.Tests
             scene.checkpoint = cp.AddComponent<Checkpoint>();
             scene.checkpoint.checkpointAsset = scene.manager.level.checkpoints[0];
 
-            scene.ground = Child(scene.root.transform, "Ground", new Vector3(0, -0.5f, 0)).AddComponent<BoxCollider2D>();
-            scene.ground.size = new Vector2(40, 1);
+            Child(scene.root.transform, "Ground", new Vector3(0, -0.5f, 0)).AddComponent<BoxCollider2D>().size = new Vector2(40, 1);
 
             if (addChildren != null)
                 addChildren(scene.root.transform);
@@ -64,17 +61,6 @@ namespace Game.Tests
             go.transform.SetParent(parent);
             go.transform.position = position;
             return go;
-        }
-
-        // Sets a serialized field as a scene or prefab would (private ones included).
-        public static void Set(object target, string field, object value)
-        {
-            for (var t = target.GetType(); t != null; t = t.BaseType)
-            {
-                var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new ArgumentException(target.GetType().Name + " has no field " + field);
         }
     }
 }

@@ -7,14 +7,19 @@ namespace Game.Tests
     // J01 boot, J02 the level menu, J03 screens, dialogs and the Back action (T5).
     public class MenuTests : GameTest
     {
-        // The splash-to-MAIN path itself is BootTests' (developer J); this is what the splash scene starts on the way.
+        // J01/J02 through the host's own scenes: splash (build index 0) -> menu -> the MAIN screen, starting
+        // the services on the way.
         [Fact]
-        public void BootStartsTheServicesAndAReceiptFoundByTheStoreMakesThePlayerPremium()
+        public void SplashSceneBootsIntoMenuShowingMainScreenAndAReceiptFoundByTheStoreMakesThePlayerPremium()
         {
             SaveManager.Load();
             StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
             Flow.Start();
 
+            Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.Equal(CanvasSwitcher.MAIN, Flow.top.screenID);
+            Assert.NotNull(Flow.menu);
             Assert.NotNull(GameObject.Find("IAP"));
             Assert.NotNull(Flow.Static<BlackCam>("_instance"));
             Assert.NotNull(GameObject.Find("Quality Settings Manager"));
@@ -69,10 +74,11 @@ namespace Game.Tests
                 Assert.Equal(i + 1, menu.levelButtons[i + 1].index);
                 Assert.Equal(levels[i].checkpoints.Length, Flow.Page(i).checkpointButtons.Length);
             }
-            // The first checkpoint is always open; later ones only once visited in the save.
+            // The first checkpoint is always open; a later one stays locked for a player who is not
+            // premium, even once visited in the save.
             Assert.False(Flow.Page(0).checkpointButtons[0].lockImage.enabled);
             Assert.True(Flow.Page(0).checkpointButtons[1].lockImage.enabled);
-            Assert.False(Flow.Page(1).checkpointButtons[1].lockImage.enabled);
+            Assert.True(Flow.Page(1).checkpointButtons[1].lockImage.enabled);
             // Not premium: Go-Premium offered, the menu opens on the challenge slot.
             Assert.True(menu.goPremiumButton.gameObject.activeSelf);
             Assert.Equal(0, menu.levelScreenScroll.currentIndex);
@@ -116,8 +122,7 @@ namespace Game.Tests
         public void TheMainMenuPromptUnloadsTheLevelAndAPremiumMenuReturnsToIt()
         {
             SaveManager.Load();
-            SaveManager.globalSettings.premium = true;
-            SaveManager.Save();
+            StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
             Flow.Start();
             Flow.Click(Flow.Page(2).checkpointButtons[0].button.gameObject);
             EngineLoop.RunSeconds(2.5f);

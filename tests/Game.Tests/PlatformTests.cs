@@ -143,23 +143,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MoveToPositionMovesTransformAndFiresStartAndArrival()
-        {
-            var target = new GameObject("Target").transform;
-            target.position = new Vector3(-1, 0, 0);
-            var mover = new GameObject("Chicken").AddComponent<MoveToPosition>();
-            mover.SetTarget(target);
-            mover.SetSpeed(4f);
-            var events = new List<string>();
-            mover.onMovementStart.AddListener(() => events.Add("start"));
-            mover.onTargetReached.AddListener(() => events.Add("reached"));
-
-            EngineLoop.RunSeconds(0.5f);
-            Assert.Equal(new Vector3(-1, 0, 0), mover.transform.position);
-            Assert.Equal(new[] { "start", "reached" }, events);
-        }
-
-        [Fact]
         public void SafePigStartsElevatorOnFirstCoinAndHidesUsedTriggers()
         {
             var platform = T2.Platform<CorePlatform>(Vector2.zero, Vector2.one);
@@ -522,13 +505,6 @@ namespace Game.Tests
             return coco;
         }
 
-        static int Coconuts(Spawnable any)
-        {
-            int n = 0;
-            foreach (Transform t in any.spawner.transform) if (t != null && t.gameObject.activeSelf) n++;
-            return n;
-        }
-
         [Fact]
         public void CompletedCoconutInWaterFloatsAndCarriesTurtleToItsGoal()
         {
@@ -583,7 +559,7 @@ namespace Game.Tests
             Assert.Equal(0f, body.transform.position.x);
         }
     
-        // J44: the chicken steps along its targets away from the character.
+        // J44: the chicken steps along its targets away from the character, reporting start and arrival.
         [Fact]
         public void ChickenFleesToNextTargetAwayFromCharacter()
         {
@@ -600,6 +576,9 @@ namespace Game.Tests
             ct.chicken = chicken;
             ct.targets = targets;
             ct.selectedIndex = 1;
+            var events = new List<string>();
+            chicken.onMovementStart.AddListener(() => events.Add("start"));
+            chicken.onTargetReached.AddListener(() => events.Add("reached"));
             var player = new GameObject("Player");
             player.transform.position = new Vector3(-5, 0, 0);
             player.AddComponent<Rigidbody2D>().isKinematic = true;
@@ -614,6 +593,7 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1f);
             Assert.Equal(2, ct.selectedIndex);
             Assert.Equal(new Vector3(2, 0, 0), chicken.transform.position);
+            Assert.Equal(new[] { "start", "reached" }, events);
             ct.SelectTarget();
             Assert.Equal(2, ct.selectedIndex);
 

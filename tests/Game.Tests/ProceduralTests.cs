@@ -7,13 +7,6 @@ namespace Game.Tests
     // J34: procedural lines, ropes and water.
     public class ProceduralTests : GameTest
     {
-        static Transform Point(string name, float x, float y)
-        {
-            var t = new GameObject(name).transform;
-            t.position = new Vector3(x, y, 0);
-            return t;
-        }
-
         [Fact]
         public void LineRendererBuildsAStripAlongItsPointsEachFrame()
         {
@@ -22,10 +15,10 @@ namespace Game.Tests
             go.AddComponent<MeshFilter>();
             go.AddComponent<MeshRenderer>();
             var line = go.AddComponent<global::LineRenderer>();
-            var end = Point("b", 2, 0);
+            var end = LevelScene.Child(null, "b", new Vector3(2, 0, 0)).transform;
             line.points = new[]
             {
-                new LineRendererPoint { point = Point("a", 0, 0), size = 1f, color = Color.red },
+                new LineRendererPoint { point = LevelScene.Child(null, "a", Vector3.zero).transform, size = 1f, color = Color.red },
                 new LineRendererPoint { point = end, size = 2f },
             };
             go.SetActive(true);
@@ -52,8 +45,8 @@ namespace Game.Tests
             var rope = go.AddComponent<AnimatedRope>();
             rope.colliders = true;
             rope.lineSmoothness = 10;
-            var a = Point("a", 0, 0).gameObject.AddComponent<AnimatedRopeHandle>();
-            var b = Point("b", 4, 0).gameObject.AddComponent<AnimatedRopeHandle>();
+            var a = LevelScene.Child(null, "a", Vector3.zero).AddComponent<AnimatedRopeHandle>();
+            var b = LevelScene.Child(null, "b", new Vector3(4, 0, 0)).AddComponent<AnimatedRopeHandle>();
             rope._handles = new[] { a, b };
             go.SetActive(true);
             EngineLoop.RunFrames(2);

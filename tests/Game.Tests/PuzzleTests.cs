@@ -415,22 +415,6 @@ namespace Game.Tests
             Assert.True(rightTower != null);
         }
 
-        static Spawner PoolSpawner(string name)
-        {
-            var template = new GameObject(name + "Figure");
-            template.SetActive(false);
-            var spawnable = template.AddComponent<Spawnable>();
-            var go = new GameObject(name);
-            go.SetActive(false);
-            var s = go.AddComponent<Spawner>();
-            s.prefabObject = spawnable;
-            s.usePool = true;
-            s.poolInstanceCount = 2;
-            s.spawnPoint = go.transform;
-            go.SetActive(true);
-            return s;
-        }
-
         static int ActiveChildren(Spawner s)
         {
             int n = 0;
@@ -443,8 +427,9 @@ namespace Game.Tests
         {
             var go = new GameObject("Chess");
             var game = go.AddComponent<ChessGame>();
-            game.leftHorseSpawner = PoolSpawner("LH"); game.leftTowerSpawner = PoolSpawner("LT"); game.leftKingSpawner = PoolSpawner("LK");
-            game.rightHorseSpawner = PoolSpawner("RH"); game.rightTowerSpawner = PoolSpawner("RT"); game.rightKingSpawner = PoolSpawner("RK");
+            Spawner Pool() => LevelGlueTests.MakeSpawner(true, 0);
+            game.leftHorseSpawner = Pool(); game.leftTowerSpawner = Pool(); game.leftKingSpawner = Pool();
+            game.rightHorseSpawner = Pool(); game.rightTowerSpawner = Pool(); game.rightKingSpawner = Pool();
             game.horseButton = new GameObject("HB").AddComponent<BoxCollider2D>();
             game.towerButton = new GameObject("TB").AddComponent<BoxCollider2D>();
             game.kingButton = new GameObject("KB").AddComponent<BoxCollider2D>();

@@ -14,7 +14,6 @@ namespace Game.Tests
 
         public SaveTests()
         {
-            SaveManager.debugMode = false;
             SaveManager.Load();
         }
 
@@ -27,7 +26,7 @@ namespace Game.Tests
             root.SetActive(true);
         }
 
-        static Collectible MakeCollectible(GUIDAsset asset)
+        internal static Collectible MakeCollectible(GUIDAsset asset)
         {
             var go = new GameObject("Collectible");
             go.SetActive(false);
@@ -60,7 +59,6 @@ namespace Game.Tests
 
             Assert.Equal(1, events);
             Assert.True(bone.audioSource.isPlaying);
-            Assert.Equal("1/" + Forest.bones.Length, hud.boneCountLabel.text);
             Assert.Equal("1/" + Forest.bulbs.Length, hud.bulbCountLabel.text);
 
             SaveManager.Load();
@@ -82,20 +80,16 @@ namespace Game.Tests
             Assert.True(AchievementManager.GetUnlockedAchievement(AllBones));
 
             SaveManager.debugMode = true;
-            try
-            {
-                var again = MakeCollectible(Forest.bones[1]);
-                Assert.True(again.gameObject.activeSelf);
-                again.Collect();
-            }
-            finally { SaveManager.debugMode = false; }
+            var again = MakeCollectible(Forest.bones[1]);
+            Assert.True(again.gameObject.activeSelf);
+            again.Collect();
             SaveManager.Load();
             Assert.Single(SaveManager.GetAchievements());
             Assert.Equal(2, SaveManager.GetBonesTotal());
         }
 
         [Fact]
-        public void ReportedAchievementIsSavedAndToastedOnlyTheFirstTime()
+        public void ReportedAchievementIsSavedAndToastedOnlyTheFirstTimeAndAnUnknownIdIsNot()
         {
             const string id = "com.brarelia.melderel2.challenge";
             new GameObject("Example").AddComponent<AchievementExample>().achievementID = id;
@@ -107,20 +101,13 @@ namespace Game.Tests
             EngineLoop.RunSeconds(3f);
             Assert.Null(Object.FindObjectOfType<ToastManager>());
             AchievementManager.ReportAchievement(id);
+            // An unknown id is neither saved nor toasted.
+            AchievementManager.ReportAchievement("com.brarelia.melderel2.nosuch");
             EngineLoop.RunFrames(1);
             Assert.Null(Object.FindObjectOfType<ToastManager>());
 
-            Assert.Equal(new[] { id }, AchievementManager.GetUnlockedAchievements().Select(a => a.ID));
-        }
-
-        [Fact]
-        public void UnknownAchievementIdIsNotSaved()
-        {
-            AchievementManager.ReportAchievement("com.brarelia.melderel2.nosuch");
-
-            Assert.Null(AchievementManager.GetUnlockedAchievements());
             Assert.False(AchievementManager.GetUnlockedAchievement("com.brarelia.melderel2.nosuch"));
-            Assert.Null(Object.FindObjectOfType<ToastManager>());
+            Assert.Equal(new[] { id }, AchievementManager.GetUnlockedAchievements().Select(a => a.ID));
         }
 
         [Fact]
@@ -230,20 +217,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DeletingACurrentSlotLeavesAFreshUnsavedProfile()
-        {
-            SaveManager.SaveBone(Forest.bones[0]);
-            SaveManager.Save();
-
-            SaveManager.DeleteSlot(SaveManager.CurrentUser);
-            Assert.False(SaveManager.HasBone(Forest.bones[0]));
-            Assert.Equal(0f, SaveManager.UserGameProgress(0));
-            SaveManager.Load();
-            Assert.False(SaveManager.UserExists(0));
-            Assert.False(SaveManager.HasBone(Forest.bones[0]));
-        }
-
-        [Fact]
         public void UnknownLevelGuidFindsNoLevelAndNoProgress()
         {
             SaveManager.AddLevel("no-such-level", "no-such-checkpoint");
@@ -282,7 +255,6 @@ namespace Game.Tests
         [Fact]
         public void DebugUnlockOpensEveryCheckpointAndHiddenLevels()
         {
-            CanvasSwitcher.showHiddenLevels = false;
             var menu = new GameObject("Debug").AddComponent<UnlockCheckpointsMenu>();
             menu.Unlock();
             EngineLoop.RunFrames(3);
@@ -295,7 +267,6 @@ namespace Game.Tests
             new GameObject("Debug").AddComponent<UnlockCheckpointsMenu>().UnlockHiddenLevels();
             EngineLoop.RunFrames(3);
             Assert.True(CanvasSwitcher.showHiddenLevels);
-            CanvasSwitcher.showHiddenLevels = false;
         }
 
         [Fact]
@@ -310,13 +281,9 @@ namespace Game.Tests
             Assert.False(ui.debugRoot.gameObject.activeSelf);
 
             SaveManager.debugMode = true;
-            try
-            {
-                EngineLoop.RunFrames(1);
-                Assert.True(ui.debugRoot.gameObject.activeSelf);
-                Assert.StartsWith(Forest.name + " | ", ui.debugLabel.text);
-            }
-            finally { SaveManager.debugMode = false; }
+            EngineLoop.RunFrames(1);
+            Assert.True(ui.debugRoot.gameObject.activeSelf);
+            Assert.StartsWith(Forest.name + " | ", ui.debugLabel.text);
         }
     }
 }

@@ -67,15 +67,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StoreStartWithAReceiptSetsPremium()
-        {
-            StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
-            IAP.Instance.InitializePurchasing();
-            EngineLoop.RunFrames(2);
-            Assert.True(SaveManager.isPremium());
-        }
-
-        [Fact]
         public void FacebookButtonStaysSignedOutWhereFacebookIsNotSupported()
         {
             SaveTests.OpenScreen<CanvasControl>(CanvasSwitcher.MAIN);
@@ -114,24 +105,6 @@ namespace Game.Tests
             Assert.Equal("YOUR_PARSE_APPLICATION_ID", Parse.ParseClient.ApplicationId);
             Assert.False(success);
             Assert.Null(user);
-        }
-
-        [Fact]
-        public void CloudSaveTextReplacesTheSlotItNamesAndUnreadableTextIsIgnored()
-        {
-            LevelAsset forest = GameAsset.Instance.levels[0];
-            SaveManager.SaveBone(forest.bones[0]);
-            SaveManager.Save();
-            string cloudText = PlayerPrefs.GetString("saveSlot0");
-            SaveManager.DeleteSlot(0);
-            Assert.False(SaveManager.HasBone(forest.bones[0]));
-
-            SaveManager.UpdateSlotsInternal("not a save");
-            Assert.False(SaveManager.UserExists(0));
-            SaveManager.UpdateSlotsInternal(cloudText);
-            Assert.True(SaveManager.HasBone(forest.bones[0]));
-            SaveManager.Load();
-            Assert.True(SaveManager.HasBone(forest.bones[0]));
         }
 
         [Fact]

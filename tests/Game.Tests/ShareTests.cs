@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J12: sharing screenshots (Screenshot, EndScreenManager, CanvasDeathScreen) and opening external links.
+    // J12: sharing screenshots (Screenshot, EndScreenManager, WinScreenManager; CanvasDeathScreen is DeathTests') and opening external links.
     public class ShareTests : GameTest
     {
         string SharedFile { get { return Path.Combine(dataPath, "MelderelDreams.jpg"); } }
@@ -109,51 +109,6 @@ namespace Game.Tests
             string log = CaptureConsole(() => { end.ClickSubscribe(); end.ClickSupport(); });
             Assert.Contains("OpenURL: http://www.game-news.example/subscribe?", log);
             Assert.Contains("OpenURL: https://www.reddit.com/r/melderel", log);
-        }
-
-        [Fact]
-        public void ContinuingAfterDeathSharesTheShotAndRespawnsThePlayerInTheGame()
-        {
-            var scene = LevelScene.Load();
-            scene.camera.audioListener = scene.camera.gameObject.AddComponent<AudioListener>();
-            Melderel.SceneManager.continuedChallengeMode = false;
-            var player = scene.player;
-            player.Teleport(new Vector3(6, 0, 0));
-            Screenshot.Capture(null);
-            CanvasSwitcher.instance.showScreen(CanvasSwitcher.DEATHSCREEN);
-            EngineLoop.RunFrames(3);
-            var death = Object.FindObjectOfType<CanvasDeathScreen>();
-            Assert.True(death.continueButton.gameObject.activeSelf);
-
-            // EngineLoop.Reset leaves this static as it is, so it is put back below.
-            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            try { death.ContinueGame(); }
-            finally { Application.internetReachability = NetworkReachability.NotReachable; }
-            Assert.True(Melderel.SceneManager.continuedChallengeMode);
-            Assert.True(File.Exists(SharedFile));
-            Assert.Null(Screenshot.texture);
-            EngineLoop.RunSeconds(1f);
-            Assert.True(CanvasSwitcher.isGame);
-            Assert.True(Mathf.Abs(player.transform.position.x) < 0.5f, "respawned at the checkpoint");
-        }
-
-        [Fact]
-        public void ContinueAfterDeathNeedsTheInternetBeforeSharing()
-        {
-            Melderel.SceneManager.continuedChallengeMode = false;
-            Screenshot.Capture(null);
-            EngineLoop.Step();
-            var go = new GameObject("DEATHSCREEN");
-            go.SetActive(false);
-            var death = go.AddComponent<CanvasDeathScreen>();
-
-            Application.internetReachability = NetworkReachability.NotReachable;
-            death.ContinueGame();
-            EngineLoop.RunFrames(2);
-            Assert.NotNull(Object.FindObjectOfType<DialogControl>());
-            Assert.False(Melderel.SceneManager.continuedChallengeMode);
-            Assert.NotNull(Screenshot.texture);
-            Assert.False(File.Exists(SharedFile));
         }
     }
 }

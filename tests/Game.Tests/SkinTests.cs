@@ -82,9 +82,8 @@ namespace Game.Tests
         [Fact]
         public void ANewCharacterWearsTheSavedSkinAndDestroyingItRestoresTheSharedTexture()
         {
-            Hero.Floor();
             SaveManager.SelectSkin(Ocean);
-            var c = Hero.SpawnOnly();
+            var c = Hero.Spawn();
             var material = c.caldazaRenderer.sharedMaterial;
             Assert.Same(Resources.Load<Texture>("Skins/Textures/Skin Ocean"), material.mainTexture);
 

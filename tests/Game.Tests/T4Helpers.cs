@@ -35,6 +35,17 @@ namespace Game.Tests
             return character;
         }
 
+        public static bool InState(CALDAZACharacterController c, string state)
+        {
+            return c.caldazaAnimationController.animator.GetCurrentAnimatorStateInfo(0).IsName(state);
+        }
+
+        // Holds the walk input for the given frames.
+        public static void Walk(CALDAZACharacterController c, float direction, int frames)
+        {
+            for (int i = 0; i < frames; i++) { c.MoveHorizontal(direction); EngineLoop.Step(); }
+        }
+
         // A UI object under a screen-space canvas.
         public static T UI<T>(Transform canvas, string name) where T : Component
         {

@@ -61,13 +61,20 @@ namespace Game.Tests
             Click(Button(screen, name));
         }
 
+        // A key pressed for one frame (Return is the Rewired Submit action).
+        public static void Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            EngineLoop.Step();
+            Input.SetKey(key, false);
+            EngineLoop.Step();
+        }
+
         // The Rewired Back action.
         public static void Back()
         {
-            Input.SetKey(KeyCode.Escape, true);
-            EngineLoop.Step();
-            Input.SetKey(KeyCode.Escape, false);
-            EngineLoop.RunFrames(3);
+            Press(KeyCode.Escape);
+            EngineLoop.RunFrames(2);
         }
 
         public static object Static<T>(string field)

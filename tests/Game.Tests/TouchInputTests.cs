@@ -100,8 +100,7 @@ namespace Game.Tests
         public void ButtonsFollowTheTouchInputOnlyWhileItIsActive()
         {
             // A touch UI made after the player hooks its buttons up in Awake.
-            Hero.Floor();
-            var c = Hero.SpawnOnly();
+            var c = Hero.Spawn();
             TouchUI();
             var touch = c.GetInput<CALDAZATouchInput>();
             Assert.Same(ui.moveRightButton, touch.moveRightButton);

@@ -2,23 +2,18 @@
 using System;
 using UnityEngine;
 
-public enum AndroidDialogResult { YES, NO, RATED, REMIND, DECLINED, CLOSED }
+public enum AndroidDialogResult { YES, REMIND, DECLINED }
 
 public class AndroidRateUsPopUp : MonoBehaviour
 {
-    public string title, message, url, yes, later, no;
+    public string url;
 
     public Action<AndroidDialogResult> ActionComplete = delegate { };
 
     public static AndroidRateUsPopUp Create(string title, string message, string url, string yes, string later, string no)
     {
         AndroidRateUsPopUp popup = new GameObject("AndroidRateUsPopUp").AddComponent<AndroidRateUsPopUp>();
-        popup.title = title;
-        popup.message = message;
         popup.url = url;
-        popup.yes = yes;
-        popup.later = later;
-        popup.no = no;
         return popup;
     }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public static class Everyplay
 {
-    public enum FaceCamPreviewOrigin { TopLeft, TopRight, BottomLeft, BottomRight }
+    public enum FaceCamPreviewOrigin { TopRight }
 
     public delegate void UploadDidStartDelegate(int videoId);
     public delegate void UploadDidProgressDelegate(int videoId, float progress);
@@ -22,16 +22,13 @@ public static class Everyplay
     static bool _recording, _paused, _permission, _faceCamSession;
 
     public static readonly Dictionary<string, object> Metadata = new Dictionary<string, object>();
-    public static bool ShownEveryplay { get; private set; }
     public static bool ShownSharingModal { get; private set; }
     public static bool FaceCamPreviewVisible { get; private set; }
-    public static bool FaceCamPreviewScaleRetina { get; private set; }
     public static FaceCamPreviewOrigin FaceCamPreviewOriginValue { get; private set; }
 
     public static bool IsSupported() { return true; }
     public static bool IsRecordingSupported() { return true; }
     public static bool IsRecording() { return _recording && !_paused; }
-    public static bool IsPaused() { return _recording && _paused; }
 
     public static void StartRecording()
     {
@@ -57,7 +54,7 @@ public static class Everyplay
             _paused = true;
     }
 
-    public static void Show() { ShownEveryplay = true; }
+    public static void Show() { }
     public static void ShowSharingModal() { ShownSharingModal = true; }
 
     public static void SetMetadata(string key, object val) { Metadata[key] = val; }
@@ -72,7 +69,7 @@ public static class Everyplay
             FaceCamRecordingPermission(true);
     }
 
-    public static void FaceCamSetPreviewScaleRetina(bool retina) { FaceCamPreviewScaleRetina = retina; }
+    public static void FaceCamSetPreviewScaleRetina(bool retina) { }
     public static void FaceCamSetPreviewOrigin(FaceCamPreviewOrigin origin) { FaceCamPreviewOriginValue = origin; }
     public static void FaceCamSetPreviewVisible(bool visible) { FaceCamPreviewVisible = visible; }
     public static void FaceCamStartSession() { _faceCamSession = true; }

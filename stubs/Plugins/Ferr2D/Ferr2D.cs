@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum Ferr2D_LoopMode { PauseAtEnd = 0, Loop = 1, Next = 2 }
+public enum Ferr2D_LoopMode { PauseAtEnd = 0, Loop = 1 }
 
 public class Ferr2D_Path : MonoBehaviour
 {

@@ -12,8 +12,6 @@ public class Ferr_JSONValue
     {
     }
 
-    public object value { get { return _value; } }
-
     public static implicit operator Ferr_JSONValue(float value) { return new Ferr_JSONValue { _value = value }; }
     public static implicit operator Ferr_JSONValue(string value) { return new Ferr_JSONValue { _value = value }; }
     public static implicit operator Ferr_JSONValue(bool value) { return new Ferr_JSONValue { _value = value }; }
@@ -49,20 +47,9 @@ public class Ferr_JSONValue
         return result;
     }
 
-    // "a.b.c" walks nested objects; "list.2" indexes an array. Missing entries read as null; setting creates them.
+    // "a.b.c" walks nested objects; "list.2" indexes an array; setting creates missing entries.
     public Ferr_JSONValue this[string path]
     {
-        get
-        {
-            Ferr_JSONValue current = this;
-            foreach (string part in path.Split('.'))
-            {
-                current = current.Child(part);
-                if (current == null)
-                    return null;
-            }
-            return current;
-        }
         set
         {
             string[] parts = path.Split('.');

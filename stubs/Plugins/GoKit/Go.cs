@@ -7,7 +7,6 @@ public abstract class AbstractGoTween
 {
     public float duration { get; protected set; }
     public float elapsed { get; protected set; }
-    public bool isComplete { get; protected set; }
 
     // Advances the tween; false once it is finished or its target is gone.
     internal abstract bool Tick(float deltaTime);
@@ -43,7 +42,6 @@ public class GoTween : AbstractGoTween
             _target.position = value;
         if (t < 1f)
             return true;
-        isComplete = true;
         if (_config.onCompleteHandler != null)
             _config.onCompleteHandler(this);
         return false;

@@ -1,4 +1,4 @@
-// Stand-in for Parse's ParseClient and ParseInitializeBehaviour: keeps the app keys; there is no server, data stays under persistentDataPath/Parse.
+// Stand-in for Parse's ParseClient and ParseInitializeBehaviour: keeps the application id; there is no server, data stays under persistentDataPath/Parse.
 using System.IO;
 using UnityEngine;
 
@@ -7,12 +7,10 @@ namespace Parse
     public static class ParseClient
     {
         public static string ApplicationId { get; private set; }
-        public static string DotnetKey { get; private set; }
 
         public static void Initialize(string applicationId, string dotnetKey)
         {
             ApplicationId = applicationId;
-            DotnetKey = dotnetKey;
         }
 
         internal static string StorageFolder(string sub)

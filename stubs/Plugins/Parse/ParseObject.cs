@@ -214,10 +214,8 @@ namespace Parse
 
         public ParseACL(ParseUser owner)
         {
-            Owner = owner;
         }
 
-        public ParseUser Owner { get; private set; }
         public bool PublicReadAccess { get; set; }
         public bool PublicWriteAccess { get; set; }
     }

@@ -13,7 +13,7 @@ namespace Parse
         {
         }
 
-        public static ParseUser CurrentUser { get; internal set; }
+        public static ParseUser CurrentUser { get; }
 
         public string Email
         {

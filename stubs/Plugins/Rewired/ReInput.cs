@@ -18,7 +18,7 @@ using UnityEngine;
 
 namespace Rewired
 {
-    public enum ControllerType { Keyboard, Mouse, Joystick, Custom }
+    public enum ControllerType { Joystick }
 
     public static class ReInput
     {
@@ -36,7 +36,7 @@ namespace Rewired
 
         public sealed class PlayerHelper
         {
-            readonly List<Player> _list = new List<Player> { new Player(0) };
+            readonly List<Player> _list = new List<Player> { new Player() };
 
             public IList<Player> Players { get { return _list; } }
         }
@@ -79,13 +79,6 @@ namespace Rewired
 
         readonly ControllerHelper _controllers = new ControllerHelper();
 
-        public Player(int id)
-        {
-            this.id = id;
-        }
-
-        public int id { get; private set; }
-
         public ControllerHelper controllers { get { return _controllers; } }
 
         static ActionKeys Keys(string action)
@@ -122,19 +115,6 @@ namespace Rewired
             return down;
         }
 
-        static bool AnyUp(KeyCode[] keys)
-        {
-            bool up = false;
-            foreach (KeyCode k in keys)
-            {
-                if (Input.GetKey(k))
-                    return false;
-                if (Input.GetKeyUp(k))
-                    up = true;
-            }
-            return up;
-        }
-
         public float GetAxis(string action)
         {
             ActionKeys keys = Keys(action);
@@ -154,11 +134,6 @@ namespace Rewired
         public bool GetButtonDown(string action)
         {
             return AnyDown(Keys(action).positive);
-        }
-
-        public bool GetButtonUp(string action)
-        {
-            return AnyUp(Keys(action).positive);
         }
 
         public bool GetNegativeButton(string action)

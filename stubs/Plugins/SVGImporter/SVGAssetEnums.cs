@@ -1,9 +1,9 @@
 // Stand-in for SVG Importer's asset option enums (SVGAssetFormat, SVGUseGradients, SVGMeshCompression); serialized numbers kept.
 namespace SVGImporter
 {
-    public enum SVGAssetFormat { Opaque = 0, Transparent = 1, uGUI = 2 }
+    public enum SVGAssetFormat { Transparent = 1, uGUI = 2 }
 
-    public enum SVGUseGradients { Always, Auto, Never }
+    public enum SVGUseGradients { }
 
-    public enum SVGMeshCompression { Off, Low, Medium, High }
+    public enum SVGMeshCompression { }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace SVGImporter.Utils
 {
-    public enum ClosePathRule { ALWAYS, NEVER, AUTO }
+    public enum ClosePathRule { NEVER }
 
     public static class SVGMeshUtils
     {
@@ -82,11 +82,6 @@ namespace SVGImporter.Utils
             if (positions == null || positions.Length < 2)
                 return null;
             List<Vector2> points = new List<Vector2>(positions);
-            if (closePath == ClosePathRule.ALWAYS || (closePath == ClosePathRule.AUTO && positions[0] == positions[positions.Length - 1]))
-            {
-                if (points[0] != points[points.Count - 1])
-                    points.Add(points[0]);
-            }
             int count = points.Count;
             Vector3[] vertices = new Vector3[count * 2];
             Color32[] colors = new Color32[count * 2];

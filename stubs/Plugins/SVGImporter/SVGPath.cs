@@ -1,9 +1,7 @@
-// Stand-in for SVG Importer's SVGPath: a serializable collider outline (list of points).
+// Stand-in for SVG Importer's SVGPath: a serializable collider outline; nothing here reads its points, so it holds none.
 using System;
-using UnityEngine;
 
 [Serializable]
 public class SVGPath
 {
-    public Vector2[] points;
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 [Serializable]
 public abstract class BaseSpline
 {
-    public enum SplineWrapMode { Once, Repeat, PingPong, Loop }
+    public enum SplineWrapMode { Once, Repeat, PingPong }
 
     public abstract float Length { get; }
     public abstract SplineWrapMode WrapMode { get; }
@@ -91,7 +91,6 @@ public abstract class BaseSpline
             switch (_spline.WrapMode)
             {
                 case SplineWrapMode.Repeat:
-                case SplineWrapMode.Loop:
                     return Mathf.Repeat(offset, length);
                 default:
                     return Mathf.Clamp(offset, 0f, length);

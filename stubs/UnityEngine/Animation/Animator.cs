@@ -72,25 +72,19 @@ namespace UnityEngine
         public void ResetTrigger(string name) => ResetTrigger(StringToHash(name));
         public void ResetTrigger(int id) => State.triggers.Remove(id);
         public void SetBool(string name, bool value) => State.values[StringToHash(name)] = value;
-        public void SetBool(int id, bool value) => State.values[id] = value;
         public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => State.values.TryGetValue(id, out var v) && v is bool b ? b : State.triggers.Contains(id);
         public void SetInteger(string name, int value) => State.values[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => State.values[id] = value;
         public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => State.values.TryGetValue(id, out var v) && v is int i ? i : 0;
         public void SetFloat(string name, float value) => State.values[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => State.values[id] = value;
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => State.values.TryGetValue(id, out var v) && v is float f ? f : 0f;
 
         // States
         public void Play(string stateName) => Play(StringToHash(stateName), -1, float.NegativeInfinity);
-        public void Play(string stateName, int layer) => Play(StringToHash(stateName), layer, float.NegativeInfinity);
         public void Play(string stateName, int layer, float normalizedTime) => Play(StringToHash(stateName), layer, normalizedTime);
         public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
-        public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer, float normalizedTime)
         {
             var s = runtimeAnimatorController != null ? runtimeAnimatorController.FindState(stateNameHash) : null;
@@ -106,11 +100,7 @@ namespace UnityEngine
         }
 
         public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
-        public void CrossFade(string stateName, float transitionDuration, int layer) => Play(stateName, layer);
         public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) => Play(stateName, layer, normalizedTime);
-        public void CrossFade(int stateNameHash, float transitionDuration) => Play(stateNameHash);
-        public void CrossFade(int stateNameHash, float transitionDuration, int layer) => Play(stateNameHash, layer);
-        public void CrossFade(int stateNameHash, float transitionDuration, int layer, float normalizedTime) => Play(stateNameHash, layer, normalizedTime);
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
@@ -138,7 +128,6 @@ namespace UnityEngine
             return new AnimatorStateInfo
             {
                 stateName = s.name,
-                stateTag = s.tag,
                 shortNameHash = StringToHash(s.name),
                 fullPathHash = StringToHash("Base Layer." + s.name),
                 length = s.length,

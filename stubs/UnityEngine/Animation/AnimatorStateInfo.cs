@@ -4,16 +4,13 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string stateName;
-        internal string stateTag;
         public int shortNameHash { get; internal set; }
         public int fullPathHash { get; internal set; }
-        public int nameHash => fullPathHash;
         public float length { get; internal set; }
         public float normalizedTime { get; internal set; }
         public bool loop { get; internal set; }
         public float speed { get; internal set; }
 
         public bool IsName(string name) => name == stateName || name == "Base Layer." + stateName;
-        public bool IsTag(string tag) => tag == (stateTag ?? "");
     }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine
     public class AnimatorStateDefinition
     {
         public string name;
-        public string tag = "";
         public float length = 1f;
         public bool loop;
         public float speed = 1f;

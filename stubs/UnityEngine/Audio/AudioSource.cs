@@ -9,7 +9,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
         public float spatialBlend { get; set; }
@@ -32,21 +31,6 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get
-            {
-                if (!playing || clip == null) return 0f;
-                float t = Elapsed * System.Math.Abs(pitch);
-                if (loop && clip.length > 0f) t %= clip.length;
-                return System.Math.Clamp(t, 0f, clip.length);
-            }
-            set
-            {
-                startTime = (paused ? pausedAt : Time.time) - value / (pitch == 0f ? 1f : System.Math.Abs(pitch));
-            }
-        }
-
         // As in Unity, Play on a paused source resumes it.
         public void Play()
         {
@@ -57,13 +41,6 @@ namespace UnityEngine
             }
             playing = true;
             startTime = Time.time;
-        }
-
-        public void PlayDelayed(float delay)
-        {
-            playing = true;
-            paused = false;
-            startTime = Time.time + delay;
         }
 
         public void Stop()
@@ -87,7 +64,6 @@ namespace UnityEngine
         }
 
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) => PlayClipAtPoint(clip, position, 1f);
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)

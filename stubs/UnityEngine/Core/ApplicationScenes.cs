@@ -6,7 +6,5 @@ namespace UnityEngine
     public static partial class Application
     {
         public static void LoadLevel(string name) => SceneManager.LoadScene(name, LoadSceneMode.Single);
-        public static int loadedLevel => SceneManager.GetActiveScene().buildIndex;
-        public static string loadedLevelName => SceneManager.GetActiveScene().name;
     }
 }

@@ -12,30 +12,13 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_WaitUntil;
-        public WaitForSecondsRealtime(float time) { m_WaitUntil = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < m_WaitUntil;
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_IsDone;
-        internal float m_Progress;
         public bool isDone => m_IsDone;
-        public float progress => m_Progress;
         public bool allowSceneActivation { get; set; } = true;
     }
 
@@ -146,10 +129,6 @@ namespace UnityEngine
         }
 
         internal static void Stop(MonoBehaviour owner, Coroutine co) { if (co != null && co.owner == owner) Kill(co); }
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine co in running.ToArray()) if (co.owner == owner && co.routine == routine) Kill(co);
-        }
         internal static void Stop(MonoBehaviour owner, string methodName)
         {
             foreach (Coroutine co in running.ToArray()) if (co.owner == owner && co.methodName == methodName) Kill(co);

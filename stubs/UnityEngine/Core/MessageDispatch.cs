@@ -32,8 +32,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool Has(Object target, string name) => FindMethod(target.GetType(), name, 0) != null;
-
         // Calls the message on one object (no enabled check); a returned IEnumerator runs as a coroutine. True if a method was found.
         internal static bool SendToObject(Object target, string name, params object[] args)
         {
@@ -49,9 +47,6 @@ namespace UnityEngine
             if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
             return true;
         }
-
-        // For messages other owners originate (e.g. OnTriggerEnter2D): calls it on that one component.
-        internal static void Send(Component c, string name, params object[] args) => SendToObject(c, name, args);
 
         // Calls the message on every component of the GameObject (as GameObject.SendMessage). True if any had it.
         internal static bool SendToAll(GameObject go, string name, object value)

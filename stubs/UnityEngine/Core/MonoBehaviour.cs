@@ -1,4 +1,4 @@
-// Stand-in for Unity's MonoBehaviour and ScriptableObject (UnityEngine.CoreModule): coroutines, Invoke, print; asset objects.
+// Stand-in for Unity's MonoBehaviour and ScriptableObject (UnityEngine.CoreModule): coroutines, Invoke; asset objects.
 using System.Collections;
 
 namespace UnityEngine
@@ -14,14 +14,11 @@ namespace UnityEngine
             return CoroutineRunner.Start(this, routine, methodName);
         }
         public void StopCoroutine(Coroutine routine) => CoroutineRunner.Stop(this, routine);
-        public void StopCoroutine(IEnumerator routine) => CoroutineRunner.Stop(this, routine);
         public void StopCoroutine(string methodName) => CoroutineRunner.Stop(this, methodName);
         public void StopAllCoroutines() => CoroutineRunner.StopAll(this);
 
         public void Invoke(string methodName, float time) => CoroutineRunner.AddInvoke(this, methodName, time);
         public void CancelInvoke(string methodName) => CoroutineRunner.CancelInvoke(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

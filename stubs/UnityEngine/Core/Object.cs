@@ -29,9 +29,7 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y) => !(x == y);
         public static implicit operator bool(Object exists) => !IsNull(exists);
 
-        public static Object Instantiate(Object original) => ObjectCloner.Clone(original, null, false, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => ObjectCloner.Clone(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Transform parent) => ObjectCloner.Clone(original, parent, false, null, null);
         public static T Instantiate<T>(T original) where T : Object => (T)ObjectCloner.Clone(original, null, false, null, null);
 
         public static void Destroy(Object obj) => EngineLoop.DestroyLater(obj, 0f);
@@ -49,11 +47,6 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object
         {
             T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
-        }
-        public static Object FindObjectOfType(System.Type type)
-        {
-            Object[] all = FindObjectsOfType(type);
             return all.Length > 0 ? all[0] : null;
         }
         public static T[] FindObjectsOfType<T>() where T : Object

@@ -20,11 +20,10 @@ namespace UnityEngine
 
         internal static void ResetState() { s_Cache.Clear(); }
 
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, System.Type systemTypeInstance) => Adapt(LoadAsset(path), systemTypeInstance) as Object;
 
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_IsDone = true, m_Progress = 1f };
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_IsDone = true };
         public static void UnloadAsset(Object assetToUnload) { }
 
         internal static Object LoadAsset(string path)

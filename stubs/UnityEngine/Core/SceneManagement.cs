@@ -12,27 +12,17 @@ namespace UnityEngine.SceneManagement
 
         internal SceneManager.SceneData data => SceneManager.Data(m_Handle);
         public string name => data?.name;
-        public int buildIndex => data != null ? data.buildIndex : -1;
-        public bool isLoaded => data != null && data.loaded;
-
-        public GameObject[] GetRootGameObjects()
-        {
-            var l = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.LiveGameObjects())
-                if (go.transform.parent == null && go.sceneHandle == m_Handle) l.Add(go);
-            return l.ToArray();
-        }
     }
 
     public class SceneManager
     {
-        internal class SceneData { public int handle; public string name; public int buildIndex; public bool loaded; }
+        internal class SceneData { public int handle; public string name; }
 
         const int DontDestroyHandle = -1;
         static readonly List<string> s_BuildNames = new List<string>();
         static readonly Dictionary<string, System.Action> s_Builders = new Dictionary<string, System.Action>();
         static readonly List<SceneData> s_Loaded = new List<SceneData>();
-        static readonly SceneData s_DontDestroy = new SceneData { handle = DontDestroyHandle, name = "DontDestroyOnLoad", buildIndex = -1, loaded = true };
+        static readonly SceneData s_DontDestroy = new SceneData { handle = DontDestroyHandle, name = "DontDestroyOnLoad" };
         static SceneData s_Default;
         static SceneData s_Active;
         static SceneData s_Building;
@@ -54,7 +44,7 @@ namespace UnityEngine.SceneManagement
         {
             s_Loaded.Clear();
             s_Pending.Clear();
-            s_Default = new SceneData { handle = 0, name = "", buildIndex = -1, loaded = true };
+            s_Default = new SceneData { handle = 0, name = "" };
             s_Loaded.Add(s_Default);
             s_Active = s_Default;
             s_Building = null;
@@ -80,15 +70,10 @@ namespace UnityEngine.SceneManagement
 
         static string NameOf(int buildIndex) => buildIndex >= 0 && buildIndex < s_BuildNames.Count ? s_BuildNames[buildIndex] : null;
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => LoadScene(NameOf(sceneBuildIndex), mode);
         public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Queue(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Queue(NameOf(sceneBuildIndex), LoadSceneMode.Single);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Queue(NameOf(sceneBuildIndex), mode);
 
         static AsyncOperation Queue(string name, LoadSceneMode mode)
         {
@@ -107,10 +92,9 @@ namespace UnityEngine.SceneManagement
         {
             foreach (PendingLoad p in s_Pending.ToArray())
             {
-                if (!p.op.allowSceneActivation) { p.op.m_Progress = 0.9f; continue; }
+                if (!p.op.allowSceneActivation) continue;
                 s_Pending.Remove(p);
                 Build(p.name, p.mode);
-                p.op.m_Progress = 1f;
                 p.op.m_IsDone = true;
             }
         }
@@ -123,7 +107,7 @@ namespace UnityEngine.SceneManagement
                     if (go.sceneHandle != DontDestroyHandle && go.transform.parent == null) EngineLoop.DestroyNow(go);
                 s_Loaded.Clear();
             }
-            var data = new SceneData { handle = s_NextHandle++, name = name, buildIndex = s_BuildNames.IndexOf(name), loaded = true };
+            var data = new SceneData { handle = s_NextHandle++, name = name };
             s_Loaded.Add(data);
             if (mode == LoadSceneMode.Single || s_Active == null || !s_Loaded.Contains(s_Active)) s_Active = data;
             SceneData previous = s_Building;
@@ -133,12 +117,9 @@ namespace UnityEngine.SceneManagement
             catch (System.Exception e) { Debug.LogException(e); }
             finally { EngineLoop.deferActivation--; s_Building = previous; }
             if (EngineLoop.deferActivation == 0) EngineLoop.ActivateDeferred();
-            if (mode == LoadSceneMode.Single) Time.LevelLoaded();
         }
 
         public static bool UnloadScene(string sceneName) => Unload(GetSceneByName(sceneName).data);
-        public static bool UnloadScene(int sceneBuildIndex) => Unload(GetSceneByName(NameOf(sceneBuildIndex)).data);
-        public static bool UnloadScene(Scene scene) => Unload(scene.data);
 
         // The scene leaves the loaded list at once; its objects are destroyed at the end of the frame.
         static bool Unload(SceneData d)
@@ -146,7 +127,6 @@ namespace UnityEngine.SceneManagement
             if (d == null || d == s_DontDestroy || !s_Loaded.Contains(d)) return false;
             foreach (GameObject go in new List<GameObject>(EngineLoop.LiveGameObjects()))
                 if (go.sceneHandle == d.handle && go.transform.parent == null) Object.Destroy(go);
-            d.loaded = false;
             s_Loaded.Remove(d);
             if (s_Active == d) s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : (s_Default = NewDefault());
             return true;
@@ -154,7 +134,7 @@ namespace UnityEngine.SceneManagement
 
         static SceneData NewDefault()
         {
-            var d = new SceneData { handle = 0, name = "", buildIndex = -1, loaded = true };
+            var d = new SceneData { handle = 0, name = "" };
             s_Loaded.Add(d);
             return d;
         }

@@ -5,7 +5,7 @@ namespace UnityEngine
     {
         internal const float FrameDuration = 1f / 60f;
 
-        static double s_Time, s_UnscaledTime, s_FixedTime, s_LevelLoadTime;
+        static double s_Time, s_UnscaledTime, s_FixedTime;
         static float s_DeltaTime, s_UnscaledDeltaTime;
         static float s_TimeScale = 1f;
         static float s_FixedDeltaTime = 0.02f;
@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float time => (float)(inFixedStep ? s_FixedTime : s_Time);
         public static float unscaledTime => (float)s_UnscaledTime;
         public static float realtimeSinceStartup => (float)s_UnscaledTime;
-        public static float timeSinceLevelLoad => (float)(s_Time - s_LevelLoadTime);
         public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = value < 0f ? 0f : value; } }
         public static int frameCount { get; internal set; }
 
@@ -25,7 +24,7 @@ namespace UnityEngine
 
         internal static void ResetState()
         {
-            s_Time = s_UnscaledTime = s_FixedTime = s_LevelLoadTime = 0;
+            s_Time = s_UnscaledTime = s_FixedTime = 0;
             s_DeltaTime = s_UnscaledDeltaTime = 0f;
             s_TimeScale = 1f;
             s_FixedDeltaTime = 0.02f;
@@ -50,7 +49,5 @@ namespace UnityEngine
             return true;
         }
         internal static void EndFixedStep() { inFixedStep = false; }
-
-        internal static void LevelLoaded() { s_LevelLoadTime = s_Time; }
     }
 }

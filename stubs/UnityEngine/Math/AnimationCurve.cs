@@ -48,38 +48,7 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_Keys == null ? 0 : m_Keys.Length;
-        public Keyframe this[int index] => m_Keys[index];
-
-        public WrapMode preWrapMode { get => m_PreWrapMode; set => m_PreWrapMode = value; }
         public WrapMode postWrapMode { get => m_PostWrapMode; set => m_PostWrapMode = value; }
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key)
-        {
-            var list = new System.Collections.Generic.List<Keyframe>(m_Keys ?? new Keyframe[0]);
-            for (int i = 0; i < list.Count; i++)
-            {
-                if (list[i].time == key.time) return -1;
-                if (list[i].time > key.time) { list.Insert(i, key); m_Keys = list.ToArray(); return i; }
-            }
-            list.Add(key);
-            m_Keys = list.ToArray();
-            return list.Count - 1;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            RemoveKey(index);
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index)
-        {
-            var list = new System.Collections.Generic.List<Keyframe>(m_Keys);
-            list.RemoveAt(index);
-            m_Keys = list.ToArray();
-        }
 
         static float WrapTime(float t, float start, float end, WrapMode mode)
         {

@@ -32,8 +32,6 @@ namespace UnityEngine
             set => InitState(value);
         }
 
-        public static State state { get => st; set => st = value; }
-
         static uint Next()
         {
             uint t = st.s0 ^ (st.s0 << 11);
@@ -61,27 +59,6 @@ namespace UnityEngine
                 float a = Range(0f, 2f * Mathf.PI);
                 float r = Mathf.Sqrt(1f - z * z);
                 return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * Mathf.Pow(value, 1f / 3f);
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float a = Range(0f, 2f * Mathf.PI);
-                float r = Mathf.Sqrt(value);
-                return new Vector2(r * Mathf.Cos(a), r * Mathf.Sin(a));
-            }
-        }
-
-        public static Quaternion rotation
-        {
-            get
-            {
-                var q = new Quaternion(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                return Quaternion.Normalize(q);
             }
         }
     }

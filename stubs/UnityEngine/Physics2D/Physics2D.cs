@@ -7,7 +7,6 @@ namespace UnityEngine
     public static partial class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
 
         static readonly Vector2 defaultGravity = new Vector2(0f, -9.81f);
         public static Vector2 gravity = defaultGravity;
@@ -67,7 +66,6 @@ namespace UnityEngine
                     point = p,
                     normal = n,
                     distance = d,
-                    fraction = float.IsInfinity(distance) || distance <= 0f ? 0f : d / distance,
                 });
             }
             return hits.OrderBy(h => h.distance).ThenBy(h => h.collider.transform.position.z).ToArray();
@@ -80,10 +78,6 @@ namespace UnityEngine
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
             float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Cast(origin, 0f, direction, distance, layerMask, minDepth, maxDepth);
-
-        public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
-            float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Cast(origin, radius, direction, distance, layerMask, minDepth, maxDepth).FirstOrDefault();
 
         public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers,
             float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
@@ -98,15 +92,6 @@ namespace UnityEngine
 
         public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Overlap(s => s.ContainsPoint(point), layerMask, minDepth, maxDepth);
-
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => OverlapCircleAll(point, radius, layerMask, minDepth, maxDepth).FirstOrDefault();
-
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => Overlap(s => s.OverlapsCircle(point, radius), layerMask, minDepth, maxDepth);
-
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
-            => OverlapAreaAll(pointA, pointB, layerMask, minDepth, maxDepth).FirstOrDefault();
 
         public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers, float minDepth = float.NegativeInfinity, float maxDepth = float.PositiveInfinity)
             => Overlap(s => s.OverlapsBox(Vector2.Min(pointA, pointB), Vector2.Max(pointA, pointB)), layerMask, minDepth, maxDepth);

@@ -58,8 +58,6 @@ namespace UnityEngine
                 jointed.Add((own, j.connectedBody));
                 jointed.Add((j.connectedBody, own));
             }
-            Dictionary<Rigidbody2D, Vector2> velocityBefore = new Dictionary<Rigidbody2D, Vector2>(ReferenceEqualityComparer.Instance);
-            foreach (Rigidbody2D b in live) velocityBefore[b] = b.velocity;
 
             foreach (Joint2D j in liveJoints)
             {
@@ -92,7 +90,7 @@ namespace UnityEngine
                 }
 
             ResolveSolids(active, bodyOf, liveSet, jointed);
-            UpdateContacts(active, bodyOf, jointed, velocityBefore);
+            UpdateContacts(active, bodyOf, jointed);
         }
 
         static bool IsDynamic(Rigidbody2D b) => b != null && !b.isKinematic;
@@ -182,8 +180,7 @@ namespace UnityEngine
             }
         }
 
-        static void UpdateContacts(List<Collider2D> active, Dictionary<Collider2D, Rigidbody2D> bodyOf, HashSet<(object, object)> jointed,
-            Dictionary<Rigidbody2D, Vector2> velocityBefore)
+        static void UpdateContacts(List<Collider2D> active, Dictionary<Collider2D, Rigidbody2D> bodyOf, HashSet<(object, object)> jointed)
         {
             List<Pair> now = new List<Pair>();
             Shape2D[] shapes = active.ConvertAll(c => c.GetShape()).ToArray();
@@ -235,32 +232,25 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Deliver(p.a, p.ra, "OnCollision" + phase, MakeCollision(p.a, p.ra, p.b, p.rb, velocityBefore));
-                    Deliver(p.b, p.rb, "OnCollision" + phase, MakeCollision(p.b, p.rb, p.a, p.ra, velocityBefore));
+                    Deliver(p.a, p.ra, "OnCollision" + phase, MakeCollision(p.a, p.b));
+                    Deliver(p.b, p.rb, "OnCollision" + phase, MakeCollision(p.b, p.a));
                 }
             }
         }
 
-        static Collision2D MakeCollision(Collider2D self, Rigidbody2D selfBody, Collider2D other, Rigidbody2D otherBody, Dictionary<Rigidbody2D, Vector2> velocityBefore)
+        static Collision2D MakeCollision(Collider2D self, Collider2D other)
         {
-            Vector2 vs = Vector2.zero, vo = Vector2.zero;
-            if (selfBody != null && !velocityBefore.TryGetValue(selfBody, out vs)) vs = Vector2.zero;
-            if (otherBody != null && !velocityBefore.TryGetValue(otherBody, out vo)) vo = Vector2.zero;
-            Vector2 normal = Vector2.zero, point = Vector2.zero;
+            Vector2 normal = Vector2.zero;
             if (self != null && other != null)
             {
                 Shape2D s = self.GetShape(), o = other.GetShape();
                 float depth;
                 normal = Separation(s, o, out depth);
-                point = (Vector2.Max(s.min, o.min) + Vector2.Min(s.max, o.max)) * 0.5f;
             }
             return new Collision2D
             {
                 collider = other,
-                otherCollider = self,
-                rigidbody = otherBody,
-                relativeVelocity = vo - vs,
-                contacts = new[] { new ContactPoint2D { point = point, normal = normal, collider = other, otherCollider = self } },
+                contacts = new[] { new ContactPoint2D { normal = normal } },
             };
         }
 

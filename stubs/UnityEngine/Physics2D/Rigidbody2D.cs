@@ -52,21 +52,6 @@ namespace UnityEngine
             hasMovePosition = true;
         }
 
-        public void MoveRotation(float angle)
-        {
-            Physics2D.Register(this);
-            moveRotation = angle;
-            hasMoveRotation = true;
-        }
-
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-        {
-            Physics2D.Register(this);
-            if (_isKinematic) return;
-            if (mode == ForceMode2D.Impulse) _velocity += force / MassOrOne;
-            else this.force += force;
-        }
-
         // Body space: the body's position and rotation, without the transform's scale.
         public Vector2 GetPoint(Vector2 point)
         {

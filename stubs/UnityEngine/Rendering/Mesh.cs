@@ -88,8 +88,6 @@ namespace UnityEngine
             bounds = new Bounds();
         }
 
-        public void MarkDynamic() { }
-
         public void RecalculateBounds()
         {
             if (m_vertices.Length == 0)

@@ -30,8 +30,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isStopped => !isPlaying && !paused && particleCount == 0;
-
         public int particleCount
         {
             get
@@ -57,9 +55,6 @@ namespace UnityEngine
             playing = false;
             paused = false;
         }
-
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren) => paused = true;
 
         public void Clear() => Clear(true);
         public void Clear(bool withChildren) => deathTimes.Clear();

@@ -64,16 +64,10 @@ namespace UnityEngine
             persistentPath = string.IsNullOrEmpty(path) ? null : System.IO.Path.GetFullPath(path);
         }
 
-        public static string dataPath => System.AppContext.BaseDirectory.TrimEnd('/', '\\');
-        public static string temporaryCachePath => System.IO.Path.GetTempPath().TrimEnd('/', '\\');
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isMobilePlatform => false;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string version => "1.0";
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
         public static void Quit() { EngineLoop.quitRequested = true; }

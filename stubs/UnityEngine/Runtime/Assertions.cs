@@ -1,9 +1,7 @@
-// Stand-in for Unity's UnityEngine.Assertions: failed checks are logged as errors, as in a player build with asserts raised.
+// Stand-in for Unity's UnityEngine.Assertions: only the namespace, which a script imports without calling Assert.
 namespace UnityEngine.Assertions
 {
     public static class Assert
     {
-        public static void IsTrue(bool condition) { if (!condition) Debug.LogError("Assertion failed: value was False"); }
-        public static void IsTrue(bool condition, string message) { if (!condition) Debug.LogError("Assertion failed: " + message); }
     }
 }

@@ -73,20 +73,11 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    public class ProductMetadata
-    {
-        public string localizedPriceString { get; internal set; } = "";
-        public string localizedTitle { get; internal set; } = "";
-        public string localizedDescription { get; internal set; } = "";
-    }
-
     public class Product
     {
         public ProductDefinition definition { get; private set; }
-        public ProductMetadata metadata { get; private set; } = new ProductMetadata();
         public bool availableToPurchase => true;
         public bool hasReceipt => StoreStandIn.IsOwned(definition.id);
-        public string receipt => hasReceipt ? "{\"Store\":\"StoreStandIn\",\"TransactionID\":\"test-" + definition.id + "\",\"Payload\":\"\"}" : null;
 
         internal Product(ProductDefinition definition) { this.definition = definition; }
     }
@@ -115,8 +106,6 @@ namespace UnityEngine.Purchasing
         internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
 
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
-
-        public ConfigurationBuilder AddProduct(string id, ProductType type) => AddProduct(id, type, null);
 
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {

@@ -10,8 +10,6 @@ namespace UnityEngine
         public string error { get; private set; }
         public byte[] bytes { get; private set; } = new byte[0];
         public string text => System.Text.Encoding.UTF8.GetString(bytes);
-        public bool isDone => true;
-        public float progress => 1f;
 
         public WWW(string url)
         {

@@ -8,7 +8,6 @@ namespace UnityEngine.EventSystems
         static readonly List<EventSystem> s_Systems = new List<EventSystem>();
 
         [SerializeField] GameObject m_FirstSelected;
-        [SerializeField] bool m_sendNavigationEvents = true;
         [SerializeField] int m_DragThreshold = 5;
 
         GameObject m_CurrentSelected;
@@ -33,9 +32,7 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
         public int pixelDragThreshold { get { return m_DragThreshold; } set { m_DragThreshold = value; } }
-        public BaseInputModule currentInputModule { get { return m_CurrentInputModule; } }
         public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
         public bool alreadySelecting { get { return m_SelectionGuard; } }
@@ -59,11 +56,6 @@ namespace UnityEngine.EventSystems
             SetSelectedGameObject(selected, new BaseEventData(this));
         }
 
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-        {
-            Raycast(eventData, raycastResults);
-        }
-
         internal static void Raycast(PointerEventData eventData, List<RaycastResult> results)
         {
             results.Clear();
@@ -85,14 +77,6 @@ namespace UnityEngine.EventSystems
             if (a.depth != b.depth) return b.depth.CompareTo(a.depth);
             if (a.distance != b.distance) return a.distance.CompareTo(b.distance);
             return a.index.CompareTo(b.index);
-        }
-
-        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            PointerEventData d = PointerSimulator.Find(pointerId);
-            return d != null && d.pointerEnter != null;
         }
 
         protected override void OnEnable()

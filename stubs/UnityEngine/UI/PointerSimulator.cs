@@ -32,34 +32,12 @@ namespace UnityEngine.EventSystems
         // ---- by screen point: the hit object comes from the EventSystem raycasters ----
 
         public static PointerEventData PointerDown(Vector2 screenPos, int pointerId = MouseId) { s_Down.Remove(pointerId); return Process(pointerId, screenPos, true, false, null); }
-        public static PointerEventData PointerMove(Vector2 screenPos, int pointerId = MouseId) { return Process(pointerId, screenPos, IsDown(pointerId), false, null); }
         public static PointerEventData PointerUp(Vector2 screenPos, int pointerId = MouseId) { return Process(pointerId, screenPos, false, false, null); }
 
         public static void Click(Vector2 screenPos, int pointerId = MouseId)
         {
             PointerDown(screenPos, pointerId);
             PointerUp(screenPos, pointerId);
-        }
-
-        public static void Drag(Vector2 from, Vector2 to, int frames = 1, int pointerId = MouseId)
-        {
-            PointerDown(from, pointerId);
-            int steps = Mathf.Max(frames, 1);
-            for (int i = 1; i <= steps; i++)
-            {
-                PointerMove(Vector2.Lerp(from, to, (float)i / steps), pointerId);
-                if (frames > 0) EngineLoop.Step();
-            }
-            PointerUp(to, pointerId);
-        }
-
-        public static GameObject Raycast(Vector2 screenPos)
-        {
-            var d = new PointerEventData(EventSystem.current);
-            d.position = screenPos;
-            var results = new List<RaycastResult>();
-            EventSystem.Raycast(d, results);
-            return results.Count > 0 ? results[0].gameObject : null;
         }
 
         // ---- on a given object: it is taken as hit, whatever the raycasters say ----
@@ -97,24 +75,6 @@ namespace UnityEngine.EventSystems
         }
 
         // ---- keyboard/gamepad navigation on EventSystem.current's selected object ----
-
-        public static void Move(MoveDirection dir)
-        {
-            var es = EventSystem.current;
-            if (es == null || es.currentSelectedGameObject == null) return;
-            var d = new AxisEventData(es);
-            d.moveDir = dir;
-            d.moveVector = dir == MoveDirection.Left ? new Vector2(-1f, 0f) : dir == MoveDirection.Right ? new Vector2(1f, 0f)
-                : dir == MoveDirection.Up ? new Vector2(0f, 1f) : dir == MoveDirection.Down ? new Vector2(0f, -1f) : Vector2.zero;
-            ExecuteEvents.Execute(es.currentSelectedGameObject, d, ExecuteEvents.moveHandler);
-        }
-
-        public static void Submit()
-        {
-            var es = EventSystem.current;
-            if (es == null || es.currentSelectedGameObject == null) return;
-            ExecuteEvents.Execute(es.currentSelectedGameObject, new BaseEventData(es), ExecuteEvents.submitHandler);
-        }
 
         // The screen point of an object: a UI rect's centre, else its position through Camera.main.
         public static Vector2 ScreenPositionOf(GameObject go)
@@ -165,7 +125,6 @@ namespace UnityEngine.EventSystems
                 if (r.gameObject != null && IsUnder(r.gameObject.transform, target.transform)) return r;
             var hit = new RaycastResult();
             hit.gameObject = target;
-            hit.screenPosition = d.position;
             hit.module = GuessModule(target);
             return hit;
         }

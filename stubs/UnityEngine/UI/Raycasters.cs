@@ -41,7 +41,6 @@ namespace UnityEngine.EventSystems
         protected PhysicsRaycaster() { }
 
         public override Camera eventCamera { get { return GetComponent<Camera>(); } }
-        public LayerMask eventMask { get { return m_EventMask; } set { m_EventMask = value; } }
         public int finalEventMask { get { Camera c = eventCamera; return c == null ? -1 : c.cullingMask & m_EventMask; } }
 
         // No 3D physics here: nothing is hit.
@@ -67,9 +66,6 @@ namespace UnityEngine.EventSystems
                 r.gameObject = col.gameObject;
                 r.module = this;
                 r.distance = Mathf.Abs(col.transform.position.z - cam.transform.position.z);
-                r.worldPosition = new Vector3(world.x, world.y, col.transform.position.z);
-                r.worldNormal = new Vector3(0f, 0f, -1f);
-                r.screenPosition = eventData.position;
                 r.index = resultAppendList.Count;
                 resultAppendList.Add(r);
             }
@@ -114,7 +110,6 @@ namespace UnityEngine.UI
                 r.distance = 0f;
                 r.depth = f.Value;
                 r.sortingOrder = c.sortingOrder;
-                r.screenPosition = eventData.position;
                 r.index = resultAppendList.Count;
                 resultAppendList.Add(r);
             }

@@ -7,7 +7,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
 
         [SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         [SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
@@ -115,14 +114,6 @@ namespace UnityEngine
         {
             GetLocalCorners(fourCornersArray);
             for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 s = m_SizeDelta;
-            s[i] = size - ParentSize()[i] * (m_AnchorMax[i] - m_AnchorMin[i]);
-            sizeDelta = s;
         }
 
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
