@@ -102,11 +102,11 @@ namespace Game.Tests
             Assert.Null(Object.FindObjectOfType<ToastManager>());
             AchievementManager.ReportAchievement(id);
             // An unknown id is neither saved nor toasted.
-            AchievementManager.ReportAchievement("com.brarelia.melderel2.nosuch");
+            AchievementManager.ReportAchievement("no.such.achievement");
             EngineLoop.RunFrames(1);
             Assert.Null(Object.FindObjectOfType<ToastManager>());
 
-            Assert.False(AchievementManager.GetUnlockedAchievement("com.brarelia.melderel2.nosuch"));
+            Assert.False(AchievementManager.GetUnlockedAchievement("no.such.achievement"));
             Assert.Equal(new[] { id }, AchievementManager.GetUnlockedAchievements().Select(a => a.ID));
         }
 
