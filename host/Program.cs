@@ -21,10 +21,7 @@ public static class Scenes
             go.AddComponent<AutoSave>();
         });
         foreach (LevelAsset level in GameAsset.Instance.levels)
-        {
-            string name = level.levelSceneName;
-            UnitySceneManager.RegisterScene(name, () => Level(Array.Find(GameAsset.Instance.levels, l => l.levelSceneName == name)));
-        }
+            UnitySceneManager.RegisterScene(level.levelSceneName, () => Level(level));
     }
 
     // One blank placeholder level: a camera, the BEGINNING checkpoint on a strip of ground, the level end 24 units right.

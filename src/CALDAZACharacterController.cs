@@ -261,10 +261,7 @@ public class CALDAZACharacterController : MonoBehaviour, ITeleportable
         // Carried by the platform stood on during the last step, in unscaled time.
         Vector2 carry = Vector2.zero;
         if (_platform != null)
-        {
-            float angle;
-            carry = _platform.MoveCharacter(this, out angle) * Time.fixedDeltaTime;
-        }
+            carry = _platform.MoveCharacter(this, out _) * Time.fixedDeltaTime;
 
         // Walk: a MoveHorizontal call in the last frame keeps the character walking.
         float direction = (inputControled && Time.frameCount - _moveFrame <= 1) ? _moveDirection : 0f;

@@ -123,8 +123,8 @@ public class CorePlatform : MonoBehaviour, ITeleportable
 
     protected virtual void FixedUpdate()
     {
-        Vector2 newPosition = positionChanged ? _moveToPosition : bodyPosition;
-        float newRotation = _rotationChanged ? _moveToRotation : currentRotation;
+        Vector2 newPosition = position;
+        float newRotation = rotation;
 
         if (positionChanged || _rotationChanged)
             SetBody(newPosition, newRotation);

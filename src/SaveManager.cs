@@ -43,8 +43,8 @@ public static class SaveManager
 
     public static void Save()
     {
-        PlayerPrefs.SetString(GLOBAL_SETTINGS_KEY, JsonSerializer.Serialize(globalSettings, jsonOptions));
-        PlayerPrefs.SetString(SlotKey(globalSettings.currentSlot), JsonSerializer.Serialize(data, jsonOptions));
+        Write(GLOBAL_SETTINGS_KEY, globalSettings);
+        Write(SlotKey(globalSettings.currentSlot), data);
         PlayerPrefs.Save();
     }
 
@@ -58,7 +58,7 @@ public static class SaveManager
         set
         {
             globalSettings.currentSlot = value;
-            PlayerPrefs.SetString(GLOBAL_SETTINGS_KEY, JsonSerializer.Serialize(globalSettings, jsonOptions));
+            Write(GLOBAL_SETTINGS_KEY, globalSettings);
             PlayerPrefs.Save();
             data = ReadSlot(value);
         }
@@ -118,7 +118,7 @@ public static class SaveManager
             return;
         }
         FillDefaults(slotData);
-        PlayerPrefs.SetString(SlotKey(slotData.ID), JsonSerializer.Serialize(slotData, jsonOptions));
+        Write(SlotKey(slotData.ID), slotData);
         PlayerPrefs.Save();
         if (slotData.ID == CurrentUser) data = slotData;
     }
@@ -141,6 +141,11 @@ public static class SaveManager
     {
         if (slotData.settings == null) slotData.settings = new SaveSettingsData(null, 1f, 1f, GraphicsSettings.AUTO);
         if (slotData.stats == null) slotData.stats = new SaveStatsData();
+    }
+
+    private static void Write<T>(string key, T value)
+    {
+        PlayerPrefs.SetString(key, JsonSerializer.Serialize(value, jsonOptions));
     }
 
     private static T FromJson<T>(string json) where T : class
@@ -324,9 +329,7 @@ public static class SaveManager
         LevelData levelData = GetLevel(levelGuid);
         if (levelData != null) return levelData;
         levelData = new LevelData(levelGuid);
-        List<LevelData> list = data.unlockedLevels == null ? new List<LevelData>() : new List<LevelData>(data.unlockedLevels);
-        list.Add(levelData);
-        data.unlockedLevels = list.ToArray();
+        data.unlockedLevels = Append(data.unlockedLevels, levelData);
         return levelData;
     }
 
@@ -370,59 +373,32 @@ public static class SaveManager
 
     public static int GetBonesInLevel(LevelAsset level)
     {
-        if (level == null || level.bones == null) return 0;
-        int count = 0;
-        for (int i = 0; i < level.bones.Length; i++)
-        {
-            if (HasBone(level.bones[i])) count++;
-        }
-        return count;
+        return level == null ? 0 : CountSaved(data.bones, level.bones);
     }
 
     public static int GetBulbsInLevel(LevelAsset level)
     {
-        if (level == null || level.bulbs == null) return 0;
-        int count = 0;
-        for (int i = 0; i < level.bulbs.Length; i++)
-        {
-            if (HasBulb(level.bulbs[i])) count++;
-        }
-        return count;
+        return level == null ? 0 : CountSaved(data.bulbs, level.bulbs);
     }
 
     public static int GetSkinsInLevel(LevelAsset level)
     {
-        if (level == null || level.skins == null) return 0;
-        int count = 0;
-        for (int i = 0; i < level.skins.Length; i++)
-        {
-            if (HasSkin(level.skins[i])) count++;
-        }
-        return count;
+        return level == null ? 0 : CountSaved(data.skins, level.skins);
     }
 
     public static int GetBonesTotal()
     {
-        int count = 0;
-        LevelAsset[] levels = GameAsset.Instance.levels;
-        if (levels != null) for (int i = 0; i < levels.Length; i++) count += GetBonesInLevel(levels[i]);
-        return count;
+        return SumOverLevels(GetBonesInLevel);
     }
 
     public static int GetBulbsTotal()
     {
-        int count = 0;
-        LevelAsset[] levels = GameAsset.Instance.levels;
-        if (levels != null) for (int i = 0; i < levels.Length; i++) count += GetBulbsInLevel(levels[i]);
-        return count;
+        return SumOverLevels(GetBulbsInLevel);
     }
 
     public static int GetSkinsTotal()
     {
-        int count = 0;
-        LevelAsset[] levels = GameAsset.Instance.levels;
-        if (levels != null) for (int i = 0; i < levels.Length; i++) count += GetSkinsInLevel(levels[i]);
-        return count;
+        return SumOverLevels(GetSkinsInLevel);
     }
 
     /// <summary>
@@ -430,14 +406,28 @@ public static class SaveManager
     /// </summary>
     public static bool CollectedAllSkins()
     {
-        LevelAsset[] levels = GameAsset.Instance.levels;
-        if (levels == null) return false;
-        int available = 0;
-        for (int i = 0; i < levels.Length; i++)
-        {
-            if (levels[i] != null) available += Length(levels[i].skins);
-        }
+        int available = SumOverLevels(level => level == null ? 0 : Length(level.skins));
         return available > 0 && GetSkinsTotal() >= available;
+    }
+
+    // How many of the assets have their guid in the saved ID list.
+    private static int CountSaved(string[] ids, GUIDAsset[] assets)
+    {
+        if (assets == null) return 0;
+        int count = 0;
+        for (int i = 0; i < assets.Length; i++)
+        {
+            if (assets[i] != null && HasID(ids, assets[i].guid)) count++;
+        }
+        return count;
+    }
+
+    private static int SumOverLevels(System.Func<LevelAsset, int> count)
+    {
+        int sum = 0;
+        LevelAsset[] levels = GameAsset.Instance.levels;
+        if (levels != null) for (int i = 0; i < levels.Length; i++) sum += count(levels[i]);
+        return sum;
     }
 
     public static int GetSpentBulbs()
@@ -494,9 +484,7 @@ public static class SaveManager
             hintData.unlockedHints = Mathf.Max(hintData.unlockedHints, count);
             return;
         }
-        List<HintData> list = data.hints == null ? new List<HintData>() : new List<HintData>(data.hints);
-        list.Add(new HintData(hint.guid, count));
-        data.hints = list.ToArray();
+        data.hints = Append(data.hints, new HintData(hint.guid, count));
     }
 
     // ----------------------------------------------------
@@ -541,9 +529,7 @@ public static class SaveManager
         SaveHighscoreData saved = FindHighscore(highscore.ID);
         if (saved == null)
         {
-            List<SaveHighscoreData> list = data.highscores == null ? new List<SaveHighscoreData>() : new List<SaveHighscoreData>(data.highscores);
-            list.Add(new SaveHighscoreData(highscore.ID, value));
-            data.highscores = list.ToArray();
+            data.highscores = Append(data.highscores, new SaveHighscoreData(highscore.ID, value));
             return true;
         }
         int best = highscore.Get(saved.value, value);
@@ -584,7 +570,7 @@ public static class SaveManager
     }
 
     // ----------------------------------------------------
-    // Helpers for the ID lists
+    // Helpers for the ID lists and arrays
 
     private static bool HasID(string[] ids, string id)
     {
@@ -595,8 +581,13 @@ public static class SaveManager
     private static string[] AddID(string[] ids, string id)
     {
         if (string.IsNullOrEmpty(id) || HasID(ids, id)) return ids;
-        List<string> list = ids == null ? new List<string>() : new List<string>(ids);
-        list.Add(id);
+        return Append(ids, id);
+    }
+
+    private static T[] Append<T>(T[] array, T item)
+    {
+        List<T> list = array == null ? new List<T>() : new List<T>(array);
+        list.Add(item);
         return list.ToArray();
     }
 

@@ -44,7 +44,7 @@ namespace Game.Tests
         [Fact]
         public void ActiveBossTracksThePlayerStrikesEveryFiveSecondsAndDiesOnTheThirdHit()
         {
-            var scene = LevelScene.Load();
+            LevelScene.Load();
             var boss = Boss();
             Assert.False(boss.activated);
 

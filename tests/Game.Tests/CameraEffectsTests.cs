@@ -42,7 +42,6 @@ namespace Game.Tests
             EngineLoop.RunSeconds(0.6f);
             Assert.Equal(fullRadius, mask.radius, 3);
             Assert.False(mask.gameObject.activeSelf);
-            Time.timeScale = 1;
             BlackCam.Destroy();
             Assert.False(BlackCam.visible);
         }
@@ -110,38 +109,6 @@ namespace Game.Tests
 
             EngineLoop.RunSeconds(0.4f);
             Assert.Equal(Vector2.zero, controller.activeBehavior.offset);
-        }
-    }
-
-    // A scene camera as levels hold it: CameraController with both follow behaviours, following a
-    // stand-in player that is registered with the scene manager but never activated.
-    static class CameraRig
-    {
-        public static CameraController Make(out Transform player)
-        {
-            QualitySettingsManager.postprocess = true;
-            Melderel.SceneManager.ClearAllPlayers();
-            var playerGo = new GameObject("Player");
-            playerGo.SetActive(false);
-            var character = playerGo.AddComponent<CALDAZACharacterController>();
-            character.trigger = playerGo.AddComponent<CircleCollider2D>();
-            Melderel.SceneManager.AddPlayer(character);
-            player = playerGo.transform;
-
-            var go = new GameObject("Main Camera") { tag = "MainCamera" };
-            go.SetActive(false);
-            var cam = go.AddComponent<Camera>();
-            cam.orthographic = true;
-            cam.orthographicSize = 5;
-            go.transform.position = new Vector3(0, 0, -10);
-            go.AddComponent<CameraTrajectoryFollow>();
-            go.AddComponent<CameraObjectFollow>().target = player;
-            var controller = go.AddComponent<CameraController>();
-            controller.paralaxCameraNear = new GameObject("near").AddComponent<Camera>();
-            controller.paralaxCameraFar = new GameObject("far").AddComponent<Camera>();
-            go.SetActive(true);
-            EngineLoop.Step();
-            return controller;
         }
     }
 }

@@ -71,9 +71,7 @@ namespace Game.Tests
             var scene = LevelScene.Load();
             var cam = scene.camera.transform;
             var follow = scene.camera.GetComponent<CameraTrajectoryFollow>();
-            var spline = LevelScene.Child(null, "Trajectory", Vector3.zero).AddComponent<BezierSplineComponent>();
-            T2.Set(spline.Spline, "points", new[] { new Vector3(-20, 3, 0), new Vector3(-5, 3, 0), new Vector3(5, 3, 0), new Vector3(20, 3, 0) });
-            follow.trajectory = spline;
+            follow.trajectory = T2.Line(new Vector3(-20, 3, 0), new Vector3(20, 3, 0), BaseSpline.SplineWrapMode.Once);
             follow.moveAlongY = false;
 
             var sign = LevelScene.Child(null, "Sign", new Vector3(8, 6, 0));

@@ -48,7 +48,6 @@ namespace Game.Tests
         public void ACheckpointInTheSaveIsVisitedAtLoadAndChallengeModeSkipsThePeeIdle()
         {
             LevelAsset level = Resources.Load<LevelAsset>("Levels/001_tutorial");
-            SaveManager.Load();
             SaveManager.AddLevel(level.guid, level.checkpoints[1].guid);
             SaveManager.Save();
             LevelScene scene = Load();

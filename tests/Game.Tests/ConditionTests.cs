@@ -161,7 +161,7 @@ namespace Game.Tests
             var checkpoint = cpGo.AddComponent<Checkpoint>();
             checkpoint.checkpointAsset = asset;
             cpGo.SetActive(true);
-            SaveTests.LoadLevelScene(level);
+            LevelScene.Root(level);
 
             var root = new GameObject("Puzzle root");
             var template = new GameObject("Puzzle");

@@ -60,7 +60,7 @@ namespace Game.Tests
         CraftingAsset small, big;
 
         // Two small clouds make a big one. Templates stand far off, as prefabs would.
-        void Workshop(Transform root)
+        void Workshop()
         {
             var smallTemplate = Cloud("SmallTemplate", new Vector2(500, 500), null);
             var bigTemplate = Cloud("BigTemplate", new Vector2(600, 500), null);
@@ -72,7 +72,6 @@ namespace Game.Tests
             bigTemplate.gameObject.SetActive(true);
 
             var go = new GameObject("Crafting");
-            go.transform.SetParent(root, false);
             crafting = go.AddComponent<Crafting>();
             crafting.craftingPairs = new[] { Recipe(small, small, big) };
         }
@@ -91,7 +90,7 @@ namespace Game.Tests
         public void DraggedCloudFollowsFingerAndMergesWithCloudItTouches()
         {
             LevelScene.Load();
-            Workshop(null);
+            Workshop();
             var a = Add("A", new Vector2(-3, 3), small);
             var b = Add("B", new Vector2(3, 3), small);
             var merged = new List<ICraftable>();
@@ -121,7 +120,7 @@ namespace Game.Tests
         public void CloudSplitsOnDoubleTapOrRightClickIntoItsRecipeParts()
         {
             LevelScene.Load();
-            Workshop(null);
+            Workshop();
             var cloud = Add("Big", new Vector2(0, 3), big);
             var splits = new List<ICraftable>();
             crafting.onSplit.AddListener((x, y) => { splits.Add(x); splits.Add(y); });
@@ -155,7 +154,7 @@ namespace Game.Tests
         public void CraftingMergesOnlyByRecipeInEitherOrder()
         {
             LevelScene.Load();
-            Workshop(null);
+            Workshop();
             var odd = Asset("odd", null);
             var a = Add("A", new Vector2(-2, 3), small);
             var b = Add("B", new Vector2(2, 3), odd);

@@ -7,25 +7,6 @@ namespace Game.Tests
     // J40 cutscenes and J41 NPC dialogs, with the MainCharacter prefab in a loaded level.
     public class CutsceneDialogTests : GameTest
     {
-        // A cutscene whose checkpoints each run the given steps, as a scene would hold it (each step's
-        // parent set); checkpoint i stands at x = xs[i].
-        internal static Cutscene MakeCutscene(float[] xs, params CutsceneType[][] steps)
-        {
-            var go = new GameObject("Cutscene");
-            go.SetActive(false);
-            var cutscene = go.AddComponent<Cutscene>();
-            for (int i = 0; i < steps.Length; i++)
-            {
-                var cp = LevelScene.Child(go.transform, "Step " + i, new Vector3(xs[i], 0, 0)).AddComponent<CutsceneCheckpoint>();
-                cp.cutsceneData = new List<CutsceneData>();
-                foreach (var type in steps[i])
-                    cp.cutsceneData.Add(new CutsceneData { type = type, parent = cp });
-                cutscene.checkpoints.Add(cp);
-            }
-            go.SetActive(true);
-            return cutscene;
-        }
-
         static bool Letterbox(LevelScene scene)
         {
             return scene.camera.cinemaMaskController != null && scene.camera.cinemaMaskController.gameObject.activeSelf;
@@ -36,7 +17,7 @@ namespace Game.Tests
         {
             var scene = LevelScene.Load();
             var input = scene.player.GetComponent<CALDAZATouchInput>();
-            var cutscene = MakeCutscene(new[] { 3f, 3f },
+            var cutscene = LevelScene.Cutscene(new[] { 3f, 3f },
                 new[] { CutsceneType.MOVE_TO, CutsceneType.STOP },
                 new[] { CutsceneType.WAIT_FOREVER });
             var log = new List<string>();
@@ -66,7 +47,7 @@ namespace Game.Tests
         public void CutsceneIgnoresASecondStartWhileRunningAndReplaysFromItsFirstStepAfterwards()
         {
             var scene = LevelScene.Load();
-            var cutscene = MakeCutscene(new[] { 0f, 0f },
+            var cutscene = LevelScene.Cutscene(new[] { 0f, 0f },
                 new[] { CutsceneType.JUMP },
                 new[] { CutsceneType.WAIT_FOREVER });
             int starts = 0;

@@ -19,13 +19,6 @@ namespace Game.Tests
             return player;
         }
 
-        static void StartChallenge()
-        {
-            Flow.Boot();
-            Flow.Click(Flow.menu.levelScreens[0].play.gameObject);
-            EngineLoop.RunSeconds(3);
-        }
-
         [Fact]
         public void AKillInStandardModeRespawnsThePlayerAtTheCheckpointAndCountsTheDeath()
         {
@@ -47,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void AChallengeDeathShowsTheDeathScreenWhereContinueIsOfferedOnceAndRestartBeginsAgain()
         {
-            StartChallenge();
+            Flow.PlayChallenge();
             CALDAZACharacterController player = Die();
             Assert.Equal(CanvasSwitcher.DEATHSCREEN, Flow.top.screenID);
             Assert.Equal(10f, player.transform.position.x, 1);

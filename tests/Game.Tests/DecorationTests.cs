@@ -10,11 +10,8 @@ namespace Game.Tests
         [Fact]
         public void EyePupilTracksThePlayerAndTheEyeBlinks()
         {
-            Melderel.SceneManager.ClearAllPlayers();
-            var playerGo = new GameObject("Player");
-            playerGo.SetActive(false);
-            Melderel.SceneManager.AddPlayer(playerGo.AddComponent<CALDAZACharacterController>());
-            playerGo.transform.position = new Vector3(1.5f, 0, 0);
+            var player = LevelScene.StandInPlayer().transform;
+            player.position = new Vector3(1.5f, 0, 0);
 
             var go = new GameObject("Eye");
             go.SetActive(false);
@@ -30,7 +27,7 @@ namespace Game.Tests
             Assert.True(eye.eyeGraphics.gameObject.activeSelf);
             Assert.False(eye.blinkGraphics.gameObject.activeSelf);
 
-            playerGo.transform.position = new Vector3(0, -10, 0);
+            player.position = new Vector3(0, -10, 0);
             EngineLoop.Step();
             Assert.Equal(-0.25f, eye.pupilGraphics.localPosition.y, 3);
 

@@ -19,11 +19,9 @@ namespace Game.Tests
             egg.target = LevelScene.Child(go.transform, "Target", go.transform.position);
             egg.target.AddComponent<Animator>();
 
-            var spline = LevelScene.Child(go.transform, "Spline", Vector3.zero).AddComponent<BezierSplineComponent>();
-            T2.Set(spline.Spline, "points", new[] { Vector3.zero, Vector3.up, Vector3.up * 2, Vector3.up * 3 });
             var button = LevelScene.Child(go.transform, "Egg Button", Vector3.zero);
             egg.eggButton = button.AddComponent<MovingObject>();
-            egg.eggButton.spline = spline;
+            egg.eggButton.spline = T2.Line(Vector3.zero, Vector3.up * 3, BaseSpline.SplineWrapMode.Once);
             egg.eggButton.targetTransform = button.transform;
 
             egg.nextButton = LevelScene.Child(go.transform, "Next", Vector3.zero);
@@ -32,7 +30,7 @@ namespace Game.Tests
             egg.shareButton = LevelScene.Child(go.transform, "Share", Vector3.zero);
             egg.shareButton.AddComponent<BoxCollider2D>();
             egg.shareButtonAnimator = egg.shareButton.AddComponent<Animator>();
-            egg.cutscene = CutsceneDialogTests.MakeCutscene(new[] { 0f }, new[] { CutsceneType.WAIT_FOREVER });
+            egg.cutscene = LevelScene.Cutscene(new[] { 0f }, new[] { CutsceneType.WAIT_FOREVER });
             go.SetActive(true);
             return egg;
         }

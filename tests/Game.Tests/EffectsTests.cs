@@ -222,10 +222,7 @@ namespace Game.Tests
         [Fact]
         public void MoveToViewportPositionSlidesToTheScreenPointThenReports()
         {
-            var cam = new GameObject("Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-            cam.orthographic = true;
-            cam.orthographicSize = 5;
-            cam.transform.position = new Vector3(0, 0, -10);
+            T2.Camera();
             var move = Inactive<MoveToViewportPosition>("Coin");
             move.position = new Vector2(0.5f, 1f);
             move.gameObject.SetActive(true);

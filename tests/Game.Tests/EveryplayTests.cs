@@ -31,7 +31,7 @@ namespace Game.Tests
         [Fact]
         public void RecordButtonStartsThenStopsRecordingAndTagsTheLevel()
         {
-            SaveTests.LoadLevelScene(Resources.Load<LevelAsset>("Levels/001_tutorial"));
+            LevelScene.Root(Resources.Load<LevelAsset>("Levels/001_tutorial"));
             var go = new GameObject("Record");
             go.SetActive(false);
             var record = go.AddComponent<EveryplayRecordButton>();

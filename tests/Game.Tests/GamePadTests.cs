@@ -47,7 +47,7 @@ namespace Game.Tests
             Assert.Equal(start.x + 21, PlayerCursor.position.x, 3);
             Assert.True(PlayerCursor.alpha > 0.3f, "and fades in on use");
             Input.SetKey(KeyCode.K, true);
-            EngineLoop.RunFrames(1000);
+            EngineLoop.RunFrames(60);
             Input.SetKey(KeyCode.K, false);
             Assert.Equal(0f, PlayerCursor.position.y);
 

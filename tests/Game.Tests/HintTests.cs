@@ -39,7 +39,7 @@ namespace Game.Tests
             Assert.Same(asset, Hint.activeHintAsset);
             Assert.True(entered > 0);
 
-            var screen = SaveTests.OpenScreen<HintScreenControl>(CanvasSwitcher.HINT);
+            var screen = Flow.Open<HintScreenControl>(CanvasSwitcher.HINT);
             Assert.True(screen.locked);
             Assert.False(screen.unlockedContainer.activeSelf);
             // On this desktop player PlayerInput.focusable holds, so the screen offers the pad's unlock button.
@@ -122,7 +122,7 @@ namespace Game.Tests
             HintZone(asset, 0f);
             EngineLoop.RunFrames(3);
 
-            var screen = SaveTests.OpenScreen<HintScreenControl>(CanvasSwitcher.HINT);
+            var screen = Flow.Open<HintScreenControl>(CanvasSwitcher.HINT);
             Assert.True(screen.locked);
             PointerSimulator.Click(screen.lockedContainerGamePadSelectButton.gameObject);
             EngineLoop.RunFrames(2);
@@ -132,7 +132,7 @@ namespace Game.Tests
 
             SaveManager.SaveHint(asset);
             CanvasSwitcher.instance.closeAll();
-            screen = SaveTests.OpenScreen<HintScreenControl>(CanvasSwitcher.HINT);
+            screen = Flow.Open<HintScreenControl>(CanvasSwitcher.HINT);
             Assert.False(screen.locked);
             Assert.False(screen.bulbCounter.gameObject.activeSelf);
             Assert.Equal(0, SaveManager.GetSpentBulbs());

@@ -12,7 +12,6 @@ namespace Game.Tests
         [Fact]
         public void ACheckpointButtonLoadsItsLevelAtThatCheckpoint()
         {
-            SaveManager.Load();
             LevelAsset level = Flow.levels[1];
             SaveManager.AddLevel(level.guid, level.checkpoints[1].guid);
             SaveManager.Save();
@@ -47,7 +46,7 @@ namespace Game.Tests
         public void TheLoadedLevelSpawnsThePlayerOnTheGroundBelowItsCheckpointThenFiresFirstSpawn()
         {
             Checkpoint spawnedAt = null;
-            Flow.Boot();
+            Flow.Start();
             GameSceneManager.OnFirstSpawn += (c, cp) => spawnedAt = cp;
             Flow.Click(Flow.Page(0).checkpointButtons[0].button.gameObject);
             EngineLoop.RunSeconds(2.5f);
@@ -99,9 +98,7 @@ namespace Game.Tests
         [Fact]
         public void TheChallengePlayButtonStartsTheFirstLevelInChallengeMode()
         {
-            Flow.Boot();
-            Flow.Click(Flow.menu.levelScreens[0].play.gameObject);
-            EngineLoop.RunSeconds(3);
+            Flow.PlayChallenge();
 
             Assert.Equal(GameSceneManager.GameType.CHALLENGE, GameSceneManager.gameType);
             Assert.Same(Flow.levels[0], GameSceneManager.loadedScene.level);
@@ -173,7 +170,7 @@ namespace Game.Tests
             // On a desktop (focusable input) the HUD's pause button is hidden; Back pauses.
             Assert.False(Flow.Button(CanvasSwitcher.GAME, "PauseButton").activeSelf);
 
-            SaveTests.MakeCollectible(level.bones[0]).Collect();
+            LevelScene.Collectible(level.bones[0]).Collect();
             EngineLoop.RunSeconds(0.5f);
             var hud = Object.FindObjectOfType<CanvasGameControlls>();
             Assert.Equal("1/" + level.bones.Length, hud.boneCountLabel.text);

@@ -178,27 +178,10 @@ namespace Game.Tests
             Assert.Equal(Vector3.zero, plain.transform.position);
         }
 
-        internal static Spawner MakeSpawner(bool usePool, float spawnByTime)
-        {
-            var prefab = new GameObject("Enemy");
-            var point = new GameObject("Point").transform;
-            point.position = new Vector3(4, 2, 0);
-            var go = new GameObject("Spawner");
-            go.SetActive(false);
-            var spawner = go.AddComponent<Spawner>();
-            spawner.prefabObject = prefab.AddComponent<Spawnable>();
-            spawner.spawnPoint = point;
-            spawner.usePool = usePool;
-            spawner.poolInstanceCount = 2;
-            spawner.spawnByTime = spawnByTime;
-            go.SetActive(true);
-            return spawner;
-        }
-
         [Fact]
         public void SpawnerPlacesOneCopyOnAwakeAndMoreOnItsTimer()
         {
-            var spawner = MakeSpawner(false, 0.5f);
+            var spawner = T2.Spawner(false, 0.5f);
 
             Assert.Equal(1, spawner.transform.childCount);
             var first = spawner.transform.GetChild(0);
@@ -216,7 +199,7 @@ namespace Game.Tests
         public void PooledSpawnerReusesCopiesAndDestroyReturnsThemToThePool()
         {
             var log = new List<string>();
-            var spawner = MakeSpawner(true, 0);
+            var spawner = T2.Spawner(true, 0);
             var pooled = spawner.GetComponentsInChildren<Spawnable>(true);
             Assert.Equal(2, pooled.Length);
             Assert.All(pooled, p => Assert.False(p.gameObject.activeSelf));

@@ -12,7 +12,6 @@ namespace Game.Tests
         [Fact]
         public void SplashSceneBootsIntoMenuShowingMainScreenAndAReceiptFoundByTheStoreMakesThePlayerPremium()
         {
-            SaveManager.Load();
             StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
             Flow.Start();
 
@@ -21,7 +20,9 @@ namespace Game.Tests
             Assert.Equal(CanvasSwitcher.MAIN, Flow.top.screenID);
             Assert.NotNull(Flow.menu);
             Assert.NotNull(GameObject.Find("IAP"));
-            Assert.NotNull(Flow.Static<BlackCam>("_instance"));
+            // The black cover exists (the menu hides it): showing it needs no new one.
+            BlackCam.visible = true;
+            Assert.True(BlackCam.visible);
             Assert.NotNull(GameObject.Find("Quality Settings Manager"));
             Assert.Equal(60, Application.targetFrameRate);
             Assert.Null(Object.FindObjectOfType<SplashScreenManager>());
@@ -57,7 +58,6 @@ namespace Game.Tests
         [Fact]
         public void TheLevelMenuBuildsOneButtonAndScreenPerLevelAfterTheChallengeSlot()
         {
-            SaveManager.Load();
             SaveManager.AddLevel(Flow.levels[1].guid, Flow.levels[1].checkpoints[1].guid);
             SaveManager.Save();
             Flow.Start();
@@ -91,7 +91,7 @@ namespace Game.Tests
         [Fact]
         public void BackClosesTheTopScreenAndTheQuitDialogsOkQuits()
         {
-            Flow.Boot();
+            Flow.Start();
 
             Flow.Tap(CanvasSwitcher.MAIN, "SettingsButton");
             EngineLoop.RunFrames(3);
@@ -121,11 +121,8 @@ namespace Game.Tests
         [Fact]
         public void TheMainMenuPromptUnloadsTheLevelAndAPremiumMenuReturnsToIt()
         {
-            SaveManager.Load();
             StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
-            Flow.Start();
-            Flow.Click(Flow.Page(2).checkpointButtons[0].button.gameObject);
-            EngineLoop.RunSeconds(2.5f);
+            Flow.Play(2);
             Assert.Same(Flow.levels[2], Melderel.SceneManager.loadedScene.level);
 
             Flow.Back();

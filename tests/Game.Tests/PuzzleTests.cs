@@ -427,7 +427,7 @@ namespace Game.Tests
         {
             var go = new GameObject("Chess");
             var game = go.AddComponent<ChessGame>();
-            Spawner Pool() => LevelGlueTests.MakeSpawner(true, 0);
+            Spawner Pool() => T2.Spawner(true, 0);
             game.leftHorseSpawner = Pool(); game.leftTowerSpawner = Pool(); game.leftKingSpawner = Pool();
             game.rightHorseSpawner = Pool(); game.rightTowerSpawner = Pool(); game.rightKingSpawner = Pool();
             game.horseButton = new GameObject("HB").AddComponent<BoxCollider2D>();

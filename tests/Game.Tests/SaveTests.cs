@@ -12,50 +12,17 @@ namespace Game.Tests
 
         static LevelAsset Forest { get { return GameAsset.Instance.levels[0]; } }
 
-        public SaveTests()
-        {
-            SaveManager.Load();
-        }
-
-        // The level scene's root, as a level scene has it: Melderel.SceneManager with its level.
-        internal static void LoadLevelScene(LevelAsset level)
-        {
-            var root = new GameObject("Level");
-            root.SetActive(false);
-            root.AddComponent<Melderel.SceneManager>().level = level;
-            root.SetActive(true);
-        }
-
-        internal static Collectible MakeCollectible(GUIDAsset asset)
-        {
-            var go = new GameObject("Collectible");
-            go.SetActive(false);
-            var c = go.AddComponent<Collectible>();
-            c.collectibleAsset = asset;
-            c.audioSource = go.AddComponent<AudioSource>();
-            c.collectSound = Resources.Load<AudioClip>("Placeholders/Blank Audio");
-            go.SetActive(true);
-            return c;
-        }
-
-        internal static T OpenScreen<T>(string screen) where T : Component
-        {
-            CanvasSwitcher.instance.showScreen(screen);
-            EngineLoop.RunFrames(2);
-            return Object.FindObjectOfType<T>();
-        }
-
         [Fact]
         public void CollectingBoneBulbAndSkinSavesThemAndHidesThemOnNextLoad()
         {
-            LoadLevelScene(Forest);
-            var hud = OpenScreen<CanvasGameControlls>(CanvasSwitcher.GAME);
-            var bone = MakeCollectible(Forest.bones[0]);
+            LevelScene.Root(Forest);
+            var hud = Flow.Open<CanvasGameControlls>(CanvasSwitcher.GAME);
+            var bone = LevelScene.Collectible(Forest.bones[0]);
             int events = 0;
             bone.onCollect.AddListener(() => events++);
             bone.Collect();
-            MakeCollectible(Forest.bulbs[0]).Collect();
-            MakeCollectible(Forest.skins[0]).Collect();
+            LevelScene.Collectible(Forest.bulbs[0]).Collect();
+            LevelScene.Collectible(Forest.skins[0]).Collect();
 
             Assert.Equal(1, events);
             Assert.True(bone.audioSource.isPlaying);
@@ -65,22 +32,22 @@ namespace Game.Tests
             Assert.Equal(1, SaveManager.GetBonesInLevel(Forest));
             Assert.Equal(1, SaveManager.GetBulbsTotal());
             Assert.True(SaveManager.HasSkin(Forest.skins[0].guid));
-            Assert.False(MakeCollectible(Forest.bones[0]).gameObject.activeSelf);
-            Assert.True(MakeCollectible(Forest.bones[1]).gameObject.activeSelf);
+            Assert.False(LevelScene.Collectible(Forest.bones[0]).gameObject.activeSelf);
+            Assert.True(LevelScene.Collectible(Forest.bones[1]).gameObject.activeSelf);
         }
 
         [Fact]
         public void CollectingEveryBoneReportsTheLevelAchievementOnceAndDebugModeKeepsItemsVisible()
         {
-            LoadLevelScene(Forest);
-            MakeCollectible(Forest.bones[0]).Collect();
+            LevelScene.Root(Forest);
+            LevelScene.Collectible(Forest.bones[0]).Collect();
             Assert.False(AchievementManager.GetUnlockedAchievement(AllBones));
 
-            MakeCollectible(Forest.bones[1]).Collect();
+            LevelScene.Collectible(Forest.bones[1]).Collect();
             Assert.True(AchievementManager.GetUnlockedAchievement(AllBones));
 
             SaveManager.debugMode = true;
-            var again = MakeCollectible(Forest.bones[1]);
+            var again = LevelScene.Collectible(Forest.bones[1]);
             Assert.True(again.gameObject.activeSelf);
             again.Collect();
             SaveManager.Load();
@@ -155,7 +122,7 @@ namespace Game.Tests
             SaveManager.SaveSkin(Forest.skins[0]);
             SaveManager.SaveAchievement(AchievementManager.GetAchievement(AchievementsConstants.array[0]));
 
-            var panel = OpenScreen<StatisticsPanel>(CanvasSwitcher.STATS);
+            var panel = Flow.Open<StatisticsPanel>(CanvasSwitcher.STATS);
             Assert.NotNull(panel);
 
             var rows = Object.FindObjectsOfType<StatsUIItemAchievement>();
@@ -182,7 +149,7 @@ namespace Game.Tests
             SaveManager.AddLevel(Forest.guid, Forest.checkpoints[0].guid);
             SaveManager.Save();
 
-            OpenScreen<SlotManager>(CanvasSwitcher.SLOTS);
+            Flow.Open<SlotManager>(CanvasSwitcher.SLOTS);
             SlotPanel[] slots = Slots();
             Assert.Equal(3, slots.Length);
             Assert.Equal(SlotPanel.State.SELECTED, slots[0].state);
@@ -199,7 +166,7 @@ namespace Game.Tests
             Assert.Equal("2", Object.FindObjectOfType<SaveSlotNumberLabel>().label.text);
 
             // Back on the slots page: slot 1 (current) is deleted after the confirm dialog.
-            OpenScreen<SlotManager>(CanvasSwitcher.SLOTS);
+            Flow.Open<SlotManager>(CanvasSwitcher.SLOTS);
             slots = Slots();
             Assert.Equal(SlotPanel.State.USED, slots[0].state);
             Assert.Equal(SlotPanel.State.SELECTED, slots[1].state);
@@ -232,8 +199,7 @@ namespace Game.Tests
         [Fact]
         public void AutoSaveSavesWhenTheAppIsPausedOrQuits()
         {
-            var go = new GameObject("AutoSave");
-            go.AddComponent<AutoSave>();
+            new GameObject("AutoSave").AddComponent<AutoSave>();
             EngineLoop.RunFrames(1);
 
             SaveManager.SaveBone(Forest.bones[0]);
@@ -247,7 +213,7 @@ namespace Game.Tests
             Assert.True(SaveManager.HasBone(Forest.bones[0]));
 
             SaveManager.SaveBulb(Forest.bulbs[0]);
-            go.SendMessage("OnApplicationQuit");
+            EngineLoop.SendApplicationQuit();
             SaveManager.Load();
             Assert.True(SaveManager.HasBulb(Forest.bulbs[0]));
         }
@@ -272,7 +238,7 @@ namespace Game.Tests
         [Fact]
         public void DebugModeShowsTheDebugLabelWithTheLoadedLevel()
         {
-            LoadLevelScene(Forest);
+            LevelScene.Root(Forest);
             var go = new GameObject("DebugUI");
             var ui = go.AddComponent<CanvasDebugUI>();
             ui.debugRoot = new GameObject("Root").transform;

@@ -12,7 +12,6 @@ namespace Game.Tests
     {
         public ServicesTests()
         {
-            SaveManager.Load();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
 
@@ -23,7 +22,7 @@ namespace Game.Tests
 
         static void PressBuy()
         {
-            var screen = SaveTests.OpenScreen<CanvasGoPremium>(CanvasSwitcher.GOPREMIUMSCREEN);
+            var screen = Flow.Open<CanvasGoPremium>(CanvasSwitcher.GOPREMIUMSCREEN);
             screen.transform.Find("BuyButton").GetComponent<Button>().onClick.Invoke();
             EngineLoop.RunFrames(2);
         }
@@ -40,7 +39,6 @@ namespace Game.Tests
 
             Assert.True(SaveManager.isPremium());
             Assert.Contains(I2.Loc.ScriptLocalization.POPUP.IAP_STORE_SUCCESS, DialogTexts());
-            SaveManager.globalSettings = new GlobalSettingsData();
             SaveManager.Load();
             Assert.True(SaveManager.isPremium());
         }
@@ -69,7 +67,7 @@ namespace Game.Tests
         [Fact]
         public void FacebookButtonStaysSignedOutWhereFacebookIsNotSupported()
         {
-            SaveTests.OpenScreen<CanvasControl>(CanvasSwitcher.MAIN);
+            Flow.Open<CanvasControl>(CanvasSwitcher.MAIN);
             var go = new GameObject("FacebookButton");
             go.SetActive(false);
             var fb = go.AddComponent<FacebookButton>();

@@ -9,11 +9,6 @@ namespace Game.Tests
     // Settings jobs: audio (J28), graphics quality and video (J29), language (J30).
     public class SettingsTests : GameTest
     {
-        public SettingsTests()
-        {
-            SaveManager.Load();
-        }
-
         static float Mixer(string name)
         {
             Assert.True(CanvasSwitcher.instance.audioMixer.GetFloat(name, out float value));
@@ -23,7 +18,7 @@ namespace Game.Tests
         [Fact]
         public void AudioTogglesStoreVolumesThatAreKeptAndAppliedToTheMixer()
         {
-            var audio = SaveTests.OpenScreen<AudioSettingsModule>(CanvasSwitcher.SETTINGS);
+            var audio = Flow.Open<AudioSettingsModule>(CanvasSwitcher.SETTINGS);
             Assert.True(audio.soundToggle.isOn);
             Assert.True(audio.soundToggle.animator.GetBool("Enabled"));
 
@@ -41,7 +36,7 @@ namespace Game.Tests
             SaveManager.Load();
             Assert.Equal(0f, SaveManager.soundVolume);
             Assert.Equal(1f, SaveManager.musicVolume);
-            audio = SaveTests.OpenScreen<AudioSettingsModule>(CanvasSwitcher.SETTINGS);
+            audio = Flow.Open<AudioSettingsModule>(CanvasSwitcher.SETTINGS);
             Assert.False(audio.soundToggle.isOn);
             Assert.True(audio.musicToggle.isOn);
             CanvasSwitcher.instance.UpdateAudioMixer();
@@ -74,7 +69,7 @@ namespace Game.Tests
             SaveManager.GraphicsDetail = GraphicsSettings.HIGH;
             QualitySettings.antiAliasing = 8;
             QualitySettings.vSyncCount = 0;
-            var module = SaveTests.OpenScreen<GraphicsQualitySettingsModule>(CanvasSwitcher.SETTINGS);
+            var module = Flow.Open<GraphicsQualitySettingsModule>(CanvasSwitcher.SETTINGS);
             QualityButton Button(GraphicsSettings q) => module.qualityButtons.Single(b => b.quality == q);
             Assert.True(Button(GraphicsSettings.HIGH).underline.gameObject.activeSelf);
 
@@ -140,81 +135,57 @@ namespace Game.Tests
             Assert.True(video.fullscreenToggle.animator.GetBool("Enabled"));
         }
 
-        // The terms asset LocalizationManager loaded once and keeps across tests.
-        static LanguageSource Source()
+        // A second language in the terms asset LocalizationManager loads (Resources keeps one copy per test).
+        static void AddTestLanguage()
         {
-            return (LanguageSource)typeof(LocalizationManager).GetProperty("Source", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            Resources.Load<LanguageSource>(LocalizationManager.SourceResourcePath).mLanguages.Add(new LanguageData { Name = "Test Language", Code = "tl" });
+            LocalizationManager.CurrentLanguage = "English";
         }
 
         [Fact]
         public void LanguageModuleCyclesLanguagesWithWrapAround()
         {
-            var source = Source();
-            var second = new LanguageData { Name = "Test Language", Code = "tl" };
-            source.mLanguages.Add(second);
-            try
-            {
-                LocalizationManager.CurrentLanguage = "English";
-                SaveManager.CurrentLanguage = "English";
-                var module = SaveTests.OpenScreen<LanguageSettingsModule>(CanvasSwitcher.SETTINGS);
-                int rebuilt = 0;
-                LocalizationManager.OnLocalizeCallback onLocalize = () => rebuilt++;
-                LocalizationManager.OnLocalizeEvent += onLocalize;
+            AddTestLanguage();
+            SaveManager.CurrentLanguage = "English";
+            var module = Flow.Open<LanguageSettingsModule>(CanvasSwitcher.SETTINGS);
+            int rebuilt = 0;
+            LocalizationManager.OnLocalizeEvent += () => rebuilt++;
 
-                module.nextLanguageButton.onClick.Invoke();
-                Assert.Equal("Test Language", LocalizationManager.CurrentLanguage);
-                module.nextLanguageButton.onClick.Invoke();
-                Assert.Equal("English", LocalizationManager.CurrentLanguage);
-                Assert.Equal("English", module.languageLabel.text);
-                module.previousLanguageButton.onClick.Invoke();
-                Assert.Equal("Test Language", LocalizationManager.CurrentLanguage);
-                Assert.Equal(3, rebuilt);
-                LocalizationManager.OnLocalizeEvent -= onLocalize;
+            module.nextLanguageButton.onClick.Invoke();
+            Assert.Equal("Test Language", LocalizationManager.CurrentLanguage);
+            module.nextLanguageButton.onClick.Invoke();
+            Assert.Equal("English", LocalizationManager.CurrentLanguage);
+            Assert.Equal("English", module.languageLabel.text);
+            module.previousLanguageButton.onClick.Invoke();
+            Assert.Equal("Test Language", LocalizationManager.CurrentLanguage);
+            Assert.Equal(3, rebuilt);
 
-                // Only Language.SwitchLanguage stores the choice.
-                Assert.Equal("English", SaveManager.CurrentLanguage);
-                string told = null;
-                Language.OnLanguageChanged = l => told = l;
-                Language.SwitchLanguage("English");
-                Assert.Equal("English", SaveManager.CurrentLanguage);
-                Assert.Equal("English", told);
-            }
-            finally
-            {
-                Language.OnLanguageChanged = null;
-                LocalizationManager.CurrentLanguage = "English";
-                source.mLanguages.Remove(second);
-            }
+            // Only Language.SwitchLanguage stores the choice.
+            Assert.Equal("English", SaveManager.CurrentLanguage);
+            string told = null;
+            Language.OnLanguageChanged = l => told = l;
+            Language.SwitchLanguage("English");
+            Assert.Equal("English", SaveManager.CurrentLanguage);
+            Assert.Equal("English", told);
         }
 
         [Fact]
         public void StatisticsAreRebuiltWhenTheLanguageChanges()
         {
-            var source = Source();
-            var second = new LanguageData { Name = "Test Language", Code = "tl" };
-            source.mLanguages.Add(second);
-            try
-            {
-                LocalizationManager.CurrentLanguage = "English";
-                SaveTests.OpenScreen<StatisticsPanel>(CanvasSwitcher.STATS);
-                var before = Object.FindObjectsOfType<StatsUIItemNameValue>();
-                SaveManager.SaveBone(GameAsset.Instance.levels[0].bones[0]);
+            AddTestLanguage();
+            Flow.Open<StatisticsPanel>(CanvasSwitcher.STATS);
+            var before = Object.FindObjectsOfType<StatsUIItemNameValue>();
+            SaveManager.SaveBone(GameAsset.Instance.levels[0].bones[0]);
 
-                var setLanguage = new GameObject("Flag").AddComponent<SetLanguage>();
-                setLanguage._Language = "Test Language";
-                setLanguage.ApplyLanguage();
-                EngineLoop.RunFrames(3);
+            var setLanguage = new GameObject("Flag").AddComponent<SetLanguage>();
+            setLanguage._Language = "Test Language";
+            setLanguage.ApplyLanguage();
+            EngineLoop.RunFrames(3);
 
-                var after = Object.FindObjectsOfType<StatsUIItemNameValue>();
-                Assert.Equal(before.Length, after.Length);
-                Assert.Empty(after.Intersect(before));
-                Assert.Contains("1/" + GameAsset.Instance.levels[0].bones.Length, after.Select(a => a.valueLabel));
-            }
-            finally
-            {
-                LocalizationManager.CurrentLanguage = "English";
-                source.mLanguages.Remove(second);
-            }
+            var after = Object.FindObjectsOfType<StatsUIItemNameValue>();
+            Assert.Equal(before.Length, after.Length);
+            Assert.Empty(after.Intersect(before));
+            Assert.Contains("1/" + GameAsset.Instance.levels[0].bones.Length, after.Select(a => a.valueLabel));
         }
     }
 }

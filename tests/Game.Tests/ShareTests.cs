@@ -83,9 +83,7 @@ namespace Game.Tests
             var scene = LevelScene.Load(null, "Levels/003_fairytale");
             scene.camera.audioListener = scene.camera.gameObject.AddComponent<AudioListener>();
             SaveManager.globalSettings.showRateUsPopup = true;
-            CanvasSwitcher.instance.showScreen(CanvasSwitcher.WINSCREEN);
-            EngineLoop.RunFrames(3);
-            var win = Object.FindObjectOfType<WinScreenManager>();
+            var win = Flow.Open<WinScreenManager>(CanvasSwitcher.WINSCREEN);
 
             PointerSimulator.Click(win.shareButton.gameObject);
             EngineLoop.RunFrames(6);
@@ -96,9 +94,7 @@ namespace Game.Tests
             Assert.Contains("OpenURL: " + WinScreenManager.supportPage, log);
             Assert.True(SaveManager.globalSettings.showRateUsPopup);
 
-            CanvasSwitcher.instance.showScreen(CanvasSwitcher.WINSCREEN);
-            EngineLoop.RunFrames(3);
-            Object.FindObjectOfType<AndroidRateUsPopUp>().Answer(AndroidDialogResult.YES);
+            Flow.Open<AndroidRateUsPopUp>(CanvasSwitcher.WINSCREEN).Answer(AndroidDialogResult.YES);
             Assert.False(SaveManager.globalSettings.showRateUsPopup);
         }
 

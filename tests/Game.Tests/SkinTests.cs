@@ -18,10 +18,7 @@ namespace Game.Tests
 
         static SkinItem[] OpenSkins()
         {
-            CanvasSwitcher.instance.showScreen(CanvasSwitcher.SKINS);
-            EngineLoop.RunFrames(3);
-            var manager = Object.FindObjectOfType<SkinManager>();
-            return manager.content.GetComponentsInChildren<SkinItem>(true).OrderBy(i => i.transform.GetSiblingIndex()).ToArray();
+            return Flow.Open<SkinManager>(CanvasSwitcher.SKINS).content.GetComponentsInChildren<SkinItem>(true).OrderBy(i => i.transform.GetSiblingIndex()).ToArray();
         }
 
         [Fact]

@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace Game.Tests
 {
-    // Small scene pieces for the platform and puzzle tests (T2).
+    // Small scene pieces: fields set as a scene would, splines, platforms, a spawner, a camera (T2's, shared).
     static class T2
     {
         // Sets a field as a scene or prefab would (private serialized fields included).
@@ -68,6 +68,24 @@ namespace Game.Tests
             go.AddComponent<Physics2DRaycaster>();
             new GameObject("EventSystem").AddComponent<EventSystem>();
             return cam;
+        }
+
+        // A spawner placing copies of an empty Spawnable at (4, 2); a pool holds two.
+        public static Spawner Spawner(bool usePool, float spawnByTime)
+        {
+            var prefab = new GameObject("Enemy");
+            var point = new GameObject("Point").transform;
+            point.position = new Vector3(4, 2, 0);
+            var go = new GameObject("Spawner");
+            go.SetActive(false);
+            var spawner = go.AddComponent<Spawner>();
+            spawner.prefabObject = prefab.AddComponent<Spawnable>();
+            spawner.spawnPoint = point;
+            spawner.usePool = usePool;
+            spawner.poolInstanceCount = 2;
+            spawner.spawnByTime = spawnByTime;
+            go.SetActive(true);
+            return spawner;
         }
 
         public static Vector2 Screen(Vector2 world)

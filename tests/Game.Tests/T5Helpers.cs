@@ -1,7 +1,5 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.Purchasing;
 using UnitySceneManager = UnityEngine.SceneManagement.SceneManager;
 
 namespace Game.Tests
@@ -13,7 +11,7 @@ namespace Game.Tests
         public static CALDAZACharacterController player { get { return Melderel.SceneManager.GetPlayer(); } }
         public static LevelMenu menu { get { return Object.FindObjectOfType<LevelMenu>(); } }
 
-        // Loads build index 0 (the splash scene) and runs until the main menu is up.
+        // Loads build index 0 (the splash scene, which loads the save) and runs until the main menu is up.
         public static void Start()
         {
             Scenes.Register();
@@ -21,18 +19,28 @@ namespace Game.Tests
             EngineLoop.RunSeconds(1.5f);
         }
 
-        public static void Boot()
-        {
-            SaveManager.Load();
-            Start();
-        }
-
         // From the main menu: the level page's checkpoint button, then frames until the player has spawned.
         public static void Play(int level, int checkpoint = 0)
         {
-            Boot();
+            Start();
             Click(Page(level).checkpointButtons[checkpoint].button.gameObject);
             EngineLoop.RunSeconds(2.5f);
+        }
+
+        // From the main menu: the challenge slot's play button, then frames until the player has spawned.
+        public static void PlayChallenge()
+        {
+            Start();
+            Click(menu.levelScreens[0].play.gameObject);
+            EngineLoop.RunSeconds(3);
+        }
+
+        // Shows a screen by name and returns its component T once it is up.
+        public static T Open<T>(string screen) where T : Component
+        {
+            CanvasSwitcher.instance.showScreen(screen);
+            EngineLoop.RunFrames(2);
+            return Object.FindObjectOfType<T>();
         }
 
         public static LevelCheckpointsScreen Page(int level)
@@ -75,11 +83,6 @@ namespace Game.Tests
         {
             Press(KeyCode.Escape);
             EngineLoop.RunFrames(2);
-        }
-
-        public static object Static<T>(string field)
-        {
-            return typeof(T).GetField(field, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
         }
 
         public static ScreenControl top { get { return CanvasSwitcher.getCurrentScreen(); } }

@@ -10,7 +10,7 @@ namespace Game.Tests
         MelderelTouchUI ui;
 
         // The phone controls as the GAME screen holds them, built by hand: three buttons and the MelderelTouchUI.
-        MelderelTouchUI TouchUI()
+        void TouchUI()
         {
             var canvas = Hero.Canvas();
             var go = new GameObject("Touch UI");
@@ -21,7 +21,6 @@ namespace Game.Tests
             ui.moveRightButton = Hero.UI<CALDAZAInputButton>(canvas, "Right");
             ui.jumpButton = Hero.UI<CALDAZAInputButton>(canvas, "Jump");
             go.SetActive(true);
-            return ui;
         }
 
         // As the game starts a level: the GAME screen is up before the character is spawned.
@@ -39,9 +38,7 @@ namespace Game.Tests
             var scene = LevelScene.Load();
             scene.camera.audioListener = scene.camera.gameObject.AddComponent<AudioListener>();
             var c = scene.player;
-            CanvasSwitcher.instance.showScreen(CanvasSwitcher.GAME);
-            EngineLoop.RunFrames(3);
-            ui = Object.FindObjectOfType<MelderelTouchUI>();
+            ui = Flow.Open<MelderelTouchUI>(CanvasSwitcher.GAME);
             Assert.Same(ui.moveRightButton, c.GetInput<CALDAZATouchInput>().moveRightButton);
             float x0 = c.transform.position.x;
 

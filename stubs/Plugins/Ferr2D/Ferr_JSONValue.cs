@@ -78,16 +78,21 @@ public class Ferr_JSONValue
         }
         List<Ferr_JSONValue> list = _value as List<Ferr_JSONValue>;
         int index;
-        if (list != null && int.TryParse(key, NumberStyles.Integer, CultureInfo.InvariantCulture, out index) && index >= 0 && index < list.Count)
-            return list[index];
-        return null;
+        return ListIndex(list, key, out index) ? list[index] : null;
+    }
+
+    // True if key names an existing entry of list.
+    static bool ListIndex(List<Ferr_JSONValue> list, string key, out int index)
+    {
+        index = -1;
+        return list != null && int.TryParse(key, NumberStyles.Integer, CultureInfo.InvariantCulture, out index) && index >= 0 && index < list.Count;
     }
 
     void SetChild(string key, Ferr_JSONValue child)
     {
         List<Ferr_JSONValue> list = _value as List<Ferr_JSONValue>;
         int index;
-        if (list != null && int.TryParse(key, NumberStyles.Integer, CultureInfo.InvariantCulture, out index) && index >= 0 && index < list.Count)
+        if (ListIndex(list, key, out index))
         {
             list[index] = child;
             return;

@@ -1,5 +1,7 @@
 // Stand-in for Parse's ParseClient and ParseInitializeBehaviour: keeps the application id; there is no server, data stays under persistentDataPath/Parse.
+using System;
 using System.IO;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace Parse
@@ -12,6 +14,15 @@ namespace Parse
         {
             ApplicationId = applicationId;
         }
+
+        // There is no server: every call's task is already finished, with the work's result or its exception.
+        internal static Task<T> Done<T>(Func<T> work)
+        {
+            try { return Task.FromResult(work()); }
+            catch (Exception e) { return Task.FromException<T>(e); }
+        }
+
+        internal static Task Done(Action work) => Done(() => { work(); return true; });
 
         internal static string StorageFolder(string sub)
         {

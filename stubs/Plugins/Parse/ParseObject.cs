@@ -42,18 +42,7 @@ namespace Parse
             return new ParseQuery<ParseObject>(className);
         }
 
-        public Task SaveAsync()
-        {
-            try
-            {
-                Save();
-                return Task.CompletedTask;
-            }
-            catch (Exception e)
-            {
-                return Task.FromException(e);
-            }
-        }
+        public Task SaveAsync() => ParseClient.Done(Save);
 
         internal void Save()
         {
@@ -103,11 +92,17 @@ namespace Parse
             string path = Path.Combine(ParseClient.StorageFolder(className), objectId + ".json");
             if (!File.Exists(path))
                 return null;
-            ParseObject result = className == ParseUser.UserClassName ? new ParseUser() : new ParseObject(className);
-            result.ObjectId = objectId;
+            ParseObject result = Create(className, objectId);
             JsonObject json = JsonNode.Parse(File.ReadAllText(path)).AsObject();
             foreach (KeyValuePair<string, JsonNode> pair in json)
                 result._data[pair.Key] = FromJson(pair.Value);
+            return result;
+        }
+
+        static ParseObject Create(string className, string objectId)
+        {
+            ParseObject result = className == ParseUser.UserClassName ? new ParseUser() : new ParseObject(className);
+            result.ObjectId = objectId;
             return result;
         }
 
@@ -123,13 +118,7 @@ namespace Parse
                 {
                     string className = (string)obj["className"];
                     string objectId = (string)obj["objectId"];
-                    ParseObject loaded = Load(className, objectId);
-                    if (loaded == null)
-                    {
-                        loaded = className == ParseUser.UserClassName ? new ParseUser() : new ParseObject(className);
-                        loaded.ObjectId = objectId;
-                    }
-                    return loaded;
+                    return Load(className, objectId) ?? Create(className, objectId);
                 }
                 if (type == "File")
                     return new ParseFile((string)obj["name"], new Uri((string)obj["url"]));
@@ -184,25 +173,18 @@ namespace Parse
         // The first stored object (by id) that meets every condition, or null.
         public Task<T> FirstAsync()
         {
-            try
+            return ParseClient.Done(() =>
             {
                 string[] files = Directory.GetFiles(ParseClient.StorageFolder(_className), "*.json");
                 Array.Sort(files, StringComparer.Ordinal);
                 foreach (string file in files)
                 {
                     ParseObject candidate = ParseObject.Load(_className, Path.GetFileNameWithoutExtension(file));
-                    bool ok = candidate != null;
-                    foreach (KeyValuePair<string, object> condition in _conditions)
-                        ok = ok && candidate.Matches(condition.Key, condition.Value);
-                    if (ok && candidate is T)
-                        return Task.FromResult((T)candidate);
+                    if (candidate is T found && _conditions.TrueForAll(c => candidate.Matches(c.Key, c.Value)))
+                        return found;
                 }
-                return Task.FromResult<T>(null);
-            }
-            catch (Exception e)
-            {
-                return Task.FromException<T>(e);
-            }
+                return null;
+            });
         }
     }
 

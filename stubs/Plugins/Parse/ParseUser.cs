@@ -48,18 +48,7 @@ namespace Parse
         // A file: URI once saved, null before.
         public Uri Url { get; private set; }
 
-        public Task SaveAsync()
-        {
-            try
-            {
-                Save();
-                return Task.CompletedTask;
-            }
-            catch (Exception e)
-            {
-                return Task.FromException(e);
-            }
-        }
+        public Task SaveAsync() => ParseClient.Done(Save);
 
         internal void Save()
         {

@@ -1,5 +1,4 @@
 // Stand-in for SVG Importer's SVGMeshUtils: builds quad and polyline meshes, clones meshes, recolours meshes.
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace SVGImporter.Utils
@@ -12,22 +11,24 @@ namespace SVGImporter.Utils
         {
             if (mesh == null)
                 return null;
-            Mesh clone = new Mesh();
+            // Mesh's array properties hand out and take in copies, as Unity's do.
+            Mesh clone = Build(mesh.vertices, mesh.uv, mesh.colors32, mesh.triangles);
             clone.name = mesh.name;
-            clone.vertices = Copy(mesh.vertices);
-            clone.colors32 = Copy(mesh.colors32);
-            clone.uv = Copy(mesh.uv);
-            clone.uv2 = Copy(mesh.uv2);
-            clone.normals = Copy(mesh.normals);
-            clone.tangents = Copy(mesh.tangents);
-            clone.triangles = Copy(mesh.triangles);
-            clone.RecalculateBounds();
+            clone.uv2 = mesh.uv2;
+            clone.normals = mesh.normals;
+            clone.tangents = mesh.tangents;
             return clone;
         }
 
-        static T[] Copy<T>(T[] source)
+        // Setting the triangles recalculates the bounds, as in Unity.
+        static Mesh Build(Vector3[] vertices, Vector2[] uv, Color32[] colors, int[] triangles)
         {
-            return source == null ? null : (T[])source.Clone();
+            Mesh mesh = new Mesh();
+            mesh.vertices = vertices;
+            mesh.uv = uv;
+            mesh.colors32 = colors;
+            mesh.triangles = triangles;
+            return mesh;
         }
 
         // A size.x by size.y grid of hSegments x vSegments cells centred on anchorOffset, in one colour.
@@ -67,13 +68,7 @@ namespace SVGImporter.Utils
                     triangles[t++] = i + 1;
                 }
             }
-            Mesh mesh = new Mesh();
-            mesh.vertices = vertices;
-            mesh.uv = uv;
-            mesh.colors32 = colors;
-            mesh.triangles = triangles;
-            mesh.RecalculateBounds();
-            return mesh;
+            return Build(vertices, uv, colors, triangles);
         }
 
         // A stroke of the given width along positions at z = depth, its colour going from colorA to colorB.
@@ -81,26 +76,23 @@ namespace SVGImporter.Utils
         {
             if (positions == null || positions.Length < 2)
                 return null;
-            List<Vector2> points = new List<Vector2>(positions);
-            int count = points.Count;
+            int count = positions.Length;
             Vector3[] vertices = new Vector3[count * 2];
             Color32[] colors = new Color32[count * 2];
             Vector2[] uv = new Vector2[count * 2];
-            Color cA = colorA;
-            Color cB = colorB;
+            float halfWidth = width * 0.5f;
             for (int i = 0; i < count; i++)
             {
-                Vector2 prev = points[i > 0 ? i - 1 : i];
-                Vector2 next = points[i < count - 1 ? i + 1 : i];
+                Vector2 prev = positions[i > 0 ? i - 1 : i];
+                Vector2 next = positions[i < count - 1 ? i + 1 : i];
                 Vector2 dir = (next - prev).normalized;
                 Vector2 normal = new Vector2(-dir.y, dir.x);
                 float t = (float)i / (count - 1);
-                float halfWidth = width * 0.5f;
-                Vector2 left = points[i] + normal * halfWidth;
-                Vector2 right = points[i] - normal * halfWidth;
+                Vector2 left = positions[i] + normal * halfWidth;
+                Vector2 right = positions[i] - normal * halfWidth;
                 vertices[i * 2] = new Vector3(left.x, left.y, depth);
                 vertices[i * 2 + 1] = new Vector3(right.x, right.y, depth);
-                Color c = new Color(cA.r + (cB.r - cA.r) * t, cA.g + (cB.g - cA.g) * t, cA.b + (cB.b - cA.b) * t, cA.a + (cB.a - cA.a) * t);
+                Color c = Color.LerpUnclamped(colorA, colorB, t);
                 colors[i * 2] = c;
                 colors[i * 2 + 1] = c;
                 uv[i * 2] = new Vector2(t, 1f);
@@ -118,13 +110,7 @@ namespace SVGImporter.Utils
                 triangles[k + 4] = v + 2;
                 triangles[k + 5] = v + 3;
             }
-            Mesh mesh = new Mesh();
-            mesh.vertices = vertices;
-            mesh.colors32 = colors;
-            mesh.uv = uv;
-            mesh.triangles = triangles;
-            mesh.RecalculateBounds();
-            return mesh;
+            return Build(vertices, uv, colors, triangles);
         }
     }
 

@@ -147,12 +147,12 @@ public class BezierSpline : BaseSpline
         return points == null || points.Length < 4 ? 0 : (points.Length - 1) / 3;
     }
 
-    // Rebuilds the arc-length table when the points changed since the last build.
+    // Rebuilds the arc-length table when the points were given anew (only loading and cloning set them) since the last build.
     void Build()
     {
-        if (_builtPoints != null && Same(_builtPoints, points))
+        if (_builtPoints != null && ReferenceEquals(_builtPoints, points))
             return;
-        _builtPoints = points == null ? new Vector3[0] : (Vector3[])points.Clone();
+        _builtPoints = points ?? new Vector3[0];
         int segments = GetSegmentCount();
         _cumulative = new float[segments * SamplesPerSegment + 1];
         float total = 0f;
@@ -169,18 +169,6 @@ public class BezierSpline : BaseSpline
         }
         _length = total;
         _buildNum++;
-    }
-
-    static bool Same(Vector3[] a, Vector3[] b)
-    {
-        if (b == null || a.Length != b.Length)
-            return false;
-        for (int i = 0; i < a.Length; i++)
-        {
-            if (a[i] != b[i])
-                return false;
-        }
-        return true;
     }
 
     Vector3 Evaluate(int segment, float t)
@@ -242,8 +230,7 @@ public class BezierSpline : BaseSpline
     public float GetClosestPoint(Vector3 point, out Vector3 closest)
     {
         float distanceAlong;
-        float result = Closest(point, out closest, out distanceAlong);
-        return result;
+        return Closest(point, out closest, out distanceAlong);
     }
 
     // Returns the distance from point to the spline; progress is the nearest point's offset as a fraction of the length (0 to 1).

@@ -8,10 +8,9 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
 
-        // Runtime state lives in a holder tied to this instance, so an Instantiate copy starts fresh.
+        // Runtime state lives in a holder that Instantiate does not copy, so a copy starts fresh.
         private class RuntimeState
         {
-            public Animator owner;
             public RuntimeAnimatorController controller;
             public Dictionary<int, object> values = new Dictionary<int, object>();
             public HashSet<int> triggers = new HashSet<int>();
@@ -23,15 +22,15 @@ namespace UnityEngine
             public float pendingNormalizedTime = float.NegativeInfinity;
         }
 
-        private RuntimeState runtime;
+        [System.NonSerialized] private RuntimeState runtime;
 
         private RuntimeState State
         {
             get
             {
-                if (runtime == null || runtime.owner != this || runtime.controller != runtimeAnimatorController)
+                if (runtime == null || runtime.controller != runtimeAnimatorController)
                 {
-                    runtime = new RuntimeState { owner = this, controller = runtimeAnimatorController };
+                    runtime = new RuntimeState { controller = runtimeAnimatorController };
                     if (runtimeAnimatorController != null)
                         foreach (var p in runtimeAnimatorController.parameters)
                         {

@@ -32,11 +32,7 @@ namespace UnityEngine
                     asset.name = e.TryGetProperty("name", out JsonElement n) ? n.GetString() : defaultName;
                     register(asset);
                     if (e.TryGetProperty("fields", out JsonElement fields)) SetFields(asset, fields, ctx);
-                    if (asset is ScriptableObject)
-                    {
-                        MessageDispatch.SendToObject(asset, "Awake");
-                        MessageDispatch.SendToObject(asset, "OnEnable");
-                    }
+                    (asset as ScriptableObject)?.SendCreated();
                     return asset;
                 }
                 var pending = new List<KeyValuePair<Component, JsonElement>>();
@@ -124,7 +120,7 @@ namespace UnityEngine
             FieldInfo field = null;
             for (System.Type t = type; t != null && field == null; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Declared))
-                    if (f.Name == name && (f.IsPublic || ObjectCloner.HasAttribute(f, "UnityEngine.SerializeField"))) { field = f; break; }
+                    if (f.Name == name && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) { field = f; break; }
             for (System.Type t = type; t != null && field == null; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Declared))
                     if (FormerlyNamed(f, name)) { field = f; break; }
@@ -145,9 +141,8 @@ namespace UnityEngine
 
         static bool FormerlyNamed(FieldInfo f, string name)
         {
-            foreach (object a in f.GetCustomAttributes(false))
-                if (a.GetType().FullName == "UnityEngine.Serialization.FormerlySerializedAsAttribute"
-                    && (a.GetType().GetProperty("oldName")?.GetValue(a) as string) == name) return true;
+            foreach (Serialization.FormerlySerializedAsAttribute a in f.GetCustomAttributes(typeof(Serialization.FormerlySerializedAsAttribute), false))
+                if (a.oldName == name) return true;
             return false;
         }
 
@@ -203,11 +198,8 @@ namespace UnityEngine
                 }
                 case JsonValueKind.Object:
                 {
-                    object obj = !t.IsValueType && current != null && !(current is Object) ? current
-                        : t.IsValueType && current != null ? current : System.Activator.CreateInstance(t, true);
-                    foreach (JsonProperty p in v.EnumerateObject())
-                        if (!SetMember(obj, p.Name, p.Value, ctx))
-                            Debug.LogWarning("Resources: " + ctx.path + ": no field '" + p.Name + "' on " + t.FullName);
+                    object obj = current != null && !(current is Object) ? current : System.Activator.CreateInstance(t, true);
+                    SetFields(obj, v, ctx);
                     return obj;
                 }
             }

@@ -1,4 +1,4 @@
-// Stand-in plumbing for Unity's engine loop: partial-method hooks through which EngineLoop steps and resets other owners' static state.
+// Stand-in plumbing for Unity's engine loop: partial-method hooks through which EngineLoop steps and resets Physics2D's static state.
 namespace UnityEngine
 {
     public static partial class Physics2D
@@ -6,18 +6,6 @@ namespace UnityEngine
         static partial void SimulateStep();
         static partial void ResetStatePartial();
         internal static void InternalStep() => SimulateStep();
-        internal static void InternalReset() => ResetStatePartial();
-    }
-
-    public static partial class Input
-    {
-        static partial void ResetStatePartial();
-        internal static void InternalReset() => ResetStatePartial();
-    }
-
-    public static partial class PlayerPrefs
-    {
-        static partial void ResetStatePartial();
         internal static void InternalReset() => ResetStatePartial();
     }
 }

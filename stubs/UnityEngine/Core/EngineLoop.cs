@@ -37,8 +37,8 @@ namespace UnityEngine
             Time.ResetState();
             quitRequested = false;
             if (persistentDataPath != null) Application.SetPersistentDataPath(persistentDataPath);
-            Input.InternalReset();
-            PlayerPrefs.InternalReset();
+            Input.ResetState();
+            PlayerPrefs.ResetState();
             Physics2D.InternalReset();
             RenderingAudioServicesState.ResetState();
             EventSystems.PointerSimulator.ResetState();
@@ -58,17 +58,17 @@ namespace UnityEngine
                     try
                     {
                         RunStarts();
-                        SendToBehaviours("FixedUpdate");
+                        SendToBehaviours("FixedUpdate", true);
                         Physics2D.InternalStep();
                         CoroutineRunner.Resume(CoroutineRunner.Phase.Fixed);
                     }
                     finally { Time.EndFixedStep(); }
                 }
                 RunStarts();
-                SendToBehaviours("Update");
+                SendToBehaviours("Update", true);
                 CoroutineRunner.ProcessInvokes();
                 CoroutineRunner.Resume(CoroutineRunner.Phase.Update);
-                SendToBehaviours("LateUpdate");
+                SendToBehaviours("LateUpdate", true);
                 SendPreCull();
                 CoroutineRunner.Resume(CoroutineRunner.Phase.EndOfFrame);
                 ProcessPendingDestroys();
@@ -85,8 +85,8 @@ namespace UnityEngine
             RunFrames(n);
         }
 
-        public static void SendApplicationPause(bool paused) => SendToBehaviours("OnApplicationPause", paused);
-        public static void SendApplicationQuit() => SendToBehaviours("OnApplicationQuit");
+        public static void SendApplicationPause(bool paused) => SendToBehaviours("OnApplicationPause", false, paused);
+        public static void SendApplicationQuit() => SendToBehaviours("OnApplicationQuit", false);
 
         // ---- Registry ----
 
@@ -123,16 +123,13 @@ namespace UnityEngine
 
         internal static void SetSceneRecursive(GameObject go, int handle)
         {
-            go.sceneHandle = handle;
-            foreach (Transform c in go.transform.m_Children) SetSceneRecursive(c.gameObject, handle);
+            foreach (GameObject g in Tree(go)) g.sceneHandle = handle;
         }
 
         // Turns a tree built as an asset (clone) into live objects, then activates it unless a scene builder runs.
         internal static void MakeLive(GameObject root, int? sceneHandle)
         {
-            var all = new List<GameObject>();
-            Collect(root, all);
-            foreach (GameObject go in all)
+            foreach (GameObject go in Tree(root))
             {
                 go.isAsset = false;
                 RegisterLive(go);
@@ -142,10 +139,13 @@ namespace UnityEngine
             if (deferActivation == 0) RefreshHierarchy(root);
         }
 
-        static void Collect(GameObject go, List<GameObject> into)
+        // The object and all below it, depth first, each parent before its children.
+        static List<GameObject> Tree(GameObject go, List<GameObject> into = null)
         {
+            into = into ?? new List<GameObject>();
             into.Add(go);
-            foreach (Transform c in go.transform.m_Children) Collect(c.gameObject, into);
+            foreach (Transform c in go.transform.m_Children) Tree(c.gameObject, into);
+            return into;
         }
 
         // Sends Awake/OnEnable to everything a scene builder made, in creation order.
@@ -179,13 +179,9 @@ namespace UnityEngine
                 if (!go.isAsset) s_Components.Add(t);
                 return t;
             }
-            foreach (object a in type.GetCustomAttributes(true))
-            {
-                if (a.GetType().Name != "RequireComponent") continue;
-                foreach (var f in a.GetType().GetFields())
-                    if (f.FieldType == typeof(System.Type) && f.GetValue(a) is System.Type req && go.GetComponent(req) == null)
-                        AddComponent(go, req);
-            }
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (System.Type req in new[] { r.m_Type0, r.m_Type1 })
+                    if (req != null && go.GetComponent(req) == null) AddComponent(go, req);
             var comp = (Component)System.Activator.CreateInstance(type, true);
             comp.AttachTo(go);
             go.m_Components.Add(comp);
@@ -229,9 +225,7 @@ namespace UnityEngine
         internal static void RefreshHierarchy(GameObject go)
         {
             if (go.isAsset || go.m_Destroyed) return;
-            var all = new List<GameObject>();
-            Collect(go, all);
-            foreach (GameObject g in all) if (!g.m_Destroyed) RefreshOwn(g);
+            foreach (GameObject g in Tree(go)) if (!g.m_Destroyed) RefreshOwn(g);
         }
 
         static void RunStarts()
@@ -250,13 +244,13 @@ namespace UnityEngine
             }
         }
 
-        static void SendToBehaviours(string message, params object[] args)
+        // To enabled Behaviours present when the call starts; the frame's messages only to started ones.
+        static void SendToBehaviours(string message, bool startedOnly, params object[] args)
         {
             int n = s_Components.Count;
             for (int i = 0; i < n && i < s_Components.Count; i++)
             {
-                if (!(s_Components[i] is Behaviour b) || !b.m_EnabledSent || b.m_Destroyed) continue;
-                if (!b.m_Started && message != "OnApplicationPause" && message != "OnApplicationQuit") continue;
+                if (!(s_Components[i] is Behaviour b) || !b.m_EnabledSent || b.m_Destroyed || (startedOnly && !b.m_Started)) continue;
                 MessageDispatch.SendToObject(b, message, args);
             }
         }
@@ -266,8 +260,7 @@ namespace UnityEngine
             int n = s_Components.Count;
             for (int i = 0; i < n && i < s_Components.Count; i++)
             {
-                Component cam = s_Components[i];
-                if (cam.m_Destroyed || cam.GetType().FullName != "UnityEngine.Camera" || !(cam is Behaviour cb && cb.m_EnabledSent)) continue;
+                if (!(s_Components[i] is Camera cam) || cam.m_Destroyed || !cam.m_EnabledSent) continue;
                 foreach (Component c in cam.gameObject.m_Components.ToArray())
                     if (c is Behaviour b && b.m_EnabledSent && !b.m_Destroyed) MessageDispatch.SendToObject(b, "OnPreCull");
             }
@@ -317,8 +310,7 @@ namespace UnityEngine
 
         static void DestroyGameObject(GameObject go)
         {
-            var all = new List<GameObject>();
-            Collect(go, all);
+            List<GameObject> all = Tree(go);
             foreach (GameObject g in all)
                 foreach (Component c in g.m_Components.ToArray())
                     if (c is Behaviour b && b.m_EnabledSent && !b.m_Destroyed) { b.m_EnabledSent = false; MessageDispatch.SendToObject(b, "OnDisable"); }

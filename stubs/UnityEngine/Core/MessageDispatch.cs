@@ -39,7 +39,7 @@ namespace UnityEngine
             if (args == null) args = new object[0];
             MethodInfo m = FindMethod(target.GetType(), name, args.Length);
             if (m == null) return false;
-            object[] actual = m.GetParameters().Length == 0 ? null : args;
+            object[] actual = args.Length > 0 && m.GetParameters().Length > 0 ? args : null;
             object result;
             try { result = m.Invoke(target, actual); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); return true; }
@@ -49,16 +49,15 @@ namespace UnityEngine
         }
 
         // Calls the message on every component of the GameObject (as GameObject.SendMessage). True if any had it.
+        // A null value goes to a method taking none, else to one taking one argument.
         internal static bool SendToAll(GameObject go, string name, object value)
         {
             bool any = false;
-            object[] args = value == null ? new object[0] : new[] { value };
             foreach (Component c in go.m_Components.ToArray())
             {
                 if (c.m_Destroyed) continue;
-                if (value == null && FindMethod(c.GetType(), name, 0) == null && FindMethod(c.GetType(), name, 1) != null)
-                    any |= SendToObject(c, name, new object[] { null });
-                else any |= SendToObject(c, name, args);
+                bool withValue = value != null || FindMethod(c.GetType(), name, 0) == null;
+                any |= SendToObject(c, name, withValue ? new[] { value } : new object[0]);
             }
             return any;
         }

@@ -27,9 +27,15 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(System.Type type)
         {
             var so = (ScriptableObject)System.Activator.CreateInstance(type, true);
-            MessageDispatch.SendToObject(so, "Awake");
-            MessageDispatch.SendToObject(so, "OnEnable");
+            so.SendCreated();
             return so;
+        }
+
+        // Every new instance (created, loaded or cloned) gets Awake and OnEnable at once.
+        internal void SendCreated()
+        {
+            MessageDispatch.SendToObject(this, "Awake");
+            MessageDispatch.SendToObject(this, "OnEnable");
         }
     }
 }

@@ -22,11 +22,7 @@ namespace UnityEngine
                 map[original] = copy;
                 CopyObjectFields(original, copy, map);
                 copy.name = original.name + "(Clone)";
-                if (copy is ScriptableObject)
-                {
-                    MessageDispatch.SendToObject(copy, "Awake");
-                    MessageDispatch.SendToObject(copy, "OnEnable");
-                }
+                (copy as ScriptableObject)?.SendCreated();
                 return copy;
             }
 
@@ -90,29 +86,30 @@ namespace UnityEngine
 
         static bool IsCore(System.Type t) =>
             t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour)
-            || t == typeof(Transform) || t == typeof(ScriptableObject) || t == typeof(GameObject) || t == typeof(object);
+            || t == typeof(Transform) || t == typeof(ScriptableObject) || t == typeof(GameObject) || t == typeof(object)
+            || t == typeof(System.ValueType);
 
         static void CopyObjectFields(Object src, Object dst, Dictionary<object, object> map)
+        {
+            CopyFields(src, dst, map);
+            if (src is Behaviour sb && dst is Behaviour db) db.m_Enabled = sb.m_Enabled;
+        }
+
+        // Copies the fields ShouldCopy admits, declared below the core types, cloning their values.
+        static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             for (System.Type t = src.GetType(); t != null && !IsCore(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Declared))
                     if (ShouldCopy(f)) f.SetValue(dst, CloneValue(f.GetValue(src), map));
-            if (src is Behaviour sb && dst is Behaviour db) db.m_Enabled = sb.m_Enabled;
         }
 
-        internal static bool ShouldCopy(FieldInfo f)
+        static bool ShouldCopy(FieldInfo f)
         {
             if (f.IsStatic || f.IsLiteral || f.IsInitOnly || f.IsDefined(typeof(System.NonSerializedAttribute), false)) return false;
             if (typeof(System.Delegate).IsAssignableFrom(f.FieldType)) return false;
             if (f.DeclaringType.Assembly == EngineAssembly) return true;
-            if (!f.IsPublic && !HasAttribute(f, "UnityEngine.SerializeField")) return false;
+            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) return false;
             return IsSerializableType(f.FieldType);
-        }
-
-        internal static bool HasAttribute(MemberInfo m, string fullName)
-        {
-            foreach (object a in m.GetCustomAttributes(true)) if (a.GetType().FullName == fullName) return true;
-            return false;
         }
 
         static bool IsSerializableType(System.Type t)
@@ -162,13 +159,7 @@ namespace UnityEngine
             object copy = t.IsValueType ? v : (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, System.Type.EmptyTypes, null) != null
                 ? System.Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t));
             if (!t.IsValueType) map[v] = copy;
-            for (System.Type bt = t; bt != null && bt != typeof(object) && bt != typeof(System.ValueType); bt = bt.BaseType)
-                foreach (FieldInfo f in bt.GetFields(Declared))
-                    if (ShouldCopy(f))
-                    {
-                        if (t.IsValueType && (f.FieldType.IsPrimitive || f.FieldType.IsEnum)) continue;
-                        f.SetValue(copy, CloneValue(f.GetValue(v), map));
-                    }
+            CopyFields(v, copy, map);
             return copy;
         }
     }

@@ -23,8 +23,7 @@ namespace UnityEngine.SceneManagement
         static readonly Dictionary<string, System.Action> s_Builders = new Dictionary<string, System.Action>();
         static readonly List<SceneData> s_Loaded = new List<SceneData>();
         static readonly SceneData s_DontDestroy = new SceneData { handle = DontDestroyHandle, name = "DontDestroyOnLoad" };
-        static SceneData s_Default;
-        static SceneData s_Active;
+        static SceneData s_Active;        // always one of s_Loaded
         static SceneData s_Building;
         static int s_NextHandle = 1;
 
@@ -44,9 +43,7 @@ namespace UnityEngine.SceneManagement
         {
             s_Loaded.Clear();
             s_Pending.Clear();
-            s_Default = new SceneData { handle = 0, name = "" };
-            s_Loaded.Add(s_Default);
-            s_Active = s_Default;
+            s_Active = NewDefault();
             s_Building = null;
         }
 
@@ -109,7 +106,7 @@ namespace UnityEngine.SceneManagement
             }
             var data = new SceneData { handle = s_NextHandle++, name = name };
             s_Loaded.Add(data);
-            if (mode == LoadSceneMode.Single || s_Active == null || !s_Loaded.Contains(s_Active)) s_Active = data;
+            if (mode == LoadSceneMode.Single) s_Active = data;
             SceneData previous = s_Building;
             s_Building = data;
             EngineLoop.deferActivation++;
@@ -128,10 +125,11 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject go in new List<GameObject>(EngineLoop.LiveGameObjects()))
                 if (go.sceneHandle == d.handle && go.transform.parent == null) Object.Destroy(go);
             s_Loaded.Remove(d);
-            if (s_Active == d) s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : (s_Default = NewDefault());
+            if (s_Active == d) s_Active = s_Loaded.Count > 0 ? s_Loaded[0] : NewDefault();
             return true;
         }
 
+        // The unnamed scene objects belong to when no scene is loaded.
         static SceneData NewDefault()
         {
             var d = new SceneData { handle = 0, name = "" };

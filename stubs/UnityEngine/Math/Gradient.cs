@@ -29,34 +29,31 @@ namespace UnityEngine
             var ck = m_ColorKeys;
             if (ck != null && ck.Length > 0)
             {
-                if (time <= ck[0].time) c = ck[0].color;
-                else if (time >= ck[ck.Length - 1].time) c = ck[ck.Length - 1].color;
-                else
-                    for (int i = 0; i < ck.Length - 1; i++)
-                        if (time <= ck[i + 1].time)
-                        {
-                            float span = ck[i + 1].time - ck[i].time;
-                            c = Color.Lerp(ck[i].color, ck[i + 1].color, span > 0f ? (time - ck[i].time) / span : 1f);
-                            break;
-                        }
+                float s = Locate(ck, k => k.time, time, out int i, out int j);
+                c = Color.Lerp(ck[i].color, ck[j].color, s);
             }
             float a = 1f;
             var ak = m_AlphaKeys;
             if (ak != null && ak.Length > 0)
             {
-                if (time <= ak[0].time) a = ak[0].alpha;
-                else if (time >= ak[ak.Length - 1].time) a = ak[ak.Length - 1].alpha;
-                else
-                    for (int i = 0; i < ak.Length - 1; i++)
-                        if (time <= ak[i + 1].time)
-                        {
-                            float span = ak[i + 1].time - ak[i].time;
-                            a = Mathf.Lerp(ak[i].alpha, ak[i + 1].alpha, span > 0f ? (time - ak[i].time) / span : 1f);
-                            break;
-                        }
+                float s = Locate(ak, k => k.time, time, out int i, out int j);
+                a = Mathf.Lerp(ak[i].alpha, ak[j].alpha, s);
             }
             c.a = a;
             return c;
+        }
+
+        // The keys i and j around `time` (one key twice before the first or after the last) and how far it is from i to j.
+        static float Locate<T>(T[] keys, System.Func<T, float> timeOf, float time, out int i, out int j)
+        {
+            i = j = 0;
+            if (time <= timeOf(keys[0])) return 0f;
+            i = j = keys.Length - 1;
+            if (time >= timeOf(keys[i])) return 0f;
+            for (i = 0; time > timeOf(keys[i + 1]); i++) { }
+            j = i + 1;
+            float span = timeOf(keys[j]) - timeOf(keys[i]);
+            return span > 0f ? (time - timeOf(keys[i])) / span : 1f;
         }
     }
 }

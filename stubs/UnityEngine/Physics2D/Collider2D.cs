@@ -18,7 +18,7 @@ namespace UnityEngine
                 for (Transform t = transform; t != null; t = t.parent)
                 {
                     Rigidbody2D rb = t.gameObject.GetComponent<Rigidbody2D>();
-                    if (rb != null) { Physics2D.Register(rb); return rb; }
+                    if (rb != null) return rb;
                 }
                 return null;
             }
@@ -37,8 +37,6 @@ namespace UnityEngine
         }
 
         public bool OverlapPoint(Vector2 point) => GetShape().ContainsPoint(point);
-
-        void OnEnable() { Physics2D.Register(this); }
 
         internal abstract Shape2D GetShape();
 

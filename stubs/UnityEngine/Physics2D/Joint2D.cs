@@ -8,8 +8,6 @@ namespace UnityEngine
         public Joint2D() { Physics2D.Register(this); }
 
         public Rigidbody2D connectedBody { get => _connectedBody; set => _connectedBody = value; }
-
-        void OnEnable() { Physics2D.Register(this); }
     }
 
     // Keeps the two bodies exactly `distance` apart.

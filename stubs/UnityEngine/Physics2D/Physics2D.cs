@@ -24,8 +24,9 @@ namespace UnityEngine
         static bool LiveObject(Component c)
             => c != null && c.gameObject != null && !c.gameObject.isAsset && c.gameObject.activeInHierarchy;
 
-        // Colliders taking part in physics now: enabled, on live active objects, body (if any) simulated.
-        internal static List<Collider2D> ActiveColliders()
+        // Colliders taking part in physics now: enabled, on live active objects, body (if any) simulated;
+        // bodyOf (if given) gets each one's attached body.
+        internal static List<Collider2D> ActiveColliders(Dictionary<Collider2D, Rigidbody2D> bodyOf = null)
         {
             colliders.RemoveAll(c => { bool dead = c == null; if (dead) registered.Remove(c); return dead; });
             List<Collider2D> list = new List<Collider2D>();
@@ -35,6 +36,7 @@ namespace UnityEngine
                 Rigidbody2D rb = c.attachedRigidbody;
                 if (rb != null && !rb.simulated) continue;
                 list.Add(c);
+                if (bodyOf != null) bodyOf[c] = rb;
             }
             return list;
         }

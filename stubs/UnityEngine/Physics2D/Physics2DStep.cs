@@ -1,6 +1,5 @@
 // Part of the Physics2D stand-in: the fixed step (gravity, forces, joints, stopping on solids) and OnTrigger*2D/OnCollision*2D messages.
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine
@@ -24,7 +23,6 @@ namespace UnityEngine
 
         static Dictionary<(object, object), Pair> contacts = new Dictionary<(object, object), Pair>(new RefPairComparer());
         static List<Pair> contactOrder = new List<Pair>();
-        static readonly Dictionary<(System.Type, string), MethodInfo> messageCache = new Dictionary<(System.Type, string), MethodInfo>();
 
         static partial void ResetStatePartial()
         {
@@ -41,34 +39,30 @@ namespace UnityEngine
         static partial void SimulateStep()
         {
             float dt = Time.fixedDeltaTime;
-            List<Collider2D> active = ActiveColliders();
             Dictionary<Collider2D, Rigidbody2D> bodyOf = new Dictionary<Collider2D, Rigidbody2D>(ReferenceEqualityComparer.Instance);
-            foreach (Collider2D c in active) bodyOf[c] = c.attachedRigidbody;
+            List<Collider2D> active = ActiveColliders(bodyOf);
 
             bodies.RemoveAll(b => { bool dead = b == null; if (dead) registered.Remove(b); return dead; });
             joints.RemoveAll(j => { bool dead = j == null; if (dead) registered.Remove(j); return dead; });
             List<Rigidbody2D> live = bodies.FindAll(b => LiveObject(b) && b.simulated);
             HashSet<Rigidbody2D> liveSet = new HashSet<Rigidbody2D>(live, ReferenceEqualityComparer.Instance);
-            List<Joint2D> liveJoints = joints.FindAll(j => j.enabled && LiveObject(j) && j.connectedBody != null && liveSet.Contains(j.connectedBody)
-                && j.GetComponent<Rigidbody2D>() != null && liveSet.Contains(j.GetComponent<Rigidbody2D>()));
+            List<(Joint2D joint, Rigidbody2D own)> liveJoints = new List<(Joint2D, Rigidbody2D)>();
             HashSet<(object, object)> jointed = new HashSet<(object, object)>(new RefPairComparer());
-            foreach (Joint2D j in liveJoints)
+            foreach (Joint2D j in joints)
             {
                 Rigidbody2D own = j.GetComponent<Rigidbody2D>();
+                if (!j.enabled || !LiveObject(j) || !liveSet.Contains(j.connectedBody) || !liveSet.Contains(own)) continue;
+                liveJoints.Add((j, own));
                 jointed.Add((own, j.connectedBody));
                 jointed.Add((j.connectedBody, own));
             }
 
-            foreach (Joint2D j in liveJoints)
-            {
-                SpringJoint2D s = j as SpringJoint2D;
-                if (s != null && s.frequency > 0f) ApplySpring(s, s.GetComponent<Rigidbody2D>(), s.connectedBody);
-            }
+            foreach (var (j, own) in liveJoints)
+                if (j is SpringJoint2D s && s.frequency > 0f) ApplyJoint(own, j.connectedBody, s.distance, s.frequency, s.dampingRatio);
 
             foreach (Rigidbody2D b in live)
             {
                 if (b.hasMovePosition) b.position = b.movePosition;
-                if (b.hasMoveRotation) b.rotation = b.moveRotation;
                 if (!b.isKinematic)
                 {
                     Vector2 v = b.velocity + (gravity * b.gravityScale + b.force / b.MassOrOne) * dt;
@@ -77,16 +71,16 @@ namespace UnityEngine
                     if (b.angularDrag > 0f) b.angularVelocity *= 1f / (1f + dt * b.angularDrag);
                 }
                 if (!b.hasMovePosition && b.velocity != Vector2.zero) b.position += b.velocity * dt;
-                if (!b.hasMoveRotation && b.angularVelocity != 0f) b.rotation += b.angularVelocity * dt;
+                if (b.angularVelocity != 0f) b.rotation += b.angularVelocity * dt;
                 b.force = Vector2.zero;
-                b.hasMovePosition = b.hasMoveRotation = false;
+                b.hasMovePosition = false;
             }
 
             for (int iteration = 0; iteration < 4; iteration++)
-                foreach (Joint2D j in liveJoints)
+                foreach (var (j, own) in liveJoints)
                 {
-                    if (j is DistanceJoint2D dj) ApplyDistance(j.GetComponent<Rigidbody2D>(), j.connectedBody, dj.distance);
-                    else if (j is SpringJoint2D sj && sj.frequency <= 0f) ApplyDistance(j.GetComponent<Rigidbody2D>(), j.connectedBody, sj.distance);
+                    if (j is DistanceJoint2D dj) ApplyJoint(own, j.connectedBody, dj.distance, 0f, 0f);
+                    else if (j is SpringJoint2D sj && sj.frequency <= 0f) ApplyJoint(own, j.connectedBody, sj.distance, 0f, 0f);
                 }
 
             ResolveSolids(active, bodyOf, liveSet, jointed);
@@ -95,7 +89,9 @@ namespace UnityEngine
 
         static bool IsDynamic(Rigidbody2D b) => b != null && !b.isKinematic;
 
-        static void ApplySpring(SpringJoint2D s, Rigidbody2D a, Rigidbody2D b)
+        // Pulls two jointed bodies towards `distance` apart: with frequency > 0 a damped spring force (applied in the next
+        // integration), else at once by moving them and taking out their speed along the line between them.
+        static void ApplyJoint(Rigidbody2D a, Rigidbody2D b, float distance, float frequency, float dampingRatio)
         {
             bool da = IsDynamic(a), db = IsDynamic(b);
             if (!da && !db) return;
@@ -103,28 +99,21 @@ namespace UnityEngine
             float len = d.magnitude;
             if (len < 1e-6f) return;
             Vector2 n = d / len;
-            float m = da && db ? a.MassOrOne * b.MassOrOne / (a.MassOrOne + b.MassOrOne) : (da ? a.MassOrOne : b.MassOrOne);
-            float omega = 2f * Mathf.PI * s.frequency;
-            float k = m * omega * omega;
-            float c = 2f * m * s.dampingRatio * omega;
-            float rv = Vector2.Dot(a.velocity - b.velocity, n);
-            Vector2 f = -(k * (len - s.distance) + c * rv) * n;
-            if (da) a.force += f;
-            if (db) b.force -= f;
-        }
-
-        static void ApplyDistance(Rigidbody2D a, Rigidbody2D b, float distance)
-        {
-            bool da = IsDynamic(a), db = IsDynamic(b);
-            if (!da && !db) return;
-            Vector2 d = a.position - b.position;
-            float len = d.magnitude;
-            if (len < 1e-6f) return;
-            Vector2 n = d / len;
-            float wa = da ? (db ? 0.5f : 1f) : 0f;
-            float wb = db ? (da ? 0.5f : 1f) : 0f;
             float err = len - distance;
             float rv = Vector2.Dot(a.velocity - b.velocity, n);
+            if (frequency > 0f)
+            {
+                float m = da && db ? a.MassOrOne * b.MassOrOne / (a.MassOrOne + b.MassOrOne) : (da ? a.MassOrOne : b.MassOrOne);
+                float omega = 2f * Mathf.PI * frequency;
+                float k = m * omega * omega;
+                float c = 2f * m * dampingRatio * omega;
+                Vector2 f = -(k * err + c * rv) * n;
+                if (da) a.force += f;
+                if (db) b.force -= f;
+                return;
+            }
+            float wa = da ? (db ? 0.5f : 1f) : 0f;
+            float wb = db ? (da ? 0.5f : 1f) : 0f;
             if (da) { a.position -= n * (err * wa); a.velocity -= n * (rv * wa); }
             if (db) { b.position += n * (err * wb); b.velocity += n * (rv * wb); }
         }
@@ -255,7 +244,8 @@ namespace UnityEngine
         }
 
         // Sends a physics message to the collider's GameObject and, if different, its body's GameObject: every
-        // MonoBehaviour, private methods too, with or without the argument (as Unity, disabled scripts get it too).
+        // MonoBehaviour, private methods too, with or without the argument (as Unity, disabled scripts get it too;
+        // a handler returning IEnumerator runs as a coroutine).
         static void Deliver(Collider2D self, Rigidbody2D body, string message, object arg)
         {
             if (self == null || self.gameObject == null || !self.gameObject.activeInHierarchy) return;
@@ -267,28 +257,7 @@ namespace UnityEngine
         static void DeliverTo(GameObject go, string message, object arg)
         {
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
-            {
-                if (mb == null) continue;
-                MethodInfo m = FindMessage(mb.GetType(), message, arg.GetType());
-                if (m == null) continue;
-                try { m.Invoke(mb, m.GetParameters().Length == 0 ? null : new[] { arg }); }
-                catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
-            }
-        }
-
-        static MethodInfo FindMessage(System.Type type, string name, System.Type argType)
-        {
-            MethodInfo found;
-            if (messageCache.TryGetValue((type, name), out found)) return found;
-            for (System.Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (m.Name != name) continue;
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length == 0 || (ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(argType))) { found = m; break; }
-                }
-            messageCache[(type, name)] = found;
-            return found;
+                MessageDispatch.SendToObject(mb, message, arg);
         }
     }
 }

@@ -13,9 +13,8 @@ namespace UnityEngine
         bool _simulated = true;
         RigidbodyInterpolation2D _interpolation;
         internal Vector2 force;
-        internal bool hasMovePosition, hasMoveRotation;
+        internal bool hasMovePosition;
         internal Vector2 movePosition;
-        internal float moveRotation;
 
         public Rigidbody2D() { Physics2D.Register(this); }
 
@@ -47,7 +46,6 @@ namespace UnityEngine
 
         public void MovePosition(Vector2 position)
         {
-            Physics2D.Register(this);
             movePosition = position;
             hasMovePosition = true;
         }

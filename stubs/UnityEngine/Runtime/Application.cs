@@ -53,15 +53,16 @@ namespace UnityEngine
         {
             get
             {
-                if (persistentPath == null) persistentPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-data");
-                System.IO.Directory.CreateDirectory(persistentPath);
+                if (persistentPath == null) SetPersistentDataPath(null);
                 return persistentPath;
             }
         }
 
+        // The folder is made when set, as Unity's always exists; null or empty: a "game-data" folder in the temp folder.
         public static void SetPersistentDataPath(string path)
         {
-            persistentPath = string.IsNullOrEmpty(path) ? null : System.IO.Path.GetFullPath(path);
+            persistentPath = System.IO.Path.GetFullPath(string.IsNullOrEmpty(path) ? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-data") : path);
+            System.IO.Directory.CreateDirectory(persistentPath);
         }
 
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;

@@ -20,7 +20,7 @@ namespace UnityEngine
         public TouchPhase phase { get; set; }
     }
 
-    public static partial class Input
+    public static class Input
     {
         // A pressed control: held now, and the frame when it last went down.
         class Control
@@ -34,38 +34,24 @@ namespace UnityEngine
         static Vector3 mouse;
         static int openFrame = -1;
 
-        // A change made between frames counts in the next frame (frameCount already advanced); one made while a
-        // frame runs counts in the frame after it.
-        static void Change(Control c, bool down)
-        {
-            if (c.held == down) return;
-            c.held = down;
-            int frame = openFrame == Time.frameCount ? Time.frameCount + 1 : Time.frameCount;
-            if (down) c.downFrame = frame;
-        }
-
         // Called by EngineLoop.Step at the start of each frame.
         internal static void InternalBeginFrame() { openFrame = Time.frameCount; }
 
-        static Control Of<TKey>(Dictionary<TKey, Control> d, TKey k)
+        // Setters for the host and tests. A change made between frames counts in the next frame (frameCount already
+        // advanced); one made while a frame runs counts in the frame after it.
+        public static void SetKey(KeyCode key, bool down)
         {
-            if (!d.TryGetValue(k, out Control c)) d[k] = c = new Control();
-            return c;
+            if (!keys.TryGetValue(key, out Control c)) keys[key] = c = new Control();
+            if (c.held == down) return;
+            c.held = down;
+            if (down) c.downFrame = openFrame == Time.frameCount ? Time.frameCount + 1 : Time.frameCount;
         }
-
-        // Setters for the host and tests.
-        public static void SetKey(KeyCode key, bool down) => Change(Of(keys, key), down);
         public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
         public static void SetMousePosition(Vector3 position) { mouse = position; }
         public static void SetTouches(params Touch[] touches) { currentTouches = touches == null ? new Touch[0] : (Touch[])touches.Clone(); }
 
-        static bool Held(Control c) => c != null && c.held;
-        static bool Down(Control c) => c != null && c.held && c.downFrame == Time.frameCount;
-
-        static Control KeyControl(KeyCode key) => keys.TryGetValue(key, out Control c) ? c : null;
-
-        public static bool GetKey(KeyCode key) => Held(KeyControl(key));
-        public static bool GetKeyDown(KeyCode key) => Down(KeyControl(key));
+        public static bool GetKey(KeyCode key) => keys.TryGetValue(key, out Control c) && c.held;
+        public static bool GetKeyDown(KeyCode key) => keys.TryGetValue(key, out Control c) && c.held && c.downFrame == Time.frameCount;
 
         public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
@@ -75,7 +61,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => currentTouches[index];
         public static Touch[] touches => (Touch[])currentTouches.Clone();
 
-        static partial void ResetStatePartial()
+        internal static void ResetState()
         {
             keys.Clear();
             currentTouches = new Touch[0];

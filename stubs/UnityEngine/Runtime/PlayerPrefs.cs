@@ -1,18 +1,18 @@
-// Stand-in for Unity's PlayerPrefs (UnityEngine.CoreModule): typed key/value store kept in a file under Application.persistentDataPath.
+// Stand-in for Unity's PlayerPrefs (UnityEngine.CoreModule): string key/value store kept in a file under Application.persistentDataPath.
 using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
 {
-    public static partial class PlayerPrefs
+    public static class PlayerPrefs
     {
         const string FileName = "PlayerPrefs.txt";
-        static Dictionary<string, object> values;
+        static Dictionary<string, string> values;
         static string loadedFrom;
 
         static string FilePath => Path.Combine(Application.persistentDataPath, FileName);
 
-        static Dictionary<string, object> Values
+        static Dictionary<string, string> Values
         {
             get
             {
@@ -22,49 +22,34 @@ namespace UnityEngine
             }
         }
 
+        // One line per key: "s", the key and the value, tab-separated and escaped.
         static void Load(string path)
         {
-            values = new Dictionary<string, object>();
+            values = new Dictionary<string, string>();
             loadedFrom = path;
             if (!File.Exists(path)) return;
             foreach (string line in File.ReadAllLines(path))
             {
                 string[] parts = line.Split('\t');
-                if (parts.Length != 3) continue;
-                string key = System.Uri.UnescapeDataString(parts[1]);
-                string text = System.Uri.UnescapeDataString(parts[2]);
-                var inv = System.Globalization.CultureInfo.InvariantCulture;
-                switch (parts[0])
-                {
-                    case "i": values[key] = int.Parse(text, inv); break;
-                    case "f": values[key] = float.Parse(text, inv); break;
-                    default: values[key] = text; break;
-                }
+                if (parts.Length == 3) values[System.Uri.UnescapeDataString(parts[1])] = System.Uri.UnescapeDataString(parts[2]);
             }
         }
 
         public static void Save()
         {
-            var inv = System.Globalization.CultureInfo.InvariantCulture;
             var lines = new List<string>();
-            foreach (KeyValuePair<string, object> kv in Values)
-            {
-                string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-                string text = kv.Value is float f ? f.ToString("R", inv) : System.Convert.ToString(kv.Value, inv);
-                lines.Add(type + "\t" + System.Uri.EscapeDataString(kv.Key) + "\t" + System.Uri.EscapeDataString(text));
-            }
+            foreach (KeyValuePair<string, string> kv in Values)
+                lines.Add("s\t" + System.Uri.EscapeDataString(kv.Key) + "\t" + System.Uri.EscapeDataString(kv.Value));
             File.WriteAllLines(loadedFrom, lines);
         }
 
-        static void Set(string key, object value)
+        public static void SetString(string key, string value)
         {
-            Values[key] = value;
+            Values[key] = value ?? "";
             Save();
         }
 
-        public static void SetString(string key, string value) => Set(key, value ?? "");
-
-        public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
+        public static string GetString(string key, string defaultValue) => Values.TryGetValue(key, out string v) ? v : defaultValue;
         public static string GetString(string key) => GetString(key, "");
 
         public static bool HasKey(string key) => Values.ContainsKey(key);
@@ -74,7 +59,7 @@ namespace UnityEngine
             if (Values.Remove(key)) Save();
         }
 
-        static partial void ResetStatePartial()
+        internal static void ResetState()
         {
             values = null;
             loadedFrom = null;

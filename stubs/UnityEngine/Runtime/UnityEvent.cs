@@ -8,13 +8,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    public enum PersistentListenerState
-    {
-        Off = 0,
-        EditorAndRuntime = 1,
-        RuntimeOnly = 2
-    }
-
     [System.Serializable]
     public class PersistentCall
     {
@@ -22,7 +15,6 @@ namespace UnityEngine.Events
         [SerializeField] public string methodName;
         [SerializeField] public bool hasArgument;
         [SerializeField] public object argument;
-        [SerializeField] public PersistentListenerState callState = PersistentListenerState.RuntimeOnly;
 
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 
@@ -55,7 +47,7 @@ namespace UnityEngine.Events
 
         internal void Invoke(object[] eventArgs)
         {
-            if (callState == PersistentListenerState.Off || target == null || string.IsNullOrEmpty(methodName)) return;
+            if (target == null || string.IsNullOrEmpty(methodName)) return;
             List<MethodInfo> methods = Candidates(target.GetType());
             if (hasArgument)
             {
@@ -103,9 +95,7 @@ namespace UnityEngine.Events
 
         internal void RemoveCall(System.Delegate d)
         {
-            if (m_RuntimeCalls == null || d == null) return;
-            int i = m_RuntimeCalls.FindIndex(x => x.Equals(d));
-            if (i >= 0) m_RuntimeCalls.RemoveAt(i);
+            if (d != null) m_RuntimeCalls?.Remove(d);
         }
 
         public void RemoveAllListeners() { m_RuntimeCalls?.Clear(); }

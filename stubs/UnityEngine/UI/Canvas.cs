@@ -16,15 +16,7 @@ namespace UnityEngine
         public float planeDistance = 100f;
         public float scaleFactor = 1f;
 
-        public bool isRootCanvas
-        {
-            get
-            {
-                for (Transform t = transform.parent; t != null; t = t.parent)
-                    if (t.GetComponent<Canvas>() != null) return false;
-                return true;
-            }
-        }
+        public bool isRootCanvas => rootCanvas == this;
 
         public Canvas rootCanvas
         {

@@ -24,13 +24,8 @@ namespace UnityEngine.EventSystems
         {
             var list = new List<T>();
             if (go == null || !go.activeInHierarchy) return list;
-            foreach (var c in go.GetComponents<Component>())
-            {
-                if (!(c is T)) continue;
-                var b = c as Behaviour;
-                if (b != null && !b.isActiveAndEnabled) continue;
-                list.Add((T)(object)c);
-            }
+            foreach (T h in go.GetComponents<T>())
+                if (!(h is Behaviour b) || b.isActiveAndEnabled) list.Add(h);
             return list;
         }
 

@@ -64,14 +64,10 @@ namespace UnityEngine.UI
             for (Transform t = transform; t != null; t = t.parent)
             {
                 bool stop = false;
-                foreach (var comp in t.GetComponents<Component>())
+                foreach (ICanvasRaycastFilter filter in t.GetComponents<ICanvasRaycastFilter>())
                 {
-                    var filter = comp as ICanvasRaycastFilter;
-                    if (filter == null) continue;
-                    var b = comp as Behaviour;
-                    if (b != null && !b.enabled) continue;
-                    var group = comp as CanvasGroup;
-                    if (group != null && group.ignoreParentGroups) stop = true;
+                    if (filter is Behaviour b && !b.enabled) continue;
+                    if (filter is CanvasGroup group && group.ignoreParentGroups) stop = true;
                     if (!filter.IsRaycastLocationValid(sp, eventCamera)) return false;
                 }
                 if (stop) break;

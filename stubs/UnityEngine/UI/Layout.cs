@@ -37,28 +37,25 @@ namespace UnityEngine.UI
 
     public static class LayoutUtility
     {
-        public static float GetMinSize(RectTransform rect, int axis) { return axis == 0 ? Get(rect, e => e.minWidth, 0f) : Get(rect, e => e.minHeight, 0f); }
+        public static float GetMinSize(RectTransform rect, int axis) { return axis == 0 ? Get(rect, e => e.minWidth) : Get(rect, e => e.minHeight); }
 
         public static float GetPreferredSize(RectTransform rect, int axis)
         {
-            return axis == 0 ? Mathf.Max(Get(rect, e => e.minWidth, 0f), Get(rect, e => e.preferredWidth, 0f))
-                : Mathf.Max(Get(rect, e => e.minHeight, 0f), Get(rect, e => e.preferredHeight, 0f));
+            return axis == 0 ? Mathf.Max(Get(rect, e => e.minWidth), Get(rect, e => e.preferredWidth))
+                : Mathf.Max(Get(rect, e => e.minHeight), Get(rect, e => e.preferredHeight));
         }
 
-        public static float GetFlexibleSize(RectTransform rect, int axis) { return axis == 0 ? Get(rect, e => e.flexibleWidth, 0f) : Get(rect, e => e.flexibleHeight, 0f); }
+        public static float GetFlexibleSize(RectTransform rect, int axis) { return axis == 0 ? Get(rect, e => e.flexibleWidth) : Get(rect, e => e.flexibleHeight); }
 
-        // The highest-priority elements on the object decide; negative values are unset.
-        static float Get(RectTransform rect, Func<ILayoutElement, float> property, float defaultValue)
+        // The highest-priority elements on the object decide; negative values are unset (0).
+        static float Get(RectTransform rect, Func<ILayoutElement, float> property)
         {
             if (rect == null) return 0f;
-            float value = defaultValue;
+            float value = 0f;
             int maxPriority = int.MinValue;
-            foreach (var c in rect.GetComponents<Component>())
+            foreach (ILayoutElement e in rect.GetComponents<ILayoutElement>())
             {
-                var e = c as ILayoutElement;
-                if (e == null) continue;
-                var b = c as Behaviour;
-                if (b != null && !b.isActiveAndEnabled) continue;
+                if (e is Behaviour b && !b.isActiveAndEnabled) continue;
                 int priority = e.layoutPriority;
                 if (priority < maxPriority) continue;
                 float v = property(e);

@@ -12,14 +12,12 @@ namespace UnityEngine.EventSystems
         static readonly HashSet<int> s_Down = new HashSet<int>();
         static readonly SortedDictionary<int, Touch> s_Touches = new SortedDictionary<int, Touch>();
 
-        public static void Reset()
+        internal static void ResetState()
         {
             s_Data.Clear();
             s_Down.Clear();
             s_Touches.Clear();
         }
-
-        internal static void ResetState() { Reset(); }
 
         public static PointerEventData Find(int pointerId)
         {

@@ -93,22 +93,17 @@ namespace UnityEngine.UI
             c.rootCanvas.UpdateRootRect();
             Camera cam = eventCamera;
             Graphic[] graphics = GetComponentsInChildren<Graphic>();
-            var found = new List<KeyValuePair<Graphic, int>>();
             for (int i = 0; i < graphics.Length; i++)
             {
                 Graphic g = graphics[i];
                 if (!g.raycastTarget || !g.IsActive() || g.canvas != c) continue;
                 if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, cam)) continue;
                 if (!g.Raycast(eventData.position, cam)) continue;
-                found.Add(new KeyValuePair<Graphic, int>(g, i));
-            }
-            foreach (var f in found)
-            {
                 var r = new RaycastResult();
-                r.gameObject = f.Key.gameObject;
+                r.gameObject = g.gameObject;
                 r.module = this;
                 r.distance = 0f;
-                r.depth = f.Value;
+                r.depth = i;
                 r.sortingOrder = c.sortingOrder;
                 r.index = resultAppendList.Count;
                 resultAppendList.Add(r);

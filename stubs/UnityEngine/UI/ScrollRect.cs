@@ -51,11 +51,12 @@ namespace UnityEngine.UI
             viewMax = v.max;
             var corners = new Vector3[4];
             m_Content.GetWorldCorners(corners);
+            Matrix4x4 toView = viewRect.worldToLocalMatrix;
             contentMin = new Vector2(float.MaxValue, float.MaxValue);
             contentMax = new Vector2(float.MinValue, float.MinValue);
             foreach (var c in corners)
             {
-                Vector3 p = viewRect.InverseTransformPoint(c);
+                Vector3 p = toView.MultiplyPoint3x4(c);
                 contentMin = Vector2.Min(contentMin, new Vector2(p.x, p.y));
                 contentMax = Vector2.Max(contentMax, new Vector2(p.x, p.y));
             }

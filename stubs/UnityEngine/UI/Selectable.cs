@@ -83,28 +83,28 @@ namespace UnityEngine.UI
             es.SetSelectedGameObject(gameObject);
         }
 
-        public virtual Selectable FindSelectableOnLeft()
+        public virtual Selectable FindSelectableOnLeft() { return FindOnAxis(m_Navigation.selectOnLeft, Navigation.Mode.Horizontal, Vector3.left); }
+        public virtual Selectable FindSelectableOnRight() { return FindOnAxis(m_Navigation.selectOnRight, Navigation.Mode.Horizontal, Vector3.right); }
+        public virtual Selectable FindSelectableOnUp() { return FindOnAxis(m_Navigation.selectOnUp, Navigation.Mode.Vertical, Vector3.up); }
+        public virtual Selectable FindSelectableOnDown() { return FindOnAxis(m_Navigation.selectOnDown, Navigation.Mode.Vertical, Vector3.down); }
+
+        // Explicit navigation gives its own target; Horizontal/Vertical/Automatic search along an axis they include.
+        Selectable FindOnAxis(Selectable explicitTarget, Navigation.Mode axis, Vector3 dir)
         {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnLeft;
-            return (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSelectable(Vector3.left) : null;
+            if (m_Navigation.mode == Navigation.Mode.Explicit) return explicitTarget;
+            return (m_Navigation.mode & axis) != 0 ? FindSelectable(dir) : null;
         }
 
-        public virtual Selectable FindSelectableOnRight()
+        internal Selectable FindSelectableOn(MoveDirection d)
         {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnRight;
-            return (m_Navigation.mode & Navigation.Mode.Horizontal) != 0 ? FindSelectable(Vector3.right) : null;
-        }
-
-        public virtual Selectable FindSelectableOnUp()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnUp;
-            return (m_Navigation.mode & Navigation.Mode.Vertical) != 0 ? FindSelectable(Vector3.up) : null;
-        }
-
-        public virtual Selectable FindSelectableOnDown()
-        {
-            if (m_Navigation.mode == Navigation.Mode.Explicit) return m_Navigation.selectOnDown;
-            return (m_Navigation.mode & Navigation.Mode.Vertical) != 0 ? FindSelectable(Vector3.down) : null;
+            switch (d)
+            {
+                case MoveDirection.Left: return FindSelectableOnLeft();
+                case MoveDirection.Right: return FindSelectableOnRight();
+                case MoveDirection.Up: return FindSelectableOnUp();
+                case MoveDirection.Down: return FindSelectableOnDown();
+            }
+            return null;
         }
 
         // Automatic navigation: the nearest interactable selectable whose centre lies in that direction.
@@ -125,20 +125,10 @@ namespace UnityEngine.UI
             return best;
         }
 
-        void Navigate(AxisEventData eventData, Selectable sel)
-        {
-            if (sel != null && sel.IsActive()) eventData.selectedObject = sel.gameObject;
-        }
-
         public virtual void OnMove(AxisEventData eventData)
         {
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Right: Navigate(eventData, FindSelectableOnRight()); break;
-                case MoveDirection.Up: Navigate(eventData, FindSelectableOnUp()); break;
-                case MoveDirection.Left: Navigate(eventData, FindSelectableOnLeft()); break;
-                case MoveDirection.Down: Navigate(eventData, FindSelectableOnDown()); break;
-            }
+            Selectable sel = FindSelectableOn(eventData.moveDir);
+            if (sel != null && sel.IsActive()) eventData.selectedObject = sel.gameObject;
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
@@ -305,12 +295,7 @@ namespace UnityEngine.UI
             else base.OnMove(eventData);
         }
 
-        Selectable FindOnDir(MoveDirection d)
-        {
-            if (navigation.mode != Navigation.Mode.Explicit) return null;
-            return d == MoveDirection.Left ? FindSelectableOnLeft() : d == MoveDirection.Right ? FindSelectableOnRight()
-                : d == MoveDirection.Up ? FindSelectableOnUp() : FindSelectableOnDown();
-        }
+        Selectable FindOnDir(MoveDirection d) { return navigation.mode == Navigation.Mode.Explicit ? FindSelectableOn(d) : null; }
     }
 
     public class Scrollbar : Selectable
