@@ -135,50 +135,42 @@ namespace Game.Tests
             Assert.True(video.fullscreenToggle.animator.GetBool("Enabled"));
         }
 
-        // A second language in the terms asset LocalizationManager loads (Resources keeps one copy per test).
-        static void AddTestLanguage()
-        {
-            Resources.Load<LanguageSource>(LocalizationManager.SourceResourcePath).mLanguages.Add(new LanguageData { Name = "Test Language", Code = "tl" });
-            LocalizationManager.CurrentLanguage = "English";
-        }
-
+        // J30 from the start, with the shipped terms (English, German); the settings page holds the statistics.
         [Fact]
         public void LanguageModuleCyclesLanguagesWithWrapAround()
         {
-            AddTestLanguage();
-            SaveManager.CurrentLanguage = "English";
+            Flow.Start();
             var module = Flow.Open<LanguageSettingsModule>(CanvasSwitcher.SETTINGS);
-            int rebuilt = 0;
-            LocalizationManager.OnLocalizeEvent += () => rebuilt++;
+            Assert.Equal("English", module.languageLabel.text);
 
             module.nextLanguageButton.onClick.Invoke();
-            Assert.Equal("Test Language", LocalizationManager.CurrentLanguage);
+            EngineLoop.RunFrames(3);
+            Assert.Equal("Deutsch", module.languageLabel.text);
+            Assert.Contains("Statistik", Object.FindObjectsOfType<StatsUIItemNameValue>().Select(a => a.nameLabel));
             module.nextLanguageButton.onClick.Invoke();
-            Assert.Equal("English", LocalizationManager.CurrentLanguage);
             Assert.Equal("English", module.languageLabel.text);
             module.previousLanguageButton.onClick.Invoke();
-            Assert.Equal("Test Language", LocalizationManager.CurrentLanguage);
-            Assert.Equal(3, rebuilt);
+            Assert.Equal("Deutsch", module.languageLabel.text);
 
-            // Only Language.SwitchLanguage stores the choice.
-            Assert.Equal("English", SaveManager.CurrentLanguage);
+            // Only Language.SwitchLanguage stores the choice; a name the terms lack keeps the language.
+            Assert.Null(SaveManager.CurrentLanguage);
             string told = null;
             Language.OnLanguageChanged = l => told = l;
-            Language.SwitchLanguage("English");
-            Assert.Equal("English", SaveManager.CurrentLanguage);
-            Assert.Equal("English", told);
+            Language.SwitchLanguage("Esperanto");
+            Assert.Equal("German", LocalizationManager.CurrentLanguage);
+            Assert.Equal("German", SaveManager.CurrentLanguage);
+            Assert.Equal("German", told);
         }
 
         [Fact]
         public void StatisticsAreRebuiltWhenTheLanguageChanges()
         {
-            AddTestLanguage();
             Flow.Open<StatisticsPanel>(CanvasSwitcher.STATS);
             var before = Object.FindObjectsOfType<StatsUIItemNameValue>();
             SaveManager.SaveBone(GameAsset.Instance.levels[0].bones[0]);
 
             var setLanguage = new GameObject("Flag").AddComponent<SetLanguage>();
-            setLanguage._Language = "Test Language";
+            setLanguage._Language = "German";
             setLanguage.ApplyLanguage();
             EngineLoop.RunFrames(3);
 
