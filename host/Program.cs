@@ -21,12 +21,12 @@ public static class Scenes
             go.AddComponent<AutoSave>();
         });
         foreach (LevelAsset level in GameAsset.Instance.levels)
-            UnitySceneManager.RegisterScene(level.levelSceneName, () => Level(level));
+            UnitySceneManager.RegisterScene(level.levelSceneName, () => Level(level).SetActive(true));
     }
 
     // One blank placeholder level: a camera, the BEGINNING checkpoint on a strip of ground, the level end 24 units right.
     // The root is built inactive and activated last, so Melderel.SceneManager.Awake finds every Checkpoint.
-    static void Level(LevelAsset level)
+    public static GameObject Level(LevelAsset level)
     {
         var root = new GameObject(level.levelSceneName);
         root.SetActive(false);
@@ -61,8 +61,7 @@ public static class Scenes
         trigger.approveTags = new[] { "Player" };
         trigger.disableTriggerOnEnter = true;
         trigger.onTriggerEnter.AddListener(c => load.Load());
-
-        root.SetActive(true);
+        return root;
     }
 
     static GameObject Child(GameObject parent, string name, Vector3 localPosition)

@@ -11,7 +11,10 @@ namespace Game.Tests
 
         public CameraEffectsTests()
         {
-            controller = CameraRig.Make(out player);
+            QualitySettingsManager.postprocess = true;
+            var scene = LevelScene.Load();
+            controller = scene.camera;
+            player = scene.player.transform;
         }
 
         [Fact]

@@ -6,15 +6,6 @@ namespace Game.Tests
     // J46 trampolines and J47 weight-reactive platforms, ridden by the MainCharacter prefab in a loaded level.
     public class CharacterPlatformTests : GameTest
     {
-        // A kinematic 2 x 0.5 platform of type T at `at`, under the level root.
-        static T Platform<T>(Transform root, Vector2 at) where T : CorePlatform
-        {
-            var go = LevelScene.Child(root, typeof(T).Name, at);
-            go.AddComponent<Rigidbody2D>().isKinematic = true;
-            go.AddComponent<BoxCollider2D>().size = new Vector2(2, 0.5f);
-            return go.AddComponent<T>();
-        }
-
         static Transform Marker(Transform root, string name, float x, float y)
         {
             return LevelScene.Child(root, name, new Vector3(x, y, 0)).transform;
@@ -47,7 +38,7 @@ namespace Game.Tests
             BouncePlatform bounce = null;
             var scene = LevelScene.Load(root =>
             {
-                bounce = Platform<BouncePlatform>(root, new Vector2(10, 1));
+                bounce = T2.Platform<BouncePlatform>(new Vector2(10, 1), new Vector2(2, 0.5f), true, root);
                 bounce.bounceLevel = Marker(root, "Bounce Level", 10, 1);
             });
             int jumps = 0;
@@ -67,7 +58,7 @@ namespace Game.Tests
             BouncePlatform bounce = null;
             var scene = LevelScene.Load(root =>
             {
-                bounce = Platform<BouncePlatform>(root, new Vector2(10, 1));
+                bounce = T2.Platform<BouncePlatform>(new Vector2(10, 1), new Vector2(2, 0.5f), true, root);
                 bounce.bounceLevel = Marker(root, "Bounce Level", 10, 1);
                 bounce.floatingPlatform = false;
                 bounce.minJumpPower = 1;
@@ -97,7 +88,7 @@ namespace Game.Tests
             DecreasingPlatform platform = null;
             var scene = LevelScene.Load(root =>
             {
-                platform = Platform<DecreasingPlatform>(root, new Vector2(10, 3));
+                platform = T2.Platform<DecreasingPlatform>(new Vector2(10, 3), new Vector2(2, 0.5f), true, root);
                 platform.topLimit = Marker(root, "Top", 10, 3);
                 platform.bottomLimit = Marker(root, "Bottom", 10, 2);
             });
@@ -123,7 +114,7 @@ namespace Game.Tests
             TiltPlatform platform = null;
             var scene = LevelScene.Load(root =>
             {
-                platform = Platform<TiltPlatform>(root, new Vector2(10, 3));
+                platform = T2.Platform<TiltPlatform>(new Vector2(10, 3), new Vector2(2, 0.5f), true, root);
                 platform.GetComponent<BoxCollider2D>().size = new Vector2(4, 0.5f);
                 platform.limitMinAngle = true;
                 platform.minAngle = -20;
@@ -153,7 +144,7 @@ namespace Game.Tests
             Transform water = null;
             var scene = LevelScene.Load(root =>
             {
-                platform = Platform<WaterPlatform>(root, new Vector2(10, 3));
+                platform = T2.Platform<WaterPlatform>(new Vector2(10, 3), new Vector2(2, 0.5f), true, root);
                 platform.tiltPlatform = false;
                 water = Marker(root, "Water", 10, 3);
                 platform.waterLevel = water;
@@ -177,7 +168,7 @@ namespace Game.Tests
             FloatingPlatform platform = null;
             var scene = LevelScene.Load(root =>
             {
-                platform = Platform<FloatingPlatform>(root, new Vector2(10, 3));
+                platform = T2.Platform<FloatingPlatform>(new Vector2(10, 3), new Vector2(2, 0.5f), true, root);
                 platform.waterLevel = Marker(root, "Water", 10, 3);
             });
             EngineLoop.RunSeconds(1);
@@ -202,7 +193,7 @@ namespace Game.Tests
             DecreasingPlatform platform = null;
             var scene = LevelScene.Load(root =>
             {
-                platform = Platform<DecreasingPlatform>(root, new Vector2(10, 3));
+                platform = T2.Platform<DecreasingPlatform>(new Vector2(10, 3), new Vector2(2, 0.5f), true, root);
                 platform.topLimit = Marker(root, "Top", 10, 3);
                 platform.bottomLimit = Marker(root, "Bottom", 10, 2);
                 platform.revertedIncreasingPlatform = true;

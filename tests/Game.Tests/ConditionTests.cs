@@ -161,7 +161,7 @@ namespace Game.Tests
             var checkpoint = cpGo.AddComponent<Checkpoint>();
             checkpoint.checkpointAsset = asset;
             cpGo.SetActive(true);
-            LevelScene.Root(level);
+            Scenes.Level(level).SetActive(true);
 
             var root = new GameObject("Puzzle root");
             var template = new GameObject("Puzzle");

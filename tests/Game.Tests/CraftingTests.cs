@@ -50,12 +50,6 @@ namespace Game.Tests
             return cloud;
         }
 
-        static Vector2 Screen(Vector2 world)
-        {
-            Vector3 s = Camera.main.WorldToScreenPoint(new Vector3(world.x, world.y, 0));
-            return new Vector2(s.x, s.y);
-        }
-
         Crafting crafting;
         CraftingAsset small, big;
 
@@ -96,15 +90,15 @@ namespace Game.Tests
             var merged = new List<ICraftable>();
             crafting.onMerge.AddListener(c => merged.Add(c));
 
-            PointerSimulator.PointerDown(a.gameObject, Screen(new Vector2(-3, 3)));
-            PointerSimulator.PointerMove(a.gameObject, Screen(new Vector2(-1, 3)));
+            PointerSimulator.PointerDown(a.gameObject, T2.Screen(new Vector2(-3, 3)));
+            PointerSimulator.PointerMove(a.gameObject, T2.Screen(new Vector2(-1, 3)));
             EngineLoop.RunSeconds(1f);
             Assert.InRange(a.transform.position.x, -1.2f, -0.8f);
             Assert.Empty(merged);
 
-            PointerSimulator.PointerMove(a.gameObject, Screen(new Vector2(3, 3)));
+            PointerSimulator.PointerMove(a.gameObject, T2.Screen(new Vector2(3, 3)));
             EngineLoop.RunSeconds(1f);
-            PointerSimulator.PointerUp(a.gameObject, Screen(new Vector2(3, 3)));
+            PointerSimulator.PointerUp(a.gameObject, T2.Screen(new Vector2(3, 3)));
             EngineLoop.RunFrames(2);
 
             Assert.Single(merged);

@@ -10,7 +10,7 @@ namespace Game.Tests
         [Fact]
         public void EyePupilTracksThePlayerAndTheEyeBlinks()
         {
-            var player = LevelScene.StandInPlayer().transform;
+            var player = Hero.Spawn().transform;
             player.position = new Vector3(1.5f, 0, 0);
 
             var go = new GameObject("Eye");

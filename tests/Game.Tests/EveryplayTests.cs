@@ -31,7 +31,7 @@ namespace Game.Tests
         [Fact]
         public void RecordButtonStartsThenStopsRecordingAndTagsTheLevel()
         {
-            LevelScene.Root(Resources.Load<LevelAsset>("Levels/001_tutorial"));
+            Scenes.Level(Resources.Load<LevelAsset>("Levels/001_tutorial")).SetActive(true);
             var go = new GameObject("Record");
             go.SetActive(false);
             var record = go.AddComponent<EveryplayRecordButton>();

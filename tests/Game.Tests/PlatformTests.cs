@@ -24,7 +24,7 @@ namespace Game.Tests
         public void MovingPlatformCarriesRiderAlongSplineAndStopsAtItsEnd()
         {
             var platform = T2.Platform<CorePlatform>(Vector2.zero, new Vector2(3, 0.5f));
-            var rider = T2.Character(new Vector2(0, 0.8f));
+            var rider = Hero.SpawnOnly(0, 0.8f);
             var mover = Mover(platform, T2.Line(Vector3.zero, new Vector3(2, 0, 0), BaseSpline.SplineWrapMode.Once), 1f);
             int finished = 0;
             mover.onMovementFinished.AddListener(() => finished++);
@@ -271,13 +271,13 @@ namespace Game.Tests
             pad.onCharacterEnter.AddListener(c => events.Add("enter " + c.name));
             pad.onCharacterExit.AddListener(c => events.Add("exit " + c.name));
 
-            var rider = T2.Character(new Vector2(0, 0.9f));
+            var rider = Hero.SpawnOnly(0, 0.9f);
             EngineLoop.RunFrames(10);
-            Assert.Equal(new[] { "enter Character" }, events);
+            Assert.Equal(new[] { "enter MainCharacter(Clone)" }, events);
 
             rider.Jump(1f);
             EngineLoop.RunFrames(3);
-            Assert.Equal(new[] { "enter Character", "exit Character" }, events);
+            Assert.Equal(new[] { "enter MainCharacter(Clone)", "exit MainCharacter(Clone)" }, events);
 
             // Landing back steps on again; a disabled pad no longer relays.
             EngineLoop.RunSeconds(2f);
@@ -305,7 +305,7 @@ namespace Game.Tests
             cp.onTopReached.AddListener(() => topReached++);
             cp.onRestart.AddListener(() => restarted++);
 
-            var rider = T2.Character(new Vector2(0, 0.9f));
+            var rider = Hero.SpawnOnly(0, 0.9f);
             EngineLoop.RunSeconds(0.5f);
             Assert.InRange(target.transform.position.y, 0.15f, 0.3f);
             EngineLoop.RunSeconds(1f);
@@ -325,7 +325,7 @@ namespace Game.Tests
         {
             var slider = T2.Platform<SliderPlatform>(Vector2.zero, new Vector2(10, 0.5f));
             slider.sliderSpeed = 2f;
-            var rider = T2.Character(new Vector2(0, 0.9f));
+            var rider = Hero.SpawnOnly(0, 0.9f);
             EngineLoop.RunFrames(5);
             float x = rider.position.x;
             EngineLoop.RunSeconds(1f);

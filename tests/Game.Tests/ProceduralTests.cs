@@ -73,7 +73,8 @@ namespace Game.Tests
         [Fact]
         public void WaterRipplesUnderAFallingBodyBindsReflectionsOnlyWithPostprocessAndSleepsOutOfView()
         {
-            var camera = CameraRig.Make(out _);
+            QualitySettingsManager.postprocess = true;
+            var camera = LevelScene.Load().camera;
             var go = new GameObject("Water");
             go.SetActive(false);
             go.AddComponent<MeshFilter>();

@@ -15,7 +15,7 @@ namespace Game.Tests
         [Fact]
         public void CollectingBoneBulbAndSkinSavesThemAndHidesThemOnNextLoad()
         {
-            LevelScene.Root(Forest);
+            Scenes.Level(Forest).SetActive(true);
             var hud = Flow.Open<CanvasGameControlls>(CanvasSwitcher.GAME);
             var bone = LevelScene.Collectible(Forest.bones[0]);
             int events = 0;
@@ -39,7 +39,7 @@ namespace Game.Tests
         [Fact]
         public void CollectingEveryBoneReportsTheLevelAchievementOnceAndDebugModeKeepsItemsVisible()
         {
-            LevelScene.Root(Forest);
+            Scenes.Level(Forest).SetActive(true);
             LevelScene.Collectible(Forest.bones[0]).Collect();
             Assert.False(AchievementManager.GetUnlockedAchievement(AllBones));
 
@@ -238,7 +238,7 @@ namespace Game.Tests
         [Fact]
         public void DebugModeShowsTheDebugLabelWithTheLoadedLevel()
         {
-            LevelScene.Root(Forest);
+            Scenes.Level(Forest).SetActive(true);
             var go = new GameObject("DebugUI");
             var ui = go.AddComponent<CanvasDebugUI>();
             ui.debugRoot = new GameObject("Root").transform;

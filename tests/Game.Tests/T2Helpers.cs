@@ -28,31 +28,18 @@ namespace Game.Tests
             return c;
         }
 
-        // A kinematic body with a box collider and the platform component T.
-        public static T Platform<T>(Vector2 pos, Vector2 size, bool active = true) where T : Component
+        // A kinematic body with a box collider and the platform component T, under parent if given.
+        public static T Platform<T>(Vector2 pos, Vector2 size, bool active = true, Transform parent = null) where T : Component
         {
             var go = new GameObject(typeof(T).Name);
             go.SetActive(false);
+            go.transform.SetParent(parent);
             go.transform.position = pos;
             go.AddComponent<Rigidbody2D>().isKinematic = true;
             go.AddComponent<BoxCollider2D>().size = size;
             var p = go.AddComponent<T>();
             if (active) go.SetActive(true);
             return p;
-        }
-
-        // A minimal character standing at pos: body, box collider and the controller.
-        public static CALDAZACharacterController Character(Vector2 pos)
-        {
-            var go = new GameObject("Character");
-            go.SetActive(false);
-            go.transform.position = pos;
-            go.AddComponent<Rigidbody2D>();
-            go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 1f);
-            var c = go.AddComponent<CALDAZACharacterController>();
-            c.platformMask = -1;
-            go.SetActive(true);
-            return c;
         }
 
         // Main camera (orthographic size 5 at z -10, 1280x720: 72 px a unit, centre 640,360) with a 2D
@@ -88,9 +75,10 @@ namespace Game.Tests
             return spawner;
         }
 
+        // Where a world point shows on the main camera's screen.
         public static Vector2 Screen(Vector2 world)
         {
-            return new Vector2(640 + world.x * 72, 360 + world.y * 72);
+            return UnityEngine.Camera.main.WorldToScreenPoint(world);
         }
     }
 }

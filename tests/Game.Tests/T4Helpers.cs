@@ -16,20 +16,21 @@ namespace Game.Tests
         }
 
         // The MainCharacter prefab spawned as Melderel.SceneManager does (instantiated, inactive while
-        // InitCharacter picks its input, then placed and activated), standing on a floor at x.
+        // InitCharacter picks its input, then placed and activated), standing on a floor at x; SpawnOnly
+        // places it at (x, y) with no floor.
         public static CALDAZACharacterController Spawn(float x = 0f)
         {
             Floor();
             return SpawnOnly(x);
         }
 
-        public static CALDAZACharacterController SpawnOnly(float x = 0f)
+        public static CALDAZACharacterController SpawnOnly(float x = 0f, float y = 0.05f)
         {
             var character = Object.Instantiate(Resources.Load<CALDAZACharacterController>("MainCharacter"));
             Melderel.SceneManager.AddPlayer(character);
             character.gameObject.SetActive(false);
             character.InitCharacter();
-            character.Teleport(new Vector3(x, 0.05f, 0));
+            character.Teleport(new Vector3(x, y, 0));
             character.gameObject.SetActive(true);
             EngineLoop.RunFrames(5);
             return character;
