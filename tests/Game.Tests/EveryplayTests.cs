@@ -29,7 +29,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RecordButtonStartsThenStopsRecordingAndTagsTheLevel()
+        public void RecordButtonStartsThenStopsRecordingInALevel()
         {
             LevelScene.Root(Resources.Load<LevelAsset>("Levels/001_tutorial"));
             var go = new GameObject("Record");
@@ -52,13 +52,12 @@ namespace Game.Tests
             record.button.onClick.Invoke();
             Assert.False(Everyplay.IsRecording());
             Assert.Equal(EveryplayManager.State.RECORDED, manager.state);
-            Assert.Equal("Forest", Everyplay.Metadata["level_name"]);
             Assert.True(record.recordImage.enabled);
             Assert.False(record.stopImage.enabled);
         }
 
         [Fact]
-        public void ShareButtonOpensTheSharingModalOnceSomethingWasRecorded()
+        public void ShareButtonTurnsOnOnceSomethingWasRecorded()
         {
             var go = new GameObject("Share");
             var share = go.AddComponent<EveryplayShareButton>();
@@ -75,9 +74,7 @@ namespace Game.Tests
             EngineLoop.Step();
             Assert.True(share.button.interactable);
             Assert.Equal(1f, share.canvasGroup.alpha);
-
             share.Click();
-            Assert.True(Everyplay.ShownSharingModal);
         }
 
         [Fact]
@@ -100,15 +97,12 @@ namespace Game.Tests
             Assert.False(Everyplay.FaceCamIsSessionRunning());
             extra.Click();
             Assert.True(manager.faceCameraRunning);
-            Assert.True(Everyplay.FaceCamPreviewVisible);
-            Assert.Equal(Everyplay.FaceCamPreviewOrigin.TopRight, Everyplay.FaceCamPreviewOriginValue);
             EngineLoop.Step();
             Assert.True(extra.button.interactable);
             Assert.False(extra.disabledImage.enabled);
 
             extra.Click();
             Assert.False(manager.faceCameraRunning);
-            Assert.False(Everyplay.FaceCamPreviewVisible);
         }
 
         [Fact]

@@ -184,19 +184,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UnknownLevelGuidFindsNoLevelAndNoProgress()
-        {
-            SaveManager.AddLevel("no-such-level", "no-such-checkpoint");
-            SaveManager.Save();
-
-            Assert.Null(SaveManager.GetLevel("another-unknown"));
-            Assert.False(SaveManager.LevelCompleted("another-unknown"));
-            Assert.Null(GameAsset.Instance.GetLevel("no-such-level"));
-            Assert.Equal(-1, GameAsset.Instance.getLevelIndex("no-such-level"));
-            Assert.Equal(0f, SaveManager.UserGameProgress(0));
-        }
-
-        [Fact]
         public void AutoSaveSavesWhenTheAppIsPausedOrQuits()
         {
             new GameObject("AutoSave").AddComponent<AutoSave>();

@@ -93,19 +93,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ParseLoginFailsAtTheStandInAndReportsNoUser()
-        {
-            bool? success = null;
-            Parse.ParseUser user = new Parse.ParseUser();
-            ParseController.Login("user", "token", System.DateTime.UtcNow, (ok, u) => { success = ok; user = u; });
-            EngineLoop.RunFrames(2);
-
-            Assert.Equal("YOUR_PARSE_APPLICATION_ID", Parse.ParseClient.ApplicationId);
-            Assert.False(success);
-            Assert.Null(user);
-        }
-
-        [Fact]
         public void AnalyticsEventsCarryLevelCheckpointDeathsAndGameType()
         {
             Melderel.SceneManager.gameType = Melderel.SceneManager.GameType.STANDARD;

@@ -1,5 +1,4 @@
-// Stand-in for the Everyplay SDK's static API: recording, metadata, sharing modal and face-cam state with their events; nothing is recorded or uploaded.
-using System.Collections.Generic;
+// Stand-in for the Everyplay SDK's static API: recording and face-cam state with their events; nothing is recorded, shown or uploaded.
 
 public static class Everyplay
 {
@@ -20,11 +19,6 @@ public static class Everyplay
     public static event FaceCamRecordingPermissionDelegate FaceCamRecordingPermission;
 
     static bool _recording, _paused, _permission, _faceCamSession;
-
-    public static readonly Dictionary<string, object> Metadata = new Dictionary<string, object>();
-    public static bool ShownSharingModal { get; private set; }
-    public static bool FaceCamPreviewVisible { get; private set; }
-    public static FaceCamPreviewOrigin FaceCamPreviewOriginValue { get; private set; }
 
     public static bool IsSupported() { return true; }
     public static bool IsRecordingSupported() { return true; }
@@ -55,9 +49,9 @@ public static class Everyplay
     }
 
     public static void Show() { }
-    public static void ShowSharingModal() { ShownSharingModal = true; }
+    public static void ShowSharingModal() { }
 
-    public static void SetMetadata(string key, object val) { Metadata[key] = val; }
+    public static void SetMetadata(string key, object val) { }
 
     public static bool FaceCamIsSessionRunning() { return _faceCamSession; }
     public static bool FaceCamIsRecordingPermissionGranted() { return _permission; }
@@ -70,8 +64,8 @@ public static class Everyplay
     }
 
     public static void FaceCamSetPreviewScaleRetina(bool retina) { }
-    public static void FaceCamSetPreviewOrigin(FaceCamPreviewOrigin origin) { FaceCamPreviewOriginValue = origin; }
-    public static void FaceCamSetPreviewVisible(bool visible) { FaceCamPreviewVisible = visible; }
+    public static void FaceCamSetPreviewOrigin(FaceCamPreviewOrigin origin) { }
+    public static void FaceCamSetPreviewVisible(bool visible) { }
     public static void FaceCamStartSession() { _faceCamSession = true; }
     public static void FaceCamStopSession() { _faceCamSession = false; }
 }

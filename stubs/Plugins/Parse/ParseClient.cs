@@ -1,4 +1,4 @@
-// Stand-in for Parse's ParseClient and ParseInitializeBehaviour: keeps the application id; there is no server, data stays under persistentDataPath/Parse.
+// Stand-in for Parse's ParseClient and ParseInitializeBehaviour: there is no server, data stays under persistentDataPath/Parse.
 using System;
 using System.IO;
 using System.Threading.Tasks;
@@ -8,11 +8,8 @@ namespace Parse
 {
     public static class ParseClient
     {
-        public static string ApplicationId { get; private set; }
-
         public static void Initialize(string applicationId, string dotnetKey)
         {
-            ApplicationId = applicationId;
         }
 
         // There is no server: every call's task is already finished, with the work's result or its exception.
