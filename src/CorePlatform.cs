@@ -28,7 +28,7 @@ public class CorePlatform : MonoBehaviour, ITeleportable
     // Where the platform is asked to go this step, applied by FixedUpdate.
     protected bool positionChanged;
     protected Vector2 _moveToPosition;
-    protected bool _rotationChanged;
+    protected bool rotationChanged;
     protected float _moveToRotation;
     // Rotation before the last step, so _moveToRotation - _lastRotation is the last step's turn.
     protected float _lastRotation;
@@ -65,11 +65,11 @@ public class CorePlatform : MonoBehaviour, ITeleportable
 
     public float rotation
     {
-        get { return _rotationChanged ? _moveToRotation : currentRotation; }
+        get { return rotationChanged ? _moveToRotation : currentRotation; }
         set
         {
             _moveToRotation = value;
-            _rotationChanged = true;
+            rotationChanged = true;
         }
     }
 
@@ -104,7 +104,7 @@ public class CorePlatform : MonoBehaviour, ITeleportable
         _masterRigidBody = GetComponent<Rigidbody2D>();
         if (!positionChanged)
             _moveToPosition = bodyPosition;
-        if (!_rotationChanged)
+        if (!rotationChanged)
             _moveToRotation = currentRotation;
         _lastRotation = _recordedRotation = _moveToRotation;
         _positionBuffer[0] = _positionBuffer[1] = bodyPosition;
@@ -126,7 +126,7 @@ public class CorePlatform : MonoBehaviour, ITeleportable
         Vector2 newPosition = position;
         float newRotation = rotation;
 
-        if (positionChanged || _rotationChanged)
+        if (positionChanged || rotationChanged)
             SetBody(newPosition, newRotation);
 
         _positionBuffer[1] = _positionBuffer[0];
@@ -137,7 +137,7 @@ public class CorePlatform : MonoBehaviour, ITeleportable
         _moveToPosition = newPosition;
         _moveToRotation = newRotation;
         positionChanged = false;
-        _rotationChanged = false;
+        rotationChanged = false;
     }
 
     /// <summary>
@@ -189,7 +189,7 @@ public class CorePlatform : MonoBehaviour, ITeleportable
         _moveToPosition = to;
         _moveToRotation = r;
         positionChanged = false;
-        _rotationChanged = false;
+        rotationChanged = false;
         _positionBuffer[0] = _positionBuffer[1] = to;
         _lastRotation = _recordedRotation = r;
 
