@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Text.Json;
 
 /// <summary>
 /// Save facade: the settings shared by all profiles (globalSettings) and the current profile's
@@ -13,8 +12,6 @@ public static class SaveManager
     private const string SLOT_KEY = "saveSlot";
     // The first level pack is the first five levels of GameAsset.levels.
     private const int FIRST_LEVEL_PACK = 5;
-
-    private static readonly JsonSerializerOptions jsonOptions = new JsonSerializerOptions { IncludeFields = true, IgnoreReadOnlyProperties = true };
 
     public static GlobalSettingsData globalSettings = new GlobalSettingsData();
     public static SaveData data = new SaveData(0);
@@ -145,7 +142,7 @@ public static class SaveManager
 
     private static void Write<T>(string key, T value)
     {
-        PlayerPrefs.SetString(key, JsonSerializer.Serialize(value, jsonOptions));
+        PlayerPrefs.SetString(key, JsonUtility.ToJson(value));
     }
 
     private static T FromJson<T>(string json) where T : class
@@ -153,9 +150,9 @@ public static class SaveManager
         if (string.IsNullOrEmpty(json)) return null;
         try
         {
-            return JsonSerializer.Deserialize<T>(json, jsonOptions);
+            return JsonUtility.FromJson<T>(json);
         }
-        catch (JsonException e)
+        catch (System.ArgumentException e)
         {
             Debug.LogWarning("[SaveManager] unreadable save text: " + e.Message);
             return null;
