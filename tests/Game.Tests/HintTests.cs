@@ -25,6 +25,14 @@ namespace Game.Tests
             return hint;
         }
 
+        static void DragBulb(HintScreenControl screen)
+        {
+            GameObject bulb = screen.bulbCounter.transform.Find("Bulb").gameObject;
+            Vector2 from = PointerSimulator.ScreenPositionOf(bulb);
+            PointerSimulator.Drag(bulb, from, from + new Vector2(0, 300), 5, screen.dropTarget.gameObject);
+            EngineLoop.RunFrames(2);
+        }
+
         [Fact]
         public void EnteringAHintZoneThenUnlockingOnTheHintScreenSavesTheHintAndSpendsABulb()
         {
@@ -42,10 +50,10 @@ namespace Game.Tests
             var screen = Flow.Open<HintScreenControl>(CanvasSwitcher.HINT);
             Assert.True(screen.locked);
             Assert.False(screen.unlockedContainer.activeSelf);
-            // On this desktop player PlayerInput.focusable holds, so the screen offers the pad's unlock button.
-            Assert.True(screen.lockedContainerGamePad.activeSelf);
-            PointerSimulator.Click(screen.lockedContainerGamePadSelectButton.gameObject);
-            EngineLoop.RunFrames(2);
+            // On a phone without a game pad the screen offers the touch path: the bulb is dragged onto the drop target.
+            Assert.True(screen.lockedContainerTouch.activeSelf);
+            Assert.False(screen.lockedContainerGamePad.activeSelf);
+            DragBulb(screen);
 
             Assert.False(screen.locked);
             Assert.True(screen.unlockedContainer.activeSelf);
@@ -124,8 +132,7 @@ namespace Game.Tests
 
             var screen = Flow.Open<HintScreenControl>(CanvasSwitcher.HINT);
             Assert.True(screen.locked);
-            PointerSimulator.Click(screen.lockedContainerGamePadSelectButton.gameObject);
-            EngineLoop.RunFrames(2);
+            DragBulb(screen);
             Assert.True(screen.locked);
             Assert.Null(SaveManager.GetHint(asset));
             Assert.Equal(0, SaveManager.GetSpentBulbs());

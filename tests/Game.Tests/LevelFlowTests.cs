@@ -163,12 +163,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACollectShowsTheHudCounterAndBackPausesWithTheLevelsCountsUntilResume()
+        public void ACollectShowsTheHudCounterAndThePauseButtonPausesWithTheLevelsCountsUntilResume()
         {
             Flow.Play(0);
             LevelAsset level = Flow.levels[0];
-            // On a desktop (focusable input) the HUD's pause button is hidden; Back pauses.
-            Assert.False(Flow.Button(CanvasSwitcher.GAME, "PauseButton").activeSelf);
+            // On a phone without a game pad the HUD shows its pause button.
+            Assert.True(Flow.Button(CanvasSwitcher.GAME, "PauseButton").activeSelf);
 
             LevelScene.Collectible(level.bones[0]).Collect();
             EngineLoop.RunSeconds(0.5f);
@@ -177,7 +177,8 @@ namespace Game.Tests
             Assert.True(hud.boneGroup.alpha > 0.2f);
             Assert.Equal(0f, hud.bulbGroup.alpha);
 
-            Flow.Back();
+            Flow.Tap(CanvasSwitcher.GAME, "PauseButton");
+            EngineLoop.RunFrames(2);
             Assert.Equal(CanvasSwitcher.PAUSE, Flow.top.screenID);
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal("1/" + level.bones.Length, Object.FindObjectOfType<MenuPauseStats>().boneCountLabel.text);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application (UnityEngine.CoreModule), all but scene loading (Core/): a desktop player's globals.
+// Stand-in for Unity's Application (UnityEngine.CoreModule), all but scene loading (Core/): the globals of an Android phone's player.
 namespace UnityEngine
 {
     public enum RuntimePlatform
@@ -65,7 +65,7 @@ namespace UnityEngine
             System.IO.Directory.CreateDirectory(persistentPath);
         }
 
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isPlaying => true;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.NotReachable;
         public static int targetFrameRate { get; set; } = -1;
