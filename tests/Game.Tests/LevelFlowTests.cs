@@ -125,7 +125,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheLevelEndSavesCompletionShowsTheWinScreenAndNextLoadsTheNextLevel()
+        public void TheLevelEndSavesCompletionShowsTheWinScreenWhoseShareThenNextLoadsTheNextLevel()
         {
             Flow.Play(0);
             LevelAsset level = Flow.levels[0];
@@ -140,6 +140,7 @@ namespace Game.Tests
             SaveManager.Load();
             Assert.True(SaveManager.LevelCompleted(level.guid), "written to the save");
 
+            Share(CanvasSwitcher.WINSCREEN);
             Flow.Tap(CanvasSwitcher.WINSCREEN, "NextLevelButton");
             EngineLoop.RunSeconds(4);
             Assert.Same(Flow.levels[1], GameSceneManager.loadedScene.level);
@@ -149,8 +150,17 @@ namespace Game.Tests
             Assert.True(Flow.player.gameObject.activeInHierarchy);
         }
 
+        // The screen's Share writes a centred square under persistentDataPath, then turns its buttons back on.
+        void Share(string screen)
+        {
+            Flow.Tap(screen, "ShareButton");
+            EngineLoop.RunFrames(6);
+            Assert.Equal(Screen.height * Screen.height * 3, System.IO.File.ReadAllBytes(dataPath + "/MelderelDreams.jpg").Length);
+            Assert.True(Flow.Button(screen, "ShareButton").GetComponent<UnityEngine.UI.Button>().interactable);
+        }
+
         [Fact]
-        public void AfterTheLastLevelNextShowsTheEndScreen()
+        public void AfterTheLastLevelNextShowsTheEndScreenWhoseShareThenMainMenuReturnsToTheMenu()
         {
             Flow.Play(Flow.levels.Length - 1);
             Flow.player.Teleport(new Vector3(24, 0, 0));
@@ -160,6 +170,11 @@ namespace Game.Tests
 
             Assert.Equal(CanvasSwitcher.ENDSCREEN, Flow.top.screenID);
             Assert.Same(Flow.levels[Flow.levels.Length - 1], GameSceneManager.loadedScene.level);
+
+            Share(CanvasSwitcher.ENDSCREEN);
+            Flow.Tap(CanvasSwitcher.ENDSCREEN, "MainMenuButton");
+            EngineLoop.RunSeconds(2);
+            Assert.Equal(CanvasSwitcher.MAIN, Flow.top.screenID);
         }
 
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // J12: sharing screenshots (Screenshot, EndScreenManager, WinScreenManager; CanvasDeathScreen is DeathTests') and opening external links.
+    // J12: sharing screenshots (Screenshot; the win and end screens' Share is LevelFlowTests', CanvasDeathScreen's DeathTests') and opening external links.
     public class ShareTests : GameTest
     {
         string SharedFile { get { return Path.Combine(dataPath, "MelderelDreams.jpg"); } }
@@ -41,7 +41,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CapturedScreenshotIsSharedAsJpgUnderPersistentDataPathAndTheAndroidFailureIsCaught()
+        public void CapturedScreenshotIsSharedAsJpgUnderPersistentDataPathByAnAndroidShareIntent()
         {
             Texture2D captured = null;
             Screenshot.Capture(t => captured = t);
@@ -54,7 +54,9 @@ namespace Game.Tests
             string log = CaptureConsole(() => Screenshot.ShareScreenshot("ignored"));
             Assert.True(File.Exists(SharedFile));
             Assert.Equal(Screen.width * Screen.height * 3, File.ReadAllBytes(SharedFile).Length);
-            Assert.Contains("only available on Android", log);
+            Assert.Contains("android.content.Intent.putExtra(EXTRA_STREAM, android.net.Uri.parse(file://" + SharedFile + "))", log);
+            Assert.Contains("android.content.Intent.setType(image/jpeg)", log);
+            Assert.EndsWith("currentActivity.startActivity(android.content.Intent)", log.Trim());
 
             Screenshot.Clear();
             Assert.Null(Screenshot.texture);
@@ -63,32 +65,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EndScreenSharesACentredSquareButTheUncaughtAndroidFailureLeavesItsButtonsOff()
-        {
-            var end = EndScreen();
-            end.ClickShare();
-            Assert.False(end.shareButton.interactable);
-
-            EngineLoop.RunFrames(6);
-            Assert.True(File.Exists(SharedFile));
-            Assert.Equal(Screen.height * Screen.height * 3, File.ReadAllBytes(SharedFile).Length);
-            Assert.True(end.shareButton.gameObject.activeSelf);
-            Assert.False(end.shareButton.interactable);
-            Assert.False(end.mainMenuButton.interactable);
-        }
-
-        [Fact]
-        public void WinScreenSharesFromItsButtonAndTheRatePopupAnswersAreHandled()
+        public void WinScreenRatePopupAnswersAreHandled()
         {
             var scene = LevelScene.Load(null, "Levels/003_fairytale");
             scene.camera.audioListener = scene.camera.gameObject.AddComponent<AudioListener>();
             SaveManager.globalSettings.showRateUsPopup = true;
-            var win = Flow.Open<WinScreenManager>(CanvasSwitcher.WINSCREEN);
-
-            PointerSimulator.Click(win.shareButton.gameObject);
-            EngineLoop.RunFrames(6);
-            Assert.Equal(Screen.height * Screen.height * 3, File.ReadAllBytes(SharedFile).Length);
-            Assert.False(win.nextLevelButton.interactable, "the uncaught Android failure leaves the buttons off");
+            Flow.Open<WinScreenManager>(CanvasSwitcher.WINSCREEN);
 
             string log = CaptureConsole(() => Object.FindObjectOfType<AndroidRateUsPopUp>().Answer(AndroidDialogResult.REMIND));
             Assert.Contains("OpenURL: " + WinScreenManager.supportPage, log);
