@@ -11,7 +11,7 @@ public class FacebookManager : MonoBehaviour {
 
     public static bool supportsFacebook {
         get {
-            return Application.platform==RuntimePlatform.Android && Application.platform==RuntimePlatform.IPhonePlayer;
+            return Application.platform==RuntimePlatform.Android || Application.platform==RuntimePlatform.IPhonePlayer;
         }
     }
 

@@ -65,22 +65,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FacebookButtonStaysSignedOutWhereFacebookIsNotSupported()
+        public void TheSlotsPagesFacebookLoginReachesTheStandInWhichLeavesTheUserSignedOut()
         {
-            Flow.Open<CanvasControl>(CanvasSwitcher.MAIN);
-            var go = new GameObject("FacebookButton");
-            go.SetActive(false);
-            var fb = go.AddComponent<FacebookButton>();
-            fb.button = go.AddComponent<Button>();
-            fb.buttonText = new GameObject("Text").AddComponent<Text>();
-            fb.screenControl = CanvasSwitcher.getActiveScreen(CanvasSwitcher.MAIN);
-            go.SetActive(true);
-            EngineLoop.RunFrames(1);
-            Assert.Equal("FB Login", fb.buttonText.text);
-
-            fb.button.onClick.Invoke();
-            EngineLoop.RunFrames(2);
-            Assert.Equal("FB Login", fb.buttonText.text);
+            string log = ShareTests.CaptureConsole(() =>
+            {
+                Flow.Start();
+                Flow.Tap(CanvasSwitcher.MAIN, "SettingsButton");
+                EngineLoop.RunFrames(3);
+                Flow.Tap(CanvasSwitcher.SETTINGS, "SlotsTab");
+                EngineLoop.RunSeconds(1);
+                Flow.Tap(CanvasSwitcher.SETTINGS, "FacebookButton");
+                EngineLoop.RunFrames(2);
+            });
+            Assert.Contains("Facebook Initialised", log);
+            Assert.Contains("FB.LogInWithReadPermissions(email)", log);
+            Assert.Equal("FB Login", Object.FindObjectOfType<FacebookButton>().buttonText.text);
             Assert.False(FacebookManager.isFacebookLoggedIn());
 
             CanvasSwitcher.instance.showFacebookPrompt();
@@ -89,7 +88,7 @@ namespace Game.Tests
             prompt.okButton.onClick.Invoke();
             EngineLoop.RunFrames(2);
             Assert.False(FacebookManager.isFacebookLoggedIn());
-            Assert.True(CanvasSwitcher.isScreenActive(CanvasSwitcher.MAIN));
+            Assert.True(CanvasSwitcher.isScreenActive(CanvasSwitcher.SETTINGS));
         }
 
         [Fact]

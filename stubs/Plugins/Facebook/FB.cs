@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK for Unity (FB, AccessToken, results, delegates): sign-in can't be had; Init completes, log-in leaves the user signed out, graph calls answer an empty result.
+// Stand-in for the Facebook SDK for Unity (FB, AccessToken, results, delegates): sign-in can't be had; Init completes, log-in is logged and leaves the user signed out, graph calls answer an empty result.
 using System;
 using System.Collections.Generic;
 
@@ -49,6 +49,7 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
+            UnityEngine.Debug.Log("FB.LogInWithReadPermissions(" + string.Join(", ", permissions) + "): sign-in can't be had, the user stays signed out");
             if (callback != null)
                 callback(new Result { ResultDictionary = new Dictionary<string, object>() });
         }
