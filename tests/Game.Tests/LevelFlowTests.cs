@@ -125,7 +125,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheLevelEndSavesCompletionShowsTheWinScreenAndNextLoadsTheNextLevel()
+        public void TheLevelEndSavesCompletionShowsTheWinScreenWhoseShareThenNextLoadsTheNextLevel()
         {
             Flow.Play(0);
             LevelAsset level = Flow.levels[0];
@@ -140,6 +140,7 @@ namespace Game.Tests
             SaveManager.Load();
             Assert.True(SaveManager.LevelCompleted(level.guid), "written to the save");
 
+            Share(CanvasSwitcher.WINSCREEN);
             Flow.Tap(CanvasSwitcher.WINSCREEN, "NextLevelButton");
             EngineLoop.RunSeconds(4);
             Assert.Same(Flow.levels[1], GameSceneManager.loadedScene.level);
@@ -149,8 +150,17 @@ namespace Game.Tests
             Assert.True(Flow.player.gameObject.activeInHierarchy);
         }
 
+        // The screen's Share writes a centred square under persistentDataPath, then turns its buttons back on.
+        void Share(string screen)
+        {
+            Flow.Tap(screen, "ShareButton");
+            EngineLoop.RunFrames(6);
+            Assert.Equal(Screen.height * Screen.height * 3, System.IO.File.ReadAllBytes(dataPath + "/MelderelDreams.jpg").Length);
+            Assert.True(Flow.Button(screen, "ShareButton").GetComponent<UnityEngine.UI.Button>().interactable);
+        }
+
         [Fact]
-        public void AfterTheLastLevelNextShowsTheEndScreen()
+        public void AfterTheLastLevelNextShowsTheEndScreenWhoseShareThenMainMenuReturnsToTheMenu()
         {
             Flow.Play(Flow.levels.Length - 1);
             Flow.player.Teleport(new Vector3(24, 0, 0));
@@ -160,15 +170,20 @@ namespace Game.Tests
 
             Assert.Equal(CanvasSwitcher.ENDSCREEN, Flow.top.screenID);
             Assert.Same(Flow.levels[Flow.levels.Length - 1], GameSceneManager.loadedScene.level);
+
+            Share(CanvasSwitcher.ENDSCREEN);
+            Flow.Tap(CanvasSwitcher.ENDSCREEN, "MainMenuButton");
+            EngineLoop.RunSeconds(2);
+            Assert.Equal(CanvasSwitcher.MAIN, Flow.top.screenID);
         }
 
         [Fact]
-        public void ACollectShowsTheHudCounterAndBackPausesWithTheLevelsCountsUntilResume()
+        public void ACollectShowsTheHudCounterAndThePauseButtonPausesWithTheLevelsCountsUntilResume()
         {
             Flow.Play(0);
             LevelAsset level = Flow.levels[0];
-            // On a desktop (focusable input) the HUD's pause button is hidden; Back pauses.
-            Assert.False(Flow.Button(CanvasSwitcher.GAME, "PauseButton").activeSelf);
+            // On a phone without a game pad the HUD shows its pause button.
+            Assert.True(Flow.Button(CanvasSwitcher.GAME, "PauseButton").activeSelf);
 
             LevelScene.Collectible(level.bones[0]).Collect();
             EngineLoop.RunSeconds(0.5f);
@@ -177,7 +192,8 @@ namespace Game.Tests
             Assert.True(hud.boneGroup.alpha > 0.2f);
             Assert.Equal(0f, hud.bulbGroup.alpha);
 
-            Flow.Back();
+            Flow.Tap(CanvasSwitcher.GAME, "PauseButton");
+            EngineLoop.RunFrames(2);
             Assert.Equal(CanvasSwitcher.PAUSE, Flow.top.screenID);
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal("1/" + level.bones.Length, Object.FindObjectOfType<MenuPauseStats>().boneCountLabel.text);
