@@ -59,6 +59,7 @@ namespace Game.Tests
         public void TheLevelMenuBuildsOneButtonAndScreenPerLevelAfterTheChallengeSlot()
         {
             SaveManager.AddLevel(Flow.levels[1].guid, Flow.levels[1].checkpoints[1].guid);
+            SaveManager.SetLevelCompleted(Flow.levels[1].guid);
             SaveManager.Save();
             Flow.Start();
 
@@ -82,6 +83,10 @@ namespace Game.Tests
             // Not premium: Go-Premium offered, the menu opens on the challenge slot.
             Assert.True(menu.goPremiumButton.gameObject.activeSelf);
             Assert.Equal(0, menu.levelScreenScroll.currentIndex);
+            // Only the completed level's icon has its crown; icons away from the slot shown are faded.
+            for (int i = 1; i < menu.levelButtons.Length; i++)
+                Assert.Equal(i == 2, menu.levelButtons[i].crown.activeSelf);
+            Assert.Equal(0.5f, menu.levelButtons[3].levelImg.color.a);
 
             Flow.Click(menu.levelButtons[3].button.gameObject);
             EngineLoop.RunSeconds(1);
