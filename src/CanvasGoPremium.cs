@@ -52,7 +52,7 @@ public class CanvasGoPremium : MonoBehaviour {
 		yield return new WaitForEndOfFrame();
 
 		// continue challenge if possible
-		if(CanvasSwitcher.isGame) {
+		if(Melderel.SceneManager.loadedScene != null) {
 			Melderel.SceneManager.ContinueAsPremium();
 		} else {
 			CanvasSwitcher.instance.showLastScreen(true);

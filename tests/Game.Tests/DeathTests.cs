@@ -9,7 +9,7 @@ namespace Game.Tests
     public class DeathTests : GameTest
     {
         // Moves the player away from the checkpoint and kills it as a kill zone's trigger event would.
-        static CALDAZACharacterController Die()
+        internal static CALDAZACharacterController Die()
         {
             CALDAZACharacterController player = Flow.player;
             player.Teleport(new Vector3(10, 0, 0));

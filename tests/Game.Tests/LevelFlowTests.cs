@@ -107,20 +107,28 @@ namespace Game.Tests
             Assert.True(Flow.player.gameObject.activeInHierarchy);
         }
 
+        // Premium bought from the challenge death screen (Go-Premium, Buy, the success dialog's OK) continues as premium.
         [Fact]
         public void ContinueAsPremiumReloadsTheRespawnCheckpointsLevelInStandardMode()
         {
-            Flow.Play(1, 0);
-            GameSceneManager.gameType = GameSceneManager.GameType.CHALLENGE;
+            Flow.PlayChallenge();
+            DeathTests.Die();
             GameSceneManager before = GameSceneManager.loadedScene;
+            StoreStandIn.SetOwnedForTest(IAP.goPremiumID);
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
-            GameSceneManager.ContinueAsPremium();
+            Flow.Tap(CanvasSwitcher.DEATHSCREEN, "GoPremiumButton");
+            EngineLoop.RunFrames(2);
+            Flow.Tap(CanvasSwitcher.GOPREMIUMSCREEN, "BuyButton");
+            EngineLoop.RunFrames(2);
+            Flow.Click(Assert.IsType<DialogControl>(Flow.top).okButton.gameObject);
             EngineLoop.RunSeconds(4);
 
+            Assert.True(SaveManager.isPremium());
             Assert.Equal(GameSceneManager.GameType.STANDARD, GameSceneManager.gameType);
             Assert.True(before == null);
-            Assert.Same(Flow.levels[1], GameSceneManager.loadedScene.level);
-            Assert.Same(Flow.levels[1].checkpoints[0], GameSceneManager.respawnCheckpointAsset);
+            Assert.Same(Flow.levels[0], GameSceneManager.loadedScene.level);
+            Assert.Same(Flow.levels[0].checkpoints[0], GameSceneManager.respawnCheckpointAsset);
             Assert.Equal(CanvasSwitcher.GAME, Flow.top.screenID);
         }
 
