@@ -57,6 +57,7 @@ public class SplineAnimation : MonoBehaviour
             splineMovementBounds.iter.SetOffsetPercent(progress);
             _moveToPosition = splineMovementBounds.iter.GetPosition();
         }
+        boundedPlatform.position = _moveToPosition;
     }
 
     public void Activate()

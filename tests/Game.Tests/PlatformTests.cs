@@ -387,6 +387,22 @@ namespace Game.Tests
             Assert.Null(slot.filledDroppable);
         }
 
+        // An animated progress along the spline carries the platform (its animation overrides dragging).
+        [Fact]
+        public void SplineAnimationMovesThePlatformToItsProgressAlongTheSpline()
+        {
+            BoundedPlatform platform; SplineMovementBounds bounds; DragAndDropSlot slot;
+            BoundedTile(out platform, out bounds, out slot);
+            platform.gameObject.SetActive(false);
+            var anim = platform.gameObject.AddComponent<SplineAnimation>();
+            anim.splineMovementBounds = bounds;
+            anim.boundedPlatform = platform;
+            anim.progress = 0.5f;
+            platform.gameObject.SetActive(true);
+            EngineLoop.RunFrames(3);
+            Assert.Equal(2f, platform.transform.position.x, 2);
+        }
+
         [Fact]
         public void SplineBoundsReportEndReachedOnceAndCanBlockThemselves()
         {
