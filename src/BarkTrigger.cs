@@ -9,4 +9,17 @@ public class BarkTrigger : MonoBehaviour
 
     public static BarkDelegate barkDelegate;
     public static BarkDelegate barkWithoutEffectDelegate;
+
+    // Called by a level's tap or trigger event.
+    public void Bark()
+    {
+        if (barkDelegate != null)
+            barkDelegate(transform);
+    }
+
+    public void BarkWithoutEffect()
+    {
+        if (barkWithoutEffectDelegate != null)
+            barkWithoutEffectDelegate(transform);
+    }
 }

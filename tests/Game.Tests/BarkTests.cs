@@ -23,10 +23,10 @@ namespace Game.Tests
             var effect = c.GetComponentInChildren<BarkEffect>();
             int barks = 0;
             effect.onBark.AddListener(() => barks++);
-            var target = new GameObject("Cat").transform;
-            target.position = new Vector3(-3, 0, 0);
+            var target = new GameObject("Cat").AddComponent<BarkTrigger>();
+            target.transform.position = new Vector3(-3, 0, 0);
 
-            BarkTrigger.barkDelegate(target);
+            target.Bark();
             Assert.Equal(1, barks);
             Assert.True(camera.barkEffectTween.isPlaying);
             EngineLoop.RunFrames(3);
@@ -54,7 +54,7 @@ namespace Game.Tests
             int plain = 0;
             effect.onBarkWithoutEffect.AddListener(() => plain++);
 
-            BarkTrigger.barkWithoutEffectDelegate(null);
+            new GameObject("Tap").AddComponent<BarkTrigger>().BarkWithoutEffect();
             EngineLoop.RunFrames(3);
             Assert.Equal(1, plain);
             Assert.False(camera.barkEffectTween.isPlaying);
