@@ -162,6 +162,7 @@ public class StatisticsPanel : MonoBehaviour {
   /// Header rows override the striped colour with 0.25 alpha.
   /// </summary>
   private void CreateAchievements() {
+    CreateGameCenter();
 
     // Get achievements in progress order
     string[] achievements = AchievementsConstants.array;

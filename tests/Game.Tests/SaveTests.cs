@@ -136,6 +136,10 @@ namespace Game.Tests
             Assert.Contains("1/" + bones, values);
             Assert.Contains("1/" + skins, values);
             Assert.Contains("1/" + Forest.bones.Length, values);
+
+            // The Game Center row heads the list and opens the achievements UI.
+            GameObject gameCenter = panel.scrollrect.content.GetChild(0).gameObject;
+            Assert.Contains("Show achievement UI", ShareTests.CaptureConsole(() => Flow.Click(gameCenter)));
         }
 
         static SlotPanel[] Slots()

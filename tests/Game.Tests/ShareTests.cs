@@ -11,7 +11,7 @@ namespace Game.Tests
     {
         string SharedFile { get { return Path.Combine(dataPath, "MelderelDreams.jpg"); } }
 
-        static string CaptureConsole(System.Action action)
+        internal static string CaptureConsole(System.Action action)
         {
             var old = System.Console.Out;
             var log = new StringWriter();
