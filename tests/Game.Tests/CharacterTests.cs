@@ -125,30 +125,17 @@ namespace Game.Tests
         [Fact]
         public void ShadowShrinksWithHeightAndHidesWithNoGroundBelow()
         {
-            Hero.Floor();
-            var shadowPrefab = new GameObject("Shadow").AddComponent<SpriteRenderer>();
-            var body = new GameObject("Body") { layer = 2 };
-            body.SetActive(false);
-            body.transform.position = new Vector3(0, 0.25f, 0);
-            var controller = body.AddComponent<CALDAZACharacterController>();
-            controller.platformMask = 1;
-            controller.skinWidth = 0;
-            var caster = body.AddComponent<CALDAZAShadowCaster>();
-            caster.characterController = controller;
-            caster.shadowPrefab = shadowPrefab;
-            body.AddComponent<Rigidbody2D>();
-            body.AddComponent<BoxCollider2D>();
-            controller.simulate = false;
-            body.SetActive(true);
-
-            EngineLoop.Step();
-            var shadow = body.GetComponentsInChildren<SpriteRenderer>()[0];
+            var c = Hero.Spawn();
+            var shadow = c.GetComponentInChildren<CALDAZAShadowCaster>().GetComponentInChildren<SpriteRenderer>();
             Assert.True(shadow.enabled);
+            c.simulate = false;
+            c.Teleport(new Vector3(0, 0.25f, 0));
+            EngineLoop.Step();
             Assert.Equal(0.75f, shadow.transform.localScale.x, 3);
             Assert.Equal(0.75f, shadow.color.a, 3);
             Assert.Equal(0f, shadow.transform.position.y, 3);
 
-            body.transform.position = new Vector3(0, 2f, 0);
+            c.Teleport(new Vector3(0, 2f, 0));
             EngineLoop.Step();
             Assert.False(shadow.enabled);
         }
