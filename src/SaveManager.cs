@@ -213,11 +213,22 @@ public static class SaveManager
     }
 
     /// <summary>
-    /// Easter eggs are always on; EasterEggController also requires premium.
+    /// True from Good Friday to Easter Monday of the current year; EasterEggController also requires premium.
     /// </summary>
     public static bool isEaster()
     {
-        return true;
+        return isEaster(System.DateTime.Today);
+    }
+
+    // Easter Sunday by the Gregorian computus (Meeus/Jones/Butcher).
+    internal static bool isEaster(System.DateTime day)
+    {
+        int y = day.Year, a = y % 19, b = y / 100, c = y % 100;
+        int h = (19 * a + b - b / 4 - (b - (b + 8) / 25 + 1) / 3 + 15) % 30;
+        int l = (32 + 2 * (b % 4) + 2 * (c / 4) - h - c % 4) % 7;
+        int n = h + l - 7 * ((a + 11 * h + 22 * l) / 451) + 114;
+        double fromSunday = (day.Date - new System.DateTime(y, n / 31, n % 31 + 1)).TotalDays;
+        return fromSunday >= -2 && fromSunday <= 1;
     }
 
     // ----------------------------------------------------

@@ -41,7 +41,7 @@ namespace Game.Tests
             var scene = LevelScene.Load();
             OwnPremium();
             var egg = Egg();
-            Assert.True(egg.collider.enabled);
+            egg.collider.enabled = true;
 
             // 20 of 50 units away: round(6 * 0.6) = 4.
             EngineLoop.RunSeconds(1.1f);
@@ -68,8 +68,9 @@ namespace Game.Tests
             Assert.False(Cutscene.inCutscene);
         }
 
+        // The trigger is on for premium players at Easter: Good Friday to Easter Monday.
         [Fact]
-        public void EggCanOnlyBeTriggeredByPremiumPlayersAndTheLastEggFoundUnlocksAllEggs()
+        public void EggCanOnlyBeTriggeredByPremiumPlayersAtEasterAndTheLastEggFoundUnlocksAllEggs()
         {
             var scene = LevelScene.Load();
             var egg = Egg();
@@ -78,7 +79,13 @@ namespace Game.Tests
             OwnPremium();
             egg.gameObject.SetActive(false);
             egg.gameObject.SetActive(true);
-            Assert.True(egg.collider.enabled);
+            Assert.Equal(SaveManager.isEaster(System.DateTime.Today), egg.collider.enabled);
+            Assert.False(SaveManager.isEaster(new System.DateTime(2024, 3, 28)));
+            Assert.True(SaveManager.isEaster(new System.DateTime(2024, 3, 29)));
+            Assert.True(SaveManager.isEaster(new System.DateTime(2024, 4, 1)));
+            Assert.False(SaveManager.isEaster(new System.DateTime(2024, 4, 2)));
+            Assert.True(SaveManager.isEaster(new System.DateTime(2038, 4, 25)));
+            Assert.False(SaveManager.isEaster(new System.DateTime(2038, 3, 28)));
 
             foreach (var level in new[] { "ocean", "fairytale", "electricity", "castle" })
                 AchievementManager.ReportAchievement("com.brarelia.melderel2.easteregg" + level);
