@@ -37,7 +37,7 @@ public static class Scenes
         cam.AddComponent<Camera>().orthographic = true;
         cam.AddComponent<CameraTrajectoryFollow>();
         cam.AddComponent<CameraObjectFollow>();
-        cam.AddComponent<CameraRaycast>();
+        cam.AddComponent<CameraRaycast>().raycastMask = -1;
         var controller = cam.AddComponent<CameraController>();
         typeof(CameraController).GetField("_activeMovementType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .SetValue(controller, CameraMovementTypes.trajectory);

@@ -94,6 +94,22 @@ namespace Game.Tests
             }
         }
 
+        // A finger on a world object in the host's level: the camera's CameraRaycast finds it and it wobbles.
+        [Fact]
+        public void WobbleOnTapTurnsTheTappedObjectInALevel()
+        {
+            Flow.Play(0);
+            var sign = new GameObject("Sign");
+            sign.transform.position = new Vector3(3, 2, 0);
+            sign.AddComponent<BoxCollider2D>();
+            sign.AddComponent<WobbleOnTapEffect>();
+            Vector2 at = Camera.main.WorldToScreenPoint(sign.transform.position);
+            UnityEngine.EventSystems.PointerSimulator.PointerDown(at);
+            EngineLoop.RunSeconds(0.3f);
+            UnityEngine.EventSystems.PointerSimulator.PointerUp(at);
+            Assert.InRange(sign.transform.eulerAngles.z, 1f, 45f);
+        }
+
         static Animator MakeAnimator()
         {
             var controller = new RuntimeAnimatorController { defaultState = "Idle" };
