@@ -89,7 +89,7 @@ public static class Program
         ["Menu"] = KeyCode.M, ["Back"] = KeyCode.Escape, ["Submit"] = KeyCode.Return,
     };
 
-    const string Help = "commands: run N | hold KEY|ACTION [N] | press KEY|ACTION | tap X Y | tap OBJECT | touch OBJECT|X Y N | quit";
+    const string Help = "commands: run N | hold KEY|ACTION [N] | press KEY|ACTION | tap X Y | tap OBJECT | touch OBJECT|X Y N | pad | quit";
 
     public static void Main()
     {
@@ -122,6 +122,7 @@ public static class Program
         {
             case "run": EngineLoop.RunFrames(frames); break;
             case "quit": Application.Quit(); break;
+            case "pad": Rewired.ReInput.ConnectJoystick(); break;
             case "press":
             case "hold":
                 KeyCode key = Key(arg);

@@ -185,5 +185,28 @@ namespace Game.Tests
             EngineLoop.Step();
             Assert.True(Shown(dialog, 0).activeSelf);
         }
+
+        // With a game pad connected the answers take focus: the arrows move it and Submit picks the focused one.
+        [Fact]
+        public void WithAGamePadTheArrowsFocusAnAnswerAndSubmitPicksIt()
+        {
+            Rewired.ReInput.ConnectJoystick();
+            var scene = LevelScene.Load();
+            var log = new List<string>();
+            var dialog = MakeDialog(scene, 0.5f, log);
+            dialog.StartDialog();
+            EngineLoop.RunSeconds(0.7f);
+            var yes = dialog.dialog.messages[1].answers[0].answer;
+            var no = dialog.dialog.messages[1].answers[1].answer;
+            Assert.True(yes.selected && !no.selected);
+            Flow.Press(KeyCode.RightArrow);
+            Flow.Press(KeyCode.RightArrow);
+            Assert.True(no.selected && !yes.selected);
+            Flow.Press(KeyCode.LeftArrow);
+            Assert.True(yes.selected && !no.selected);
+            Flow.Press(KeyCode.Return);
+            EngineLoop.RunSeconds(1.1f);
+            Assert.Equal(new[] { "answered 1", "completed" }, log);
+        }
     }
 }

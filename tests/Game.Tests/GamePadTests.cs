@@ -6,22 +6,21 @@ namespace Game.Tests
     // J14: playing with a game pad (Rewired actions on keys) or the Apple TV remote, with the virtual cursor.
     public class GamePadTests : GameTest
     {
-        static CALDAZAGamePadInput UsePad(CALDAZACharacterController c)
+        // A game pad plugged into the phone before the character is spawned: its own InitCharacter picks the pad.
+        static CALDAZAGamePadInput SpawnWithPad(out CALDAZACharacterController c)
         {
-            c.GetInput<CALDAZATouchInput>().Deactivate();
-            c.GetInput<CALDAZATouchInput>().enabled = false;
-            var pad = c.GetInput<CALDAZAGamePadInput>();
-            pad.characterController = c;
-            pad.enabled = true;
-            pad.Activate();
-            return pad;
+            Rewired.ReInput.ConnectJoystick();
+            c = Hero.Spawn();
+            Assert.False(c.GetInput<CALDAZATouchInput>().enabled);
+            return c.GetInput<CALDAZAGamePadInput>();
         }
 
         [Fact]
         public void GamePadWalksJumpsAndMovesTheCursorBySensitivity()
         {
-            var c = Hero.Spawn();
-            var pad = UsePad(c);
+            CALDAZACharacterController c;
+            var pad = SpawnWithPad(out c);
+            Assert.True(pad.enabled);
             Assert.Equal(CALDAZAInputType.GAME_PAD, pad.type);
             Assert.True(PlayerCursor.active);
             Assert.Equal(new Vector2(Screen.width * 0.5f, Screen.height * 0.5f), PlayerCursor.position);
@@ -58,8 +57,8 @@ namespace Game.Tests
         [Fact]
         public void GamePadInputStopsWhileNotMoveable()
         {
-            var c = Hero.Spawn();
-            var pad = UsePad(c);
+            CALDAZACharacterController c;
+            var pad = SpawnWithPad(out c);
             pad.moveable = false;
             Input.SetKey(KeyCode.LeftArrow, true);
             Input.SetKey(KeyCode.Space, true);

@@ -12,7 +12,8 @@
 //   Submit             Return, KeypadEnter
 //   Select Horizontal  RightArrow      /  LeftArrow
 //   Select Vertical    UpArrow         /  DownArrow
-// No joystick is ever connected.
+// A game pad is connected as one is plugged into the phone (ConnectJoystick, the host's `pad` command):
+// it is listed in every player's controllers.Joysticks. Until then none is, as on a phone without one.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -40,12 +41,18 @@ namespace Rewired
 
             public IList<Player> Players { get { return _list; } }
         }
+
+        public static void ConnectJoystick()
+        {
+            foreach (Player player in players.Players)
+                player.controllers.Joysticks.Add(new Joystick { isConnected = true });
+        }
     }
 
     public class Joystick
     {
         public ControllerType type { get { return ControllerType.Joystick; } }
-        public bool isConnected { get { return false; } }
+        public bool isConnected { get; internal set; }
     }
 
     public class Player

@@ -72,8 +72,6 @@ namespace UnityEngine.EventSystems
             Drag(dragged, ScreenPositionOf(dragged), ScreenPositionOf(dropOn), frames, dropOn, pointerId);
         }
 
-        // ---- keyboard/gamepad navigation on EventSystem.current's selected object ----
-
         // The screen point of an object: a UI rect's centre, else its position through Camera.main.
         public static Vector2 ScreenPositionOf(GameObject go)
         {
