@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.EventSystems.EventSystem, BaseInputModule and StandaloneInputModule: selection, raycasts, Input turned into pointer events each Update.
+// Stand-in for Unity's UnityEngine.EventSystems.EventSystem, BaseInputModule and StandaloneInputModule: selection, raycasts, Input turned into pointer events each Update,
+// and the arrow keys and Return into Move and Submit events on the selected object.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -148,6 +149,16 @@ namespace UnityEngine.EventSystems
                 Vector3 mp = Input.mousePosition;
                 PointerSimulator.ProcessIfChanged(-1, new Vector2(mp.x, mp.y), Input.GetMouseButton(0));
             }
+            GameObject selected = eventSystem.currentSelectedGameObject;
+            var move = new AxisEventData(eventSystem);
+            if (Input.GetKeyDown(KeyCode.LeftArrow)) move.moveDir = MoveDirection.Left;
+            else if (Input.GetKeyDown(KeyCode.RightArrow)) move.moveDir = MoveDirection.Right;
+            else if (Input.GetKeyDown(KeyCode.UpArrow)) move.moveDir = MoveDirection.Up;
+            else if (Input.GetKeyDown(KeyCode.DownArrow)) move.moveDir = MoveDirection.Down;
+            if (move.moveDir != MoveDirection.None)
+                ExecuteEvents.Execute(selected, move, ExecuteEvents.moveHandler);
+            if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter))
+                ExecuteEvents.Execute(selected, new BaseEventData(eventSystem), ExecuteEvents.submitHandler);
         }
     }
 }
