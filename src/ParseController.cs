@@ -133,6 +133,15 @@ public class ParseController : MonoBehaviour
             return;
         }
 
+        if (_userData == null)
+        {
+            if (onComplete != null)
+            {
+                onComplete(false, null);
+            }
+            return;
+        }
+
         lastCoroutine = _Instance.StartCoroutine(_userData.Fetch((bool success, ParseObject data) =>
         {
 
@@ -174,7 +183,7 @@ public class ParseController : MonoBehaviour
     {
         Debug.Log(PARSE_DEBUG + "LoadSaveFile");
 
-        ParseFile saveFile = _userData.saveFile;
+        ParseFile saveFile = _userData != null ? _userData.saveFile : null;
         Debug.Log(PARSE_DEBUG + "" + saveFile);
 
         if (saveFile == null || saveFile.Url == null || saveFile.Url.AbsoluteUri == null)
@@ -215,6 +224,15 @@ public class ParseController : MonoBehaviour
         Debug.Log(PARSE_DEBUG + "SavePlayerData");
         if (_Instance == null)
         {
+            return;
+        }
+
+        if (_userData == null)
+        {
+            if (onComplete != null)
+            {
+                onComplete(false);
+            }
             return;
         }
 
