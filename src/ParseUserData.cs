@@ -98,7 +98,7 @@ public class ParseUserData {
 				createNewObject = true;
 			}
 
-			if (OnComplete != null){
+			if (OnComplete != null && !createNewObject){
 				OnComplete(true, _parseObject);
 			}
 		} else {
