@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using Parse;
 using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
@@ -89,6 +91,29 @@ namespace Game.Tests
             EngineLoop.RunFrames(2);
             Assert.False(FacebookManager.isFacebookLoggedIn());
             Assert.True(CanvasSwitcher.isScreenActive(CanvasSwitcher.SETTINGS));
+        }
+
+        [Fact]
+        public void CloudLoadAndSaveBeforeAnyParseLoginAnswerFailure()
+        {
+            var results = new List<bool>();
+            ParseController.LoadPlayerData((success, data) => results.Add(success));
+            ParseController.SavePlayerData("save", success => results.Add(success));
+            new GameObject("Runner").AddComponent<ParseInitializeBehaviour>()
+                .StartCoroutine(ParseController.LoadSaveFileCoroutine((success, data) => results.Add(success)));
+            EngineLoop.RunFrames(2);
+            Assert.Equal(new[] { false, false, false }, results);
+        }
+
+        [Fact]
+        public void FetchWithNoStoredRowAnswersOnceWithTheNewlySavedRow()
+        {
+            var answers = new List<ParseObject>();
+            new GameObject("Runner").AddComponent<ParseInitializeBehaviour>()
+                .StartCoroutine(new ParseUserData(new ParseUser()).Fetch((success, data) => answers.Add(data)));
+            EngineLoop.RunFrames(2);
+            Assert.Single(answers);
+            Assert.NotNull(answers[0].ObjectId);
         }
 
         [Fact]
