@@ -111,7 +111,9 @@ public class FacebookManager : MonoBehaviour {
 
         object emailm = null;
         string email = null;
-        responseData.TryGetValue("email", out emailm);
+        if (responseData != null) {
+            responseData.TryGetValue("email", out emailm);
+        }
         email = emailm as string;
 
         if (!string.IsNullOrEmpty(email)) {
