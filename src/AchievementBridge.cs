@@ -25,7 +25,9 @@ public class AchievementBridge : MonoBehaviour {
                     for (int i = 0; i < achievementIds.Length; i++) {
                         if (string.IsNullOrEmpty(achievementIds[i]))
                             continue;
-                        ReportAchievement(AchievementManager.GetAchievement(achievementIds[i]));
+                        Achievement achievement = AchievementManager.GetAchievement(achievementIds[i]);
+                        if (achievement != null)
+                            ReportAchievement(achievement);
                     }
                 }
             }
