@@ -60,7 +60,7 @@ public class EveryplayManager : MonoBehaviour {
         Everyplay.FaceCamRecordingPermission += CheckForRecordingPermission;
     }
 
-    void Destroy () {
+    void OnDestroy () {
         if (!Everyplay.IsSupported() || !Everyplay.IsRecordingSupported()) {
             return;
         }
@@ -79,7 +79,7 @@ public class EveryplayManager : MonoBehaviour {
     }
 
     void UploadDidStart(int videoId) {
-        state = State.UPLOADED;
+        state = State.UPLOADING;
     }
 
     void UploadDidProgress(int videoId, float progress) {
