@@ -112,7 +112,7 @@ public class CloudController : UIBehaviour, ICraftable
     public PointerEventData currentPointerEventData
     {
         get { return _currentPointerEventData; }
-        set { _currentPointerEventData = value; }
+        set { _currentPointerEventData = value; _pointerID = pointerID; }
     }
 
     public List<PointerEventData> touches

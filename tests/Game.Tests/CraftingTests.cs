@@ -110,6 +110,37 @@ namespace Game.Tests
             Assert.Equal(3f, product.transform.position.y, 1);
         }
 
+        // The merged cloud and the halves of a pinch take over the dragging fingers.
+        [Fact]
+        public void MergedAndPinchSplitCloudsFollowTheFingersThatDragThem()
+        {
+            LevelScene.Load();
+            Workshop();
+            var a = Add("A", new Vector2(-3, 3), small);
+            Add("B", new Vector2(3, 3), small);
+            CloudController product = null;
+            crafting.onMerge.AddListener(c => product = (CloudController)c);
+            PointerSimulator.PointerDown(a.gameObject, T2.Screen(new Vector2(-3, 3)));
+            PointerSimulator.PointerMove(a.gameObject, T2.Screen(new Vector2(3, 3)));
+            EngineLoop.RunSeconds(1f);
+            PointerSimulator.PointerMove(product.gameObject, T2.Screen(new Vector2(-1, 3)));
+            EngineLoop.RunSeconds(1f);
+            Assert.InRange(product.transform.position.x, -1.2f, -0.8f);
+            PointerSimulator.PointerUp(product.gameObject, T2.Screen(new Vector2(-1, 3)));
+
+            var halves = new List<ICraftable>();
+            crafting.onSplit.AddListener((x, y) => { halves.Add(x); halves.Add(y); });
+            var pinched = Add("Big", new Vector2(3, 3), big);
+            PointerSimulator.PointerDown(pinched.gameObject, T2.Screen(new Vector2(2.8f, 3)), 0);
+            PointerSimulator.PointerDown(pinched.gameObject, T2.Screen(new Vector2(3.2f, 3)), 1);
+            PointerSimulator.PointerMove(pinched.gameObject, T2.Screen(new Vector2(1, 3)), 0);
+            PointerSimulator.PointerMove(pinched.gameObject, T2.Screen(new Vector2(5, 3)), 1);
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(2, halves.Count);
+            Assert.InRange(halves[0].transform.position.x, 0.8f, 1.2f);
+            Assert.InRange(halves[1].transform.position.x, 4.8f, 5.2f);
+        }
+
         [Fact]
         public void CloudSplitsOnDoubleTapOrRightClickIntoItsRecipeParts()
         {
