@@ -329,6 +329,7 @@ public class CloudController : UIBehaviour, ICraftable
             if (bounds != null)
                 bounds.HideBounds();
 
+            _pointerID = int.MinValue;
             _currentPointerEventData = null;
 
             if (_touches != null)
