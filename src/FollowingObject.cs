@@ -37,8 +37,8 @@ public class FollowingObject : MovingAbstract
 			targetTransform.localScale = new Vector3(targetTransformScale.x * Mathf.Sign(followDir), targetTransformScale.y, targetTransformScale.z);
 			m_iter.Iterate(speed * Time.deltaTime * followDir);
 			
-			// A drop in progress on a repeating spline is taken as wrapping past the end.
-			if (m_iter.GetOffsetPercent() < prevperct && spline.Spline.WrapMode == BaseSpline.SplineWrapMode.Repeat)
+			// A drop in progress while moving forward on a repeating spline is taken as wrapping past the end.
+			if (followDir > 0 && m_iter.GetOffsetPercent() < prevperct && spline.Spline.WrapMode == BaseSpline.SplineWrapMode.Repeat)
 			{
 				MovementRepeated();
 			}

@@ -666,5 +666,26 @@ namespace Game.Tests
             Assert.True(go.transform.localScale.x < 0);
         }
 
+        [Fact]
+        public void FollowingObjectBackingUpARepeatingSplineDoesNotReportARepeat()
+        {
+            var go = new GameObject("Bee");
+            go.SetActive(false);
+            var bee = go.AddComponent<FollowingObject>();
+            bee.spline = T2.Line(Vector3.zero, new Vector3(10, 0, 0), BaseSpline.SplineWrapMode.Repeat);
+            bee.targetTransform = go.transform;
+            bee.speed = 10;
+            bee.startPercentOffset = 0.8f;
+            bee.moveOnAwake = true;
+            int repeated = 0;
+            bee.onMovementRepeated.AddListener(() => repeated++);
+            go.SetActive(true);
+            bee.SetFollowTarget(new GameObject("Flower").transform);
+
+            EngineLoop.RunSeconds(1f);
+            Assert.True(go.transform.position.x < 8f);
+            Assert.Equal(0, repeated);
+        }
+
     }
 }
