@@ -117,7 +117,7 @@ public class BouncePlatform : CorePlatform {
 
         // Pulls the platform toward the bounceLevel height at a rate of dt*10 per step, added on
         // top of the idle and bounce motion.
-        idleVel.y = idleVel.y + Mathf.Lerp(idleVel.y, bounceLevel.position.y - position.y, dt * 10f);
+        idleVel.y = idleVel.y + Mathf.Lerp(0f, bounceLevel.position.y - position.y, dt * 10f);
         position += idleVel;
 
         // Power falls back to minJumpPower over time; at speed 5 it loses 0.1 per 0.02 s step, so
