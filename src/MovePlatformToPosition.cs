@@ -98,10 +98,9 @@ public class MovePlatformToPosition : MonoBehaviour {
 	
 		// Block movement for horizontal or vertical movements
 		if( blockHorizontalMovement && blockVerticalMovement ){
-			// Do nothing
+			// Stay in place
+			newPos = platform.position;
 		}else if( blockHorizontalMovement ){
-			// With both axes blocked the full MoveTowards step is applied unchanged, so blocking
-			// both behaves like blocking neither.
 			newPos.x = platform.position.x;
 		}else if( blockVerticalMovement ){
 			newPos.y = platform.position.y;

@@ -77,7 +77,8 @@ public class MoveToPosition : MonoBehaviour {
 
 		// Block movement for horizontal or vertical movements
 		if( blockHorizontalMovement && blockVerticalMovement ){
-			// Do nothing
+			// Stay in place
+			newPos = transform.position;
 		}else if( blockHorizontalMovement ){
 			newPos.x = transform.position.x;
 		}else if( blockVerticalMovement ){
