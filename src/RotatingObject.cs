@@ -36,7 +36,7 @@ public class RotatingObject : RotatingAbstract
     {
         _rotation = WrapRotation(angle);
         targetTransform.rotation = Quaternion.Euler(0, 0, _rotation);
-        // If minAngle equals maxAngle, the progress reported here is a division by zero.
-        m_onProgressUpdate.Invoke((_rotation - minAngle) / (maxAngle - minAngle));
+        // If minAngle equals maxAngle there is no range, and the progress reported is 0.
+        m_onProgressUpdate.Invoke(maxAngle == minAngle ? 0f : (_rotation - minAngle) / (maxAngle - minAngle));
     }
 }

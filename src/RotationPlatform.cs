@@ -44,8 +44,8 @@ public class RotationPlatform : RotatingAbstract
 
 		// apply new angle
 		targetPlatform.rotation = _rotation;
-        // Reports the angle as a 0..1 fraction of the limits; if minAngle equals maxAngle this
-        // divides by zero.
-        m_onProgressUpdate.Invoke((_rotation - minAngle)/(maxAngle - minAngle));
+        // Reports the angle as a 0..1 fraction of the limits; if minAngle equals maxAngle there is
+        // no range and it reports 0.
+        m_onProgressUpdate.Invoke(maxAngle == minAngle ? 0f : (_rotation - minAngle)/(maxAngle - minAngle));
 	}
 }
