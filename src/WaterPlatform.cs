@@ -185,9 +185,11 @@ public class WaterPlatform : CorePlatform
             }
             if (limitMinAngle)
             {
-                // Both bounds are applied here, but only when limitMinAngle is set; limitMaxAngle
-                // is not read.
-                platformAngle = Mathf.Clamp(platformAngle, minAngle, maxAngle);
+                platformAngle = Mathf.Max(platformAngle, minAngle);
+            }
+            if (limitMaxAngle)
+            {
+                platformAngle = Mathf.Min(platformAngle, maxAngle);
             }
             rotation = platformAngle;
         }
