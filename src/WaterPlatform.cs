@@ -102,7 +102,7 @@ public class WaterPlatform : CorePlatform
             translation.y += bounceVelocity;
             // Pulls the platform toward the water surface at about ten times the step per second,
             // on top of the bob and bounce already summed.
-            translation.y += Mathf.Lerp(translation.y, waterLevel.position.y - position.y, Time.fixedDeltaTime * 10f);
+            translation.y += Mathf.Lerp(0f, waterLevel.position.y - position.y, Time.fixedDeltaTime * 10f);
         }
         if (decreasingPlatform)
         {
