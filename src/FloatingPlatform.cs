@@ -68,7 +68,7 @@ public class FloatingPlatform : CorePlatform
 		platformBouncePosition += bounceVelocity;
 		finalVelocity.y += bounceVelocity;
 
-		finalVelocity.y += Mathf.Lerp(finalVelocity.y, waterLevel.position.y - position.y, Time.fixedDeltaTime * 10);
+		finalVelocity.y += Mathf.Lerp(0f, waterLevel.position.y - position.y, Time.fixedDeltaTime * 10);
 		position += finalVelocity;
 		base.FixedUpdate();
 	}
