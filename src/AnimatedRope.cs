@@ -548,8 +548,8 @@ public class AnimatedRope : MonoBehaviour
 				Vector3 endPoint = _normals[nPositions - 1];
 				Vector3 endPointRotated = rotatedMatrix.Transform(endPoint);
 
-				_vertices[nVert - 4] = _vertices[nVert - 6];
-				_vertices[nVert - 3] = _vertices[nVert - 5];
+				_vertices[nVert - 4] = _vertices[extraVertices - width];
+				_vertices[nVert - 3] = _vertices[extraVertices - 1];
 				// The tail cap extends tailLength past the last point and is tailSize times the
 				// stroke width across.
 				_vertices[nVert - 2] = lastPos + endPoint * tailLength + endPointRotated * tailSize * _strokeWidths[nPositions - 1];
@@ -562,7 +562,7 @@ public class AnimatedRope : MonoBehaviour
 
 				// Cap vertices take the color of the last row's edge vertices so the cap blends
 				// with the rope.
-				_colors[nVert - 2] = _colors[nVert - 4] = _colors[extraVertices - 2];
+				_colors[nVert - 2] = _colors[nVert - 4] = _colors[extraVertices - width];
 				_colors[nVert - 1] = _colors[nVert - 3] = _colors[extraVertices - 1];
 
 				_triangles[nInd - 6] = nVert - 4;
@@ -581,7 +581,7 @@ public class AnimatedRope : MonoBehaviour
 				Vector3 endPointRotated = rotatedMatrix.Transform(endPoint);
 
 				_vertices[nVerticesCount - 4] = _vertices[0];
-				_vertices[nVerticesCount - 3] = _vertices[1];
+				_vertices[nVerticesCount - 3] = _vertices[width - 1];
 				// The head cap extends backward from the first point by headLength.
 				_vertices[nVerticesCount - 2] = startPos + endPoint * -headLength + endPointRotated * headSize * _strokeWidths[0];
 				_vertices[nVerticesCount - 1] = startPos + endPoint * -headLength - endPointRotated * headSize * _strokeWidths[0];
@@ -591,7 +591,7 @@ public class AnimatedRope : MonoBehaviour
 				_uvs[nVerticesCount - 2] = new Vector2(1f, 1f);
 				_uvs[nVerticesCount - 1] = new Vector2(0f, 1f);
 
-				_colors[nVerticesCount - 2] = _colors[nVerticesCount - 4] = _colors[1];
+				_colors[nVerticesCount - 2] = _colors[nVerticesCount - 4] = _colors[width - 1];
 				_colors[nVerticesCount - 1] = _colors[nVerticesCount - 3] = _colors[0];
 
 				_triangles[nIndicesCount - 6] = nVerticesCount - 4;
@@ -643,11 +643,11 @@ public class AnimatedRope : MonoBehaviour
 		mesh.colors32 = _colors;
 
 		int temp = 0;
-		if (head)
+		if (head && !closeLine)
 		{
 			temp++;
 		}
-		if (tail)
+		if (tail && !closeLine)
 		{
 			temp++;
 		}

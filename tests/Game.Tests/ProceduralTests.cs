@@ -71,6 +71,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnimatedRopeCapsJoinTheRowEdgesAndAClosedLineHasNoCaps()
+        {
+            var go = new GameObject("Rope");
+            go.SetActive(false);
+            var rope = go.AddComponent<AnimatedRope>();
+            rope.tessellation = 2;
+            rope.head = rope.tail = true;
+            rope._handles = new[] { LevelScene.Child(null, "a", Vector3.zero).AddComponent<AnimatedRopeHandle>(),
+                LevelScene.Child(null, "b", new Vector3(4, 0, 0)).AddComponent<AnimatedRopeHandle>() };
+            go.SetActive(true);
+            EngineLoop.Step();
+
+            // Rows of four vertices, then the tail's four, then the head's four.
+            var v = go.GetComponent<MeshFilter>().sharedMesh.vertices;
+            int n = v.Length;
+            Assert.Equal(v[n - 12], v[n - 8]);
+            Assert.Equal(v[n - 9], v[n - 7]);
+            Assert.Equal(v[0], v[n - 4]);
+            Assert.Equal(v[3], v[n - 3]);
+
+            rope.closeLine = true;
+            rope.SetDirty();
+            EngineLoop.Step();
+            var mesh = go.GetComponent<MeshFilter>().sharedMesh;
+            Assert.Equal(n - 8, mesh.vertexCount);
+            Assert.Equal(1, mesh.subMeshCount);
+        }
+
+        [Fact]
         public void WaterRipplesUnderAFallingBodyBindsReflectionsOnlyWithPostprocessAndSleepsOutOfView()
         {
             QualitySettingsManager.postprocess = true;
