@@ -33,6 +33,7 @@ public class DynamicRope : MonoBehaviour
 
 	MeshFilter meshFilter;
 	MeshRenderer meshRenderer;
+	Mesh mesh;
 
 	[Range(1, 30)]
 	public int lineSmoothness = 1;
@@ -207,7 +208,8 @@ public class DynamicRope : MonoBehaviour
 				float t = (float)i / l1;
 				finalPoints [i] = SVGImporter.Rendering.SVGBezier.Interpolate (controlPoints, t);
 			}
-			meshFilter.sharedMesh = SVGImporter.Utils.SVGMeshUtils.VectorLine (finalPoints, color, color, 0f, strokeWidth, SVGImporter.Utils.ClosePathRule.NEVER);
+			Destroy (mesh);
+			meshFilter.sharedMesh = mesh = SVGImporter.Utils.SVGMeshUtils.VectorLine (finalPoints, color, color, 0f, strokeWidth, SVGImporter.Utils.ClosePathRule.NEVER);
 		} else {
 			meshFilter.sharedMesh = null;
 		}

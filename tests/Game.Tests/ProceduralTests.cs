@@ -100,6 +100,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DynamicRopeDestroysTheMeshOfTheFrameBefore()
+        {
+            var go = new GameObject("Rope");
+            go.SetActive(false);
+            var rope = go.AddComponent<DynamicRope>();
+            rope.startHandle = new DynamicRopeHandle { worldspace = true, kinematic = true };
+            rope.endHandle = new DynamicRopeHandle { point = new Vector2(3, 0), worldspace = true, kinematic = true };
+            go.SetActive(true);
+            EngineLoop.Step();
+            var first = go.GetComponent<MeshFilter>().sharedMesh;
+            Assert.NotNull(first);
+
+            EngineLoop.Step();
+            Assert.True(first == null);
+            Assert.NotNull(go.GetComponent<MeshFilter>().sharedMesh);
+        }
+
+        [Fact]
         public void WaterRipplesUnderAFallingBodyBindsReflectionsOnlyWithPostprocessAndSleepsOutOfView()
         {
             QualitySettingsManager.postprocess = true;
