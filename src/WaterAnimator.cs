@@ -263,8 +263,8 @@ public class WaterAnimator : MonoBehaviour {
 		minSegmentX = Mathf.FloorToInt(Mathf.InverseLerp(minColliderX, maxColliderX, minX) * (segmentsX - 1));
         maxSegmentX = Mathf.CeilToInt(Mathf.InverseLerp(minColliderX, maxColliderX, maxX) * (segmentsX - 1));
 
-		minRoundedX = minColliderX + (minSegmentX * segmentSize.x);
-        maxRoundedX = minColliderX + (maxSegmentX * segmentSize.x);
+		minRoundedX = minColliderX + (minSegmentX * (maxColliderX - minColliderX) / (segmentsX - 1));
+        maxRoundedX = minColliderX + (maxSegmentX * (maxColliderX - minColliderX) / (segmentsX - 1));
 
         screenWidth = Mathf.Abs(minX - maxX);
         visibleSegmentsX = Mathf.Abs(maxSegmentX - minSegmentX);
@@ -338,8 +338,8 @@ public class WaterAnimator : MonoBehaviour {
 			int c = i + 3;
 
 			// Vertex 0
-			vertices[i].x = minRoundedX + m * segmentSize.x;
-			int localSegmentIndex = Mathf.FloorToInt(Mathf.InverseLerp(minColliderX, maxColliderX, vertices[i].x) * (segmentsX - 1));
+			vertices[i].x = minRoundedX + m * (maxColliderX - minColliderX) / (segmentsX - 1);
+			int localSegmentIndex = minSegmentX + m;
 			// Surface height is the ripple state plus two sine waves; the amplitude fields scale x
 			// inside the sine and the waveScale fields scale the height.
 			vertices[i].y = currentNodeState[localSegmentIndex] + Mathf.Sin(elapsedTimeA + vertices[i].x * amplitudeA) * waveScaleA + Mathf.Sin(elapsedTimeB + vertices[i].x * amplitudeB) * waveScaleB;
@@ -416,7 +416,7 @@ public class WaterAnimator : MonoBehaviour {
 		int centerSegment = Mathf.FloorToInt( Mathf.InverseLerp(minColliderX, maxColliderX, localPosition.x) * (segmentsX - 1));
 		// Number of segments half the collider's width covers, rounded up, so even small bodies
 		// touch at least one node.
-		int segmentOffset = Mathf.CeilToInt(collider.bounds.size.x * 0.5f / segmentSize.x);
+		int segmentOffset = Mathf.CeilToInt(collider.bounds.size.x * 0.5f / ((maxColliderX - minColliderX) / (segmentsX - 1)));
 
         int start = Mathf.Clamp(centerSegment - segmentOffset, 1, maxSegmentX - 1);
 		int end = Mathf.Clamp(centerSegment + segmentOffset, 1, maxSegmentX - 1);

@@ -118,6 +118,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WaterWiderThanWholeSegmentsEndsAtItsColliderEdges()
+        {
+            LevelScene.Load();
+            var go = new GameObject("Water");
+            go.SetActive(false);
+            var water = go.AddComponent<WaterAnimator>();
+            water.size = new Vector2(3, 1);
+            water.segmentSize = new Vector2(0.7f, 0.5f);
+            water.uvTransform = new SVGTransform2D();
+            go.SetActive(true);
+            EngineLoop.RunFrames(2);
+
+            var mesh = go.GetComponent<MeshFilter>().sharedMesh;
+            var v = mesh.vertices;
+            Assert.Equal(-1.5f, v[0].x, 3);
+            Assert.Equal(1.5f, v[v.Length - 1].x, 3);
+            Assert.Equal(1f, mesh.uv[v.Length - 1].x, 3);
+        }
+
+        [Fact]
         public void WaterRipplesUnderAFallingBodyBindsReflectionsOnlyWithPostprocessAndSleepsOutOfView()
         {
             QualitySettingsManager.postprocess = true;
