@@ -194,7 +194,7 @@ public class Ferr2D_ProceduralDecorator : MonoBehaviour
 					else if (progress != 0f && progress <= bottomEnd && lastBottom >= 0)
 					{
 						float traveled = 0f;
-						float target = bottomLength * Mathf.Clamp01(progress / bottomEnd);
+						float target = bottomLength * Mathf.InverseLerp(topEnd, bottomEnd, progress);
 						for (int k = 0; k <= lastBottom; k++)
 						{
 							if (traveled + bottomSegments[k].length >= target)
@@ -209,7 +209,7 @@ public class Ferr2D_ProceduralDecorator : MonoBehaviour
 					else if (progress != 0f && progress <= leftEnd && lastLeft >= 0)
 					{
 						float traveled = 0f;
-						float target = leftLength * Mathf.Clamp01(progress / leftEnd);
+						float target = leftLength * Mathf.InverseLerp(bottomEnd, leftEnd, progress);
 						for (int k = 0; k <= lastLeft; k++)
 						{
 							if (traveled + leftSegments[k].length >= target)
@@ -224,7 +224,7 @@ public class Ferr2D_ProceduralDecorator : MonoBehaviour
 					else if (progress != 0f && progress <= rightEnd && lastRight >= 0)
 					{
 						float traveled = 0f;
-						float target = rightLength * Mathf.Clamp01(progress / rightEnd);
+						float target = rightLength * Mathf.InverseLerp(leftEnd, rightEnd, progress);
 						for (int k = 0; k <= lastRight; k++)
 						{
 							if (traveled + rightSegments[k].length >= target)

@@ -53,7 +53,7 @@ public static class Ferr_JSON
 			}
 			else
 			{
-				json[fields[i].Name] = value.ToString();
+				json[fields[i].Name] = value == null ? null : value.ToString();
 			}
 		}
 		return json;

@@ -129,6 +129,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ProceduralDecoratorSpreadsEachSidesShareOverThatSide()
+        {
+            var ground = new GameObject("Ground");
+            ground.AddComponent<Ferr2D_Path>().pathVerts = new List<Vector2> { new Vector2(0, 0), new Vector2(4, 0), new Vector2(4, -1), new Vector2(0, -1) };
+            var go = new GameObject("Decorator");
+            var decorator = go.AddComponent<Ferr2D_ProceduralDecorator>();
+            decorator.terrain = ground.AddComponent<Ferr2DT_PathTerrain>();
+            decorator.spawnTop = decorator.spawnBottom = 1;
+            decorator.positionScatter = 0;
+            for (int i = 0; i < 5; i++)
+                LevelScene.Child(go.transform, "grass", Vector3.zero);
+            decorator.Regenerate();
+
+            // Children 1 and 2 share the top; 3 and 4 the bottom, drawn from (4, -1) to (0, -1).
+            Assert.Equal(new Vector3(2, 0, 0), go.transform.GetChild(1).position);
+            Assert.Equal(new Vector3(2, -1, 0), go.transform.GetChild(3).position);
+            Assert.Equal(new Vector3(0, -1, 0), go.transform.GetChild(4).position);
+
+            // Ferr's JSON takes a field left null.
+            Assert.NotNull(Ferr_JSON.MakeShallow(new LineRendererPoint()));
+        }
+
+        [Fact]
         public void SparksFlashEmitAndRepeatAfterTheirDelay()
         {
             var go = new GameObject("Sparks");
