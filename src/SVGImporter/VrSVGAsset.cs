@@ -210,13 +210,14 @@ namespace SVGImporter {
 							}
 							_runtimeMesh.uv2 = newGradCoords;	
 						}
+					}
 
 						// create any new material?
 						if (SVGAtlas.Instance.atlasTextures != null && SVGAtlas.Instance.atlasTextures.Count > 0) {
 							SVGAtlas.Instance.InitMaterials();
 						}
 
-						// gradient material setup
+						// material setup
 						if (_sharedShaders != null && _sharedShaders.Length > 0) {
 							_runtimeMaterials = new Material[_sharedShaders.Length];
 							// Shader names that match none of the four known shaders leave a null
@@ -239,7 +240,6 @@ namespace SVGImporter {
 									_runtimeMaterials[j] = SVGAtlas.Instance.transparentGradient;
 							}
 						}
-					}
 				}
 				return _runtimeMesh;
 			}
@@ -296,6 +296,7 @@ namespace SVGImporter {
 		// the shared materials
 		public Material[] sharedMaterials {
 			get {
+				_runtimeMesh = this.runtimeMesh;
 				return _runtimeMaterials;
 			}
 		}

@@ -123,6 +123,25 @@ namespace Game.Tests
             Assert.True(EngineLoop.quitRequested);
         }
 
+        // The menu's vector art: an asset gives its atlas materials, solid or gradient, before its mesh is read.
+        [Fact]
+        public void VectorArtGivesItsAtlasMaterialsWhenAskedFirst()
+        {
+            var gradient = ScriptableObject.CreateInstance<SVGImporter.VrSVGAsset>();
+            T2.Set(gradient, "_sharedMesh", new Mesh());
+            T2.Set(gradient, "_sharedGradients", new[] { new SVGImporter.Rendering.CCGradient() });
+            T2.Set(gradient, "_sharedShaders", new[] { SVGImporter.Rendering.SVGShader.GradientColorOpaque.name });
+            var solid = ScriptableObject.CreateInstance<SVGImporter.VrSVGAsset>();
+            T2.Set(solid, "_sharedMesh", new Mesh());
+            T2.Set(solid, "_sharedShaders", new[] { SVGImporter.Rendering.SVGShader.SolidColorOpaque.name });
+
+            var materials = gradient.sharedMaterials;
+            Assert.NotNull(SVGImporter.SVGAtlas.Instance.opaqueGradient);
+            Assert.Same(SVGImporter.SVGAtlas.Instance.opaqueGradient, materials[0]);
+            Assert.NotNull(SVGImporter.SVGAtlas.Instance.opaqueSolid);
+            Assert.Same(SVGImporter.SVGAtlas.Instance.opaqueSolid, solid.sharedMaterials[0]);
+        }
+
         [Fact]
         public void TheMainMenuPromptUnloadsTheLevelAndAPremiumMenuReturnsToIt()
         {
