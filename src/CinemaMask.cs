@@ -11,6 +11,7 @@ public class CinemaMask : MonoBehaviour
 	
 	private MeshFilter meshFilter;
 	private MeshRenderer meshRenderer;
+	private Mesh mesh;
 	
 	public void Init()
 	{
@@ -33,8 +34,11 @@ public class CinemaMask : MonoBehaviour
 	
 	public void UpdateMesh()
 	{
-		// A new mesh is allocated on every call and the previous one is not destroyed.
-		Mesh mesh = new Mesh();
+		// The mesh is allocated on the first call and rewritten on later ones.
+		if(mesh == null)
+		{
+			mesh = new Mesh();
+		}
 		
 		float hWidth = rectangle.width * 0.5f;
 		float hHeight = rectangle.height * 0.5f;

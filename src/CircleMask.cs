@@ -14,6 +14,7 @@ public class CircleMask : MonoBehaviour
 
 	private MeshFilter meshFilter;
 	private MeshRenderer meshRenderer;
+	private Mesh mesh;
 	
 	public void Init()
 	{
@@ -43,7 +44,11 @@ public class CircleMask : MonoBehaviour
 		// negative.
 		int hSegments = segments - 1; //-1 because we need +1 to close the gap between the currentAngle and 0 and that end up in a bigger number than the actual segment count.
 		
-		Mesh mesh = new Mesh();
+		if(mesh == null)
+		{
+			mesh = new Mesh();
+		}
+		mesh.Clear();
 		
 		// The last two vertices are allocated but never written, so they stay at the origin.
 		int vertCount = (vSegments * 2) + 2;

@@ -34,8 +34,10 @@ namespace Game.Tests
             EngineLoop.RunSeconds(0.25f);
             Assert.True(mask.gameObject.activeSelf);
             Assert.InRange(mask.radius, 0.01f, fullRadius - 0.01f);
+            var mesh = mask.GetComponent<MeshFilter>().sharedMesh;
             EngineLoop.RunSeconds(0.35f);
             Assert.Equal(0f, mask.radius, 3);
+            Assert.Same(mesh, mask.GetComponent<MeshFilter>().sharedMesh);
             Assert.Equal(1, closed);
             Assert.True(mask.gameObject.activeSelf);
             var vertices = mask.GetComponent<MeshFilter>().sharedMesh.vertices;
@@ -59,8 +61,10 @@ namespace Game.Tests
 
             EngineLoop.RunSeconds(0.25f);
             Assert.InRange(bars.progress, 0.1f, 0.9f);
+            var mesh = bars.GetComponent<MeshFilter>().sharedMesh;
             EngineLoop.RunSeconds(0.35f);
             Assert.Equal(1f, bars.progress);
+            Assert.Same(mesh, bars.GetComponent<MeshFilter>().sharedMesh);
             Assert.True(bars.gameObject.activeSelf);
             Assert.Equal(1, shown);
 
