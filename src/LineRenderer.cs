@@ -23,6 +23,10 @@ public class LineRenderer: MonoBehaviour {
 		if(mr == null) mr = GetComponent<MeshRenderer>();
 	}
 	
+	void OnDestroy() {
+		DestroyImmediate(mesh);
+	}
+	
 	void Update() {
 		UpdateMesh();
 	}

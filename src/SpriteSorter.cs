@@ -45,7 +45,7 @@ public class SpriteSorter : MonoBehaviour
 					}
 				}
 				
-				Sort(child);
+				if(child.GetComponent<SpriteSorter>() == null) Sort(child);
 			}
 		}
 	}

@@ -42,6 +42,7 @@ public class UVMapper2D : MonoBehaviour {
 		// the asset.
 		if(sharedMesh != lastSharedMesh)
 		{
+			DestroyImmediate(localMesh);
 			localMesh = CloneMesh(sharedMesh);
 			uv = new Vector2[sharedMesh.vertexCount];
 			vertices = (Vector3[])localMesh.vertices.Clone();
@@ -107,7 +108,7 @@ public class UVMapper2D : MonoBehaviour {
 		if(mesh.normals != null && mesh.normals.Length > 0) newMesh.normals = (Vector3[])mesh.normals.Clone();
 		if(mesh.tangents != null && mesh.tangents.Length > 0) newMesh.tangents = (Vector4[])mesh.tangents.Clone();
 		
-		mesh.bounds = newMesh.bounds;
+		newMesh.bounds = mesh.bounds;
 		
 		return newMesh;
 	}
@@ -131,5 +132,10 @@ public class UVMapper2D : MonoBehaviour {
 	
 	void OnDisable()
 	{
+	}
+	
+	void OnDestroy()
+	{
+		DestroyImmediate(localMesh);
 	}
 }
