@@ -339,7 +339,7 @@ public class WaterAnimator : MonoBehaviour {
 
 			// Vertex 0
 			vertices[i].x = minRoundedX + m * (maxColliderX - minColliderX) / (segmentsX - 1);
-			int localSegmentIndex = minSegmentX + m;
+			int localSegmentIndex = Mathf.RoundToInt(Mathf.InverseLerp(minColliderX, maxColliderX, vertices[i].x) * (segmentsX - 1));
 			// Surface height is the ripple state plus two sine waves; the amplitude fields scale x
 			// inside the sine and the waveScale fields scale the height.
 			vertices[i].y = currentNodeState[localSegmentIndex] + Mathf.Sin(elapsedTimeA + vertices[i].x * amplitudeA) * waveScaleA + Mathf.Sin(elapsedTimeB + vertices[i].x * amplitudeB) * waveScaleB;
