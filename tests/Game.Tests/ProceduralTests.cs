@@ -71,6 +71,73 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnimatedRopeCapsJoinTheRowEdgesAndAClosedLineHasNoCaps()
+        {
+            var go = new GameObject("Rope");
+            go.SetActive(false);
+            var rope = go.AddComponent<AnimatedRope>();
+            rope.tessellation = 2;
+            rope.head = rope.tail = true;
+            rope._handles = new[] { LevelScene.Child(null, "a", Vector3.zero).AddComponent<AnimatedRopeHandle>(),
+                LevelScene.Child(null, "b", new Vector3(4, 0, 0)).AddComponent<AnimatedRopeHandle>() };
+            go.SetActive(true);
+            EngineLoop.Step();
+
+            // Rows of four vertices, then the tail's four, then the head's four.
+            var v = go.GetComponent<MeshFilter>().sharedMesh.vertices;
+            int n = v.Length;
+            Assert.Equal(v[n - 12], v[n - 8]);
+            Assert.Equal(v[n - 9], v[n - 7]);
+            Assert.Equal(v[0], v[n - 4]);
+            Assert.Equal(v[3], v[n - 3]);
+
+            rope.closeLine = true;
+            rope.SetDirty();
+            EngineLoop.Step();
+            var mesh = go.GetComponent<MeshFilter>().sharedMesh;
+            Assert.Equal(n - 8, mesh.vertexCount);
+            Assert.Equal(1, mesh.subMeshCount);
+        }
+
+        [Fact]
+        public void DynamicRopeDestroysTheMeshOfTheFrameBefore()
+        {
+            var go = new GameObject("Rope");
+            go.SetActive(false);
+            var rope = go.AddComponent<DynamicRope>();
+            rope.startHandle = new DynamicRopeHandle { worldspace = true, kinematic = true };
+            rope.endHandle = new DynamicRopeHandle { point = new Vector2(3, 0), worldspace = true, kinematic = true };
+            go.SetActive(true);
+            EngineLoop.Step();
+            var first = go.GetComponent<MeshFilter>().sharedMesh;
+            Assert.NotNull(first);
+
+            EngineLoop.Step();
+            Assert.True(first == null);
+            Assert.NotNull(go.GetComponent<MeshFilter>().sharedMesh);
+        }
+
+        [Fact]
+        public void WaterWiderThanWholeSegmentsEndsAtItsColliderEdges()
+        {
+            LevelScene.Load();
+            var go = new GameObject("Water");
+            go.SetActive(false);
+            var water = go.AddComponent<WaterAnimator>();
+            water.size = new Vector2(3, 1);
+            water.segmentSize = new Vector2(0.7f, 0.5f);
+            water.uvTransform = new SVGTransform2D();
+            go.SetActive(true);
+            EngineLoop.RunFrames(2);
+
+            var mesh = go.GetComponent<MeshFilter>().sharedMesh;
+            var v = mesh.vertices;
+            Assert.Equal(-1.5f, v[0].x, 3);
+            Assert.Equal(1.5f, v[v.Length - 1].x, 3);
+            Assert.Equal(1f, mesh.uv[v.Length - 1].x, 3);
+        }
+
+        [Fact]
         public void WaterRipplesUnderAFallingBodyBindsReflectionsOnlyWithPostprocessAndSleepsOutOfView()
         {
             QualitySettingsManager.postprocess = true;
