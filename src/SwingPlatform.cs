@@ -173,7 +173,7 @@ public class SwingPlatform : OneWayPlatform, IPointerDownHandler, IDragHandler, 
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (!IsActive() || !moveable || eventData.button != PointerEventData.InputButton.Left || pointerId != eventData.pointerId)
+        if (!IsActive() || eventData.button != PointerEventData.InputButton.Left || pointerId != eventData.pointerId)
         {
             return;
         }

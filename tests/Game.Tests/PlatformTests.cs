@@ -483,6 +483,13 @@ namespace Game.Tests
             // -60 degrees at radius 2: (1, -1.73).
             Assert.Equal(1f, swing.transform.position.x, 2);
             Assert.Equal(-1.732f, swing.transform.position.y, 2);
+
+            // Made unmoveable mid-drag, it is let go when the finger lifts and gravity swings it back.
+            swing.moveable = false;
+            PointerSimulator.PointerUp(go, T2.Screen(new Vector2(2, 0)));
+            float minX = 10;
+            for (int i = 0; i < 60; i++) { EngineLoop.Step(); minX = Mathf.Min(minX, swing.transform.position.x); }
+            Assert.True(minX < 0.5f, "min x " + minX);
         }
 
         // J58
