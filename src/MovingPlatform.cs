@@ -22,9 +22,10 @@ public class MovingPlatform : MovingAbstract
     {
         base.Awake();
 
-        // Saved so interpolation can be restored after the step that wraps to the path start.
+        // Saved so interpolation can be restored after the step that wraps across the path ends.
         lastInterpolation = targetPlatform.masterRigidBody.interpolation;
         m_iter.SetOffsetPercent(startPercentOffset);
+        prevperct = m_iter.GetOffsetPercent();
 
         // FixedUpdate stays idle until the delay coroutine ends. A delay at or below zero starts
         // movement at once.
@@ -59,10 +60,10 @@ public class MovingPlatform : MovingAbstract
                 MovementFinished();
                 return;
             }
-            else if (m_iter.GetOffsetPercent() < prevperct && spline.Spline.WrapMode == BaseSpline.SplineWrapMode.Repeat)
+            else if ((m_iter.GetOffsetPercent() - prevperct) * speed < 0 && spline.Spline.WrapMode == BaseSpline.SplineWrapMode.Repeat)
             {
-                // The path wrapped from its end to its start, so interpolation is off for the jump
-                // and the body does not blend across it.
+                // The percent moved against the speed, so the path wrapped from one end to the
+                // other; interpolation is off for the jump and the body does not blend across it.
                 lastInterpolation = targetPlatform.masterRigidBody.interpolation;
                 targetPlatform.masterRigidBody.interpolation = RigidbodyInterpolation2D.None;
                 MovementRepeated();

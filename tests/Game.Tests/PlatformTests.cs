@@ -66,6 +66,18 @@ namespace Game.Tests
             Assert.InRange(pingPlatform.transform.position.x, 0.6f, 0.9f);
             Assert.Equal(0, pingFinished);
             Assert.True(ping.movementActivated);
+
+            // Going backward from the start wraps once to the end, then runs back with its interpolation.
+            var backPlatform = T2.Platform<CorePlatform>(new Vector2(0, 10), Vector2.one);
+            backPlatform.masterRigidBody.interpolation = RigidbodyInterpolation2D.Interpolate;
+            var back = Mover(backPlatform, T2.Line(new Vector3(0, 10, 0), new Vector3(1, 10, 0), BaseSpline.SplineWrapMode.Repeat), -1f);
+            int backRepeated = 0;
+            back.onMovementRepeated.AddListener(() => backRepeated++);
+            back.ActivateMovement();
+            EngineLoop.RunSeconds(0.75f);
+            Assert.Equal(1, backRepeated);
+            Assert.InRange(backPlatform.transform.position.x, 0.1f, 0.4f);
+            Assert.Equal(RigidbodyInterpolation2D.Interpolate, backPlatform.masterRigidBody.interpolation);
         }
 
         [Fact]
