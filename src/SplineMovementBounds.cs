@@ -149,7 +149,7 @@ public class SplineMovementBounds : AbstractMovementBounds {
         else if (iter.GetOffset() >= (spline.Spline.Length - 0.01f)*endReachedPercent)
         {
             EndReached();
-            iter.SetOffset(spline.Spline.Length - 0.01f);
+            iter.SetOffset(Mathf.Min(iter.GetOffset(), spline.Spline.Length - 0.01f));
         }
     }
 

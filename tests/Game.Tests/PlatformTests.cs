@@ -439,6 +439,17 @@ namespace Game.Tests
             Assert.Equal(1, ends);
             Assert.True(bounds.blocked);
             Assert.Equal(1.99f, bounds.MovePoint(p, Vector2.zero).x, 2);
+
+            // An end event set at half way fires there; the platform stays where it was dragged.
+            var half = spline.gameObject.AddComponent<SplineMovementBounds>();
+            half.spline = spline;
+            half.dragSpeed = 1f;
+            half.endReachedPercent = 0.5f;
+            int halfEnds = 0;
+            half.onEndReached.AddListener(() => halfEnds++);
+            half.StartPosition(Vector2.zero);
+            Assert.Equal(1.51f, half.MovePoint(Vector2.zero, new Vector2(1.5f, 0)).x, 2);
+            Assert.Equal(1, halfEnds);
         }
 
         // J51
