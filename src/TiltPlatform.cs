@@ -69,8 +69,11 @@ public class TiltPlatform: CorePlatform {
 		
 		// Clamp rotation
     	if(limitMinAngle) {
-    		// Both bounds apply only when limitMinAngle is set; limitMaxAngle is not checked.
-    		_rotation = Mathf.Clamp(_rotation, minAngle, maxAngle);
+    		// Each bound applies only when its own limit is set.
+    		_rotation = Mathf.Max(_rotation, minAngle);
+    	}
+    	if(limitMaxAngle) {
+    		_rotation = Mathf.Min(_rotation, maxAngle);
     	}
     
     	// Apply rotation

@@ -138,6 +138,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TiltPlatformKeepsOnlyTheAngleLimitThatIsOn()
+        {
+            TiltPlatform minOnly = null, maxOnly = null;
+            var scene = LevelScene.Load(root =>
+            {
+                minOnly = T2.Platform<TiltPlatform>(new Vector2(10, 3), new Vector2(4, 0.5f), true, root);
+                minOnly.limitMinAngle = true;
+                minOnly.minAngle = -20;
+                maxOnly = T2.Platform<TiltPlatform>(new Vector2(20, 3), new Vector2(4, 0.5f), true, root);
+                maxOnly.limitMaxAngle = true;
+                maxOnly.maxAngle = 1;
+            });
+
+            Drop(scene.player, 9, 3.3f);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.True(minOnly.rotation > 1, "min limit only: " + minOnly.rotation);
+
+            Drop(scene.player, 19, 3.3f);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.InRange(maxOnly.rotation, 0.5f, 1.001f);
+        }
+
+        [Fact]
         public void WaterPlatformLowersTheWaterWhileRiddenAndRefillsWhenLeft()
         {
             WaterPlatform platform = null;
