@@ -97,7 +97,8 @@ public class AreaMovementBounds : AbstractMovementBounds {
 
 	void OnEnable() {
 		// The mask offset starts at 1, which matches fully hidden, and the renderer stays off
-		// until the tween moves.
+		// until the tween moves; the tween is reset to hidden with them.
+		tween.Stop();
 		if (mr.material.HasProperty("_MaskTex")) {
 			mr.material.SetTextureOffset("_MaskTex", new Vector2(0f, 1f));
 		}

@@ -452,6 +452,26 @@ namespace Game.Tests
             Assert.Equal(1, halfEnds);
         }
 
+        [Fact]
+        public void AreaBoundsOutlineShowsAgainAfterTheBoundsAreReEnabled()
+        {
+            var go = new GameObject("Area");
+            go.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-1, -1), new Vector2(1, -1), new Vector2(1, 1), new Vector2(-1, 1) };
+            var mr = go.AddComponent<MeshRenderer>();
+            mr.sharedMaterial = new Material();
+            var area = go.AddComponent<AreaMovementBounds>();
+            area.ShowBounds();
+            EngineLoop.RunSeconds(1f);
+            Assert.True(mr.enabled);
+
+            area.enabled = false;
+            area.enabled = true;
+            Assert.False(mr.enabled);
+            area.ShowBounds();
+            EngineLoop.RunSeconds(1f);
+            Assert.True(mr.enabled);
+        }
+
         // J51
         [Fact]
         public void SwingDraggedAroundItsJointFiresFullLoopOnce()
