@@ -110,6 +110,9 @@ public class AreaMovementBounds : AbstractMovementBounds {
 			tween.Destroy();
 			tween = null;
 		}
+		if (mesh != null) {
+			Destroy(mesh);
+		}
 	}
 
 	void OnTweenUpdate(TinyTween tween) {
