@@ -38,7 +38,8 @@ public class CALDAZAAppleTVInput : CALDAZAInput
     private Vector2 localCursorStartPosition;
 
     //swipe detection
-    private int layerMask = LayerMask.NameToLayer("TouchColliders");
+    // Looked up in Start: the engine rejects NameToLayer while the component is constructed.
+    private int layerMask;
     private Vector2[] swipeBuffer = new Vector2[5];
 
     // controls how quickly you have to swipe in order for it to be detected (in pixels per second)
@@ -332,6 +333,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
 
     void Start()
     {
+        layerMask = LayerMask.NameToLayer("TouchColliders");
         ResetFinPosition();
     }
     Vector2 GetColliderPosition(Collider2D collider)
