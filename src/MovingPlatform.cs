@@ -50,7 +50,8 @@ public class MovingPlatform : MovingAbstract
     {
         if (movementActivated && !wait)
         {
-            m_iter.Iterate(speed * Time.fixedDeltaTime);
+            // A move to start ends its last step on the start, so a repeating path does not wrap past it.
+            m_iter.Iterate(moveToStart ? Mathf.Max(speed * Time.fixedDeltaTime, -m_iter.GetOffset()) : speed * Time.fixedDeltaTime);
 
             // don't move if we're not moving
             if (m_iter.GetOffsetPercent() == prevperct)

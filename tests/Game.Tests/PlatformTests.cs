@@ -67,6 +67,13 @@ namespace Game.Tests
             Assert.Equal(0, pingFinished);
             Assert.True(ping.movementActivated);
 
+            // A move to start on the repeating path stops at the start instead of wrapping past it.
+            repeat.MoveToStart(0.7f);
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(0f, repeatPlatform.transform.position.x, 3);
+            Assert.False(repeat.movementActivated);
+            Assert.Equal(1, repeated);
+
             // Going backward from the start wraps once to the end, then runs back with its interpolation.
             var backPlatform = T2.Platform<CorePlatform>(new Vector2(0, 10), Vector2.one);
             backPlatform.masterRigidBody.interpolation = RigidbodyInterpolation2D.Interpolate;
