@@ -22,9 +22,10 @@ public class MovingPlatform : MovingAbstract
     {
         base.Awake();
 
-        // Saved so interpolation can be restored after the step that wraps to the path start.
+        // Saved so interpolation can be restored after the step that wraps across the path ends.
         lastInterpolation = targetPlatform.masterRigidBody.interpolation;
         m_iter.SetOffsetPercent(startPercentOffset);
+        prevperct = m_iter.GetOffsetPercent();
 
         // FixedUpdate stays idle until the delay coroutine ends. A delay at or below zero starts
         // movement at once.
@@ -49,7 +50,8 @@ public class MovingPlatform : MovingAbstract
     {
         if (movementActivated && !wait)
         {
-            m_iter.Iterate(speed * Time.fixedDeltaTime);
+            // A move to start ends its last step on the start, so a repeating path does not wrap past it.
+            m_iter.Iterate(moveToStart ? Mathf.Max(speed * Time.fixedDeltaTime, -m_iter.GetOffset()) : speed * Time.fixedDeltaTime);
 
             // don't move if we're not moving
             if (m_iter.GetOffsetPercent() == prevperct)
@@ -59,10 +61,10 @@ public class MovingPlatform : MovingAbstract
                 MovementFinished();
                 return;
             }
-            else if (m_iter.GetOffsetPercent() < prevperct && spline.Spline.WrapMode == BaseSpline.SplineWrapMode.Repeat)
+            else if ((m_iter.GetOffsetPercent() - prevperct) * speed < 0 && spline.Spline.WrapMode == BaseSpline.SplineWrapMode.Repeat)
             {
-                // The path wrapped from its end to its start, so interpolation is off for the jump
-                // and the body does not blend across it.
+                // The percent moved against the speed, so the path wrapped from one end to the
+                // other; interpolation is off for the jump and the body does not blend across it.
                 lastInterpolation = targetPlatform.masterRigidBody.interpolation;
                 targetPlatform.masterRigidBody.interpolation = RigidbodyInterpolation2D.None;
                 MovementRepeated();

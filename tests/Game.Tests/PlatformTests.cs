@@ -66,6 +66,25 @@ namespace Game.Tests
             Assert.InRange(pingPlatform.transform.position.x, 0.6f, 0.9f);
             Assert.Equal(0, pingFinished);
             Assert.True(ping.movementActivated);
+
+            // A move to start on the repeating path stops at the start instead of wrapping past it.
+            repeat.MoveToStart(0.7f);
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(0f, repeatPlatform.transform.position.x, 3);
+            Assert.False(repeat.movementActivated);
+            Assert.Equal(1, repeated);
+
+            // Going backward from the start wraps once to the end, then runs back with its interpolation.
+            var backPlatform = T2.Platform<CorePlatform>(new Vector2(0, 10), Vector2.one);
+            backPlatform.masterRigidBody.interpolation = RigidbodyInterpolation2D.Interpolate;
+            var back = Mover(backPlatform, T2.Line(new Vector3(0, 10, 0), new Vector3(1, 10, 0), BaseSpline.SplineWrapMode.Repeat), -1f);
+            int backRepeated = 0;
+            back.onMovementRepeated.AddListener(() => backRepeated++);
+            back.ActivateMovement();
+            EngineLoop.RunSeconds(0.75f);
+            Assert.Equal(1, backRepeated);
+            Assert.InRange(backPlatform.transform.position.x, 0.1f, 0.4f);
+            Assert.Equal(RigidbodyInterpolation2D.Interpolate, backPlatform.masterRigidBody.interpolation);
         }
 
         [Fact]
@@ -427,6 +446,37 @@ namespace Game.Tests
             Assert.Equal(1, ends);
             Assert.True(bounds.blocked);
             Assert.Equal(1.99f, bounds.MovePoint(p, Vector2.zero).x, 2);
+
+            // An end event set at half way fires there; the platform stays where it was dragged.
+            var half = spline.gameObject.AddComponent<SplineMovementBounds>();
+            half.spline = spline;
+            half.dragSpeed = 1f;
+            half.endReachedPercent = 0.5f;
+            int halfEnds = 0;
+            half.onEndReached.AddListener(() => halfEnds++);
+            half.StartPosition(Vector2.zero);
+            Assert.Equal(1.51f, half.MovePoint(Vector2.zero, new Vector2(1.5f, 0)).x, 2);
+            Assert.Equal(1, halfEnds);
+        }
+
+        [Fact]
+        public void AreaBoundsOutlineShowsAgainAfterTheBoundsAreReEnabled()
+        {
+            var go = new GameObject("Area");
+            go.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-1, -1), new Vector2(1, -1), new Vector2(1, 1), new Vector2(-1, 1) };
+            var mr = go.AddComponent<MeshRenderer>();
+            mr.sharedMaterial = new Material();
+            var area = go.AddComponent<AreaMovementBounds>();
+            area.ShowBounds();
+            EngineLoop.RunSeconds(1f);
+            Assert.True(mr.enabled);
+
+            area.enabled = false;
+            area.enabled = true;
+            Assert.False(mr.enabled);
+            area.ShowBounds();
+            EngineLoop.RunSeconds(1f);
+            Assert.True(mr.enabled);
         }
 
         // J51
@@ -483,6 +533,13 @@ namespace Game.Tests
             // -60 degrees at radius 2: (1, -1.73).
             Assert.Equal(1f, swing.transform.position.x, 2);
             Assert.Equal(-1.732f, swing.transform.position.y, 2);
+
+            // Made unmoveable mid-drag, it is let go when the finger lifts and gravity swings it back.
+            swing.moveable = false;
+            PointerSimulator.PointerUp(go, T2.Screen(new Vector2(2, 0)));
+            float minX = 10;
+            for (int i = 0; i < 60; i++) { EngineLoop.Step(); minX = Mathf.Min(minX, swing.transform.position.x); }
+            Assert.True(minX < 0.5f, "min x " + minX);
         }
 
         // J58
