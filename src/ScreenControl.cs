@@ -50,9 +50,9 @@ public class ScreenControl : MonoBehaviour
     {
         // The switcher is notified only on a real visibility change, not when the canvas is
         // already hidden.
-        if (canvas.enabled && CanvasSwitcher.OnScreenEnabled != null)
+        if (canvas.enabled && CanvasSwitcher.OnScreenDisabled != null)
         {
-            CanvasSwitcher.OnScreenEnabled(this);
+            CanvasSwitcher.OnScreenDisabled(this);
         }
 
         // Only the canvas is turned off. The GameObject and its scripts stay active.
@@ -68,9 +68,9 @@ public class ScreenControl : MonoBehaviour
     {
         // Notifies only when the canvas was actually hidden, so repeated unhide calls do not fire
         // the notification again.
-        if (!canvas.enabled && CanvasSwitcher.OnScreenDisabled != null)
+        if (!canvas.enabled && CanvasSwitcher.OnScreenEnabled != null)
         {
-            CanvasSwitcher.OnScreenDisabled(this);
+            CanvasSwitcher.OnScreenEnabled(this);
         }
 
         canvas.enabled = true;

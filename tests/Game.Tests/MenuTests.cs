@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -121,6 +122,20 @@ namespace Game.Tests
             EngineLoop.RunFrames(2);
             Flow.Click(Assert.IsType<DialogControl>(Flow.top).okButton.gameObject);
             Assert.True(EngineLoop.quitRequested);
+        }
+
+        // The quit dialog hides MAIN below it: the switcher's listeners hear that MAIN is disabled.
+        [Fact]
+        public void HidingAScreenUnderADialogTellsTheSwitchersListenersItIsDisabled()
+        {
+            Flow.Start();
+            var log = new List<string>();
+            CanvasSwitcher.OnScreenDisabled += s => log.Add("disabled " + s.screenID);
+            CanvasSwitcher.OnScreenEnabled += s => log.Add("enabled " + s.screenID);
+
+            Flow.Back();
+            Assert.False(CanvasSwitcher.getActiveScreen(CanvasSwitcher.MAIN).canvas.enabled);
+            Assert.Equal(new[] { "disabled " + CanvasSwitcher.MAIN }, log);
         }
 
         [Fact]
