@@ -108,8 +108,7 @@ public class ToastManager : UIBehaviour {
 
     public static void HidePopup() {
         if (Instance != null) {
-            Destroy(Instance.gameObject);
-            Instance = null;
+            Instance.DestroyAll();
         }
     }
 

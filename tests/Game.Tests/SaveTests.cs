@@ -77,6 +77,24 @@ namespace Game.Tests
             Assert.Equal(new[] { id }, AchievementManager.GetUnlockedAchievements().Select(a => a.ID));
         }
 
+        // A toast hidden while it shows takes its queue along: the next toast shows its own caption.
+        [Fact]
+        public void AToastHiddenWhileShowingIsNotReplayedWithTheNext()
+        {
+            string[] ids = AchievementsConstants.array;
+            AchievementManager.ReportAchievement(ids[0]);
+            AchievementManager.ReportAchievement(ids[1]);
+            EngineLoop.RunFrames(1);
+            ToastManager.HidePopup();
+            AchievementManager.ReportAchievement(ids[2]);
+            EngineLoop.RunFrames(1);
+
+            var toast = Object.FindObjectOfType<ToastManager>();
+            Assert.Equal(I2.Loc.ScriptLocalization.Get(AchievementManager.GetAchievement(ids[2]).captionKey), toast.title.text);
+            EngineLoop.RunSeconds(2.5f);
+            Assert.Null(Object.FindObjectOfType<ToastManager>());
+        }
+
         [Fact]
         public void BestTimeIsRecordedInHundredthsAndToasted()
         {
