@@ -40,10 +40,12 @@ public class SelectUIElement : MonoBehaviour {
             if (eventSystem != null) {
                 if (selectable != null && selectable.isActiveAndEnabled) {
                     // The first-selected object is only updated for an active selectable; the
-                    // Select call below runs regardless.
+                    // Select call below runs for any selectable still there.
                     eventSystem.firstSelectedGameObject = selectable.gameObject;
                 }
-                selectable.Select();
+                if (selectable != null) {
+                    selectable.Select();
+                }
             }
         }
     }

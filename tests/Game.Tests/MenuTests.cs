@@ -138,6 +138,19 @@ namespace Game.Tests
             Assert.Equal(new[] { "disabled " + CanvasSwitcher.MAIN }, log);
         }
 
+        // A SelectUIElement enabled with no selectable set selects nothing and throws nothing.
+        [Fact]
+        public void ASelectUIElementWithNoSelectableSelectsNothing()
+        {
+            Flow.Start();
+            var errors = new System.IO.StringWriter();
+            var old = System.Console.Error;
+            System.Console.SetError(errors);
+            try { new GameObject("Select").AddComponent<SelectUIElement>(); EngineLoop.RunFrames(1); }
+            finally { System.Console.SetError(old); }
+            Assert.Equal("", errors.ToString());
+        }
+
         [Fact]
         public void TheMainMenuPromptUnloadsTheLevelAndAPremiumMenuReturnsToIt()
         {
