@@ -93,9 +93,9 @@ public class RadialGenieLayoutGroup : LayoutGroup
     }
 
     /// <summary>
-    /// With a single child the divisor is zero, so this gives infinity or NaN.
+    /// With a single child the divisor is one.
     /// </summary>
-    private float finalSpacing { get { return (rectTransform.rect.width - padding.left - padding.right - m_size) / (transform.childCount - 1); } }
+    private float finalSpacing { get { return (rectTransform.rect.width - padding.left - padding.right - m_size) / Mathf.Max(transform.childCount - 1, 1); } }
     public void Rotate(float angle)
     {
         this.angle = angle;
@@ -138,13 +138,13 @@ public class RadialGenieLayoutGroup : LayoutGroup
                 // difference is the distance from the cone angle as a fraction of a half turn: 0
                 // at the cone, 1 opposite it, which is the range fed to scaleCurve.
                 float difference = Mathf.Abs(Maths.DeltaAngleRad(coneAngle, itemOffset) / Mathf.PI); 
-                // m_size and m_radius are fractions of the group's rect size, so 0.2 with a 500
-                // unit rect gives 100 units.
-                realSize = m_size * size * scaleCurve.Evaluate(difference);
+                // m_size and m_radius are in units, so the default 100 gives children 100 units
+                // across on a circle of radius 100 round the rect's centre.
+                realSize = m_size * scaleCurve.Evaluate(difference);
                 RectTransform child1 = rectChildren[i];
                 // Cosine drives the horizontal axis and sine the vertical; the half size is
                 // subtracted so the child is centred on its point of the circle.
-                float pos = size * 0.5f + Mathf.Cos(itemOffset) * m_radius * size - realSize*0.5f;
+                float pos = size * 0.5f + Mathf.Cos(itemOffset) * m_radius - realSize*0.5f;
                 SetChildAlongAxis(child1, axis, pos, realSize);
             }
         } else
@@ -157,11 +157,11 @@ public class RadialGenieLayoutGroup : LayoutGroup
                 }
                 itemOffset = offset + rotation; 
                 float difference = Mathf.Abs(Maths.DeltaAngleRad(coneAngle, itemOffset) / Mathf.PI); 
-                realSize = m_size * size * scaleCurve.Evaluate(difference);
+                realSize = m_size * scaleCurve.Evaluate(difference);
 
                 itemSize = realSize;
                 RectTransform child2 = rectChildren[i];
-                float pos = size * 0.5f + Mathf.Sin(itemOffset) * m_radius * size - itemSize * 0.5f;
+                float pos = size * 0.5f + Mathf.Sin(itemOffset) * m_radius - itemSize * 0.5f;
                 SetChildAlongAxis(child2, axis, pos, itemSize);
             }
         }

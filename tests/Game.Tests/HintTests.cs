@@ -146,6 +146,24 @@ namespace Game.Tests
             Assert.True(screen.radialLayout.GetComponentsInChildren<HintItemControl>().All(h => !h.locked));
         }
 
+        // The dial lays the hints out at the prefab's size and radius in units, round its centre.
+        [Fact]
+        public void TheHintScreensDialLaysItsHintsOnACircleAtThePrefabsSizeAndRadius()
+        {
+            Hero.Spawn();
+            HintZone(Ocean.hints[0], 0f);
+            EngineLoop.RunFrames(3);
+            var screen = Flow.Open<HintScreenControl>(CanvasSwitcher.HINT);
+            var items = screen.radialLayout.GetComponentsInChildren<HintItemControl>();
+            Assert.Equal(Ocean.hints[0].hints.Length, items.Length);
+            foreach (var h in items)
+            {
+                var r = (RectTransform)h.transform;
+                Assert.Equal(200f, r.rect.width, 2);
+                Assert.Equal(300f, ((Vector2)r.localPosition).magnitude, 2);
+            }
+        }
+
         [Fact]
         public void BulbCounterShowsWhatIsLeftAndTellsWhetherAnyIsLeft()
         {
