@@ -44,9 +44,9 @@ public class ZigZagLayoutGroup : LayoutGroup
 
     /// <summary>
     /// Spreads the children evenly across the inner width, so the first and last child touch the
-    /// padding; one child makes the divisor zero.
+    /// padding; a single child divides by one.
     /// </summary>
-    private float finalSpacing { get { return (rectTransform.rect.width - padding.left - padding.right - size) / (transform.childCount - 1); } }
+    private float finalSpacing { get { return (rectTransform.rect.width - padding.left - padding.right - size) / Mathf.Max(transform.childCount - 1, 1); } }
 
     protected void CalcAlongAxis(int axis, bool isVertical)
     {
@@ -178,9 +178,9 @@ public class ZigZagLayoutGroup : LayoutGroup
                 itemSize = Mathf.Lerp(min, Mathf.Max(min, preferred), minMaxLerp);
                 //If theres's flexible size, take max, otherwise the preferred.
                 itemSize += (flexible > 0 ? sizeScaling : 0);
-                // The computed size is overridden here: every child is set to 100 units along the
-                // row.
-                itemSize = 100;
+                // The computed size is overridden here: every child is set to the size field's
+                // units along the row, the width finalSpacing leaves the last child.
+                itemSize = this.size;
                 setItemSize = setSize;
 
                 SetChildAlongAxis(child, axis, pos, itemSize);

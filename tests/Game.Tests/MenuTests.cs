@@ -151,6 +151,17 @@ namespace Game.Tests
             Assert.Equal("", errors.ToString());
         }
 
+        // J02: a zig-zag row of one child gives its parent finite sizes, here its padding of 0.
+        [Fact]
+        public void AZigZagRowOfOneChildGivesFiniteLayoutSizes()
+        {
+            var row = Hero.UI<ZigZagLayoutGroup>(Hero.Canvas(), "Row");
+            new GameObject("Icon").AddComponent<RectTransform>().SetParent(row.transform, false);
+            row.spacing = 10;
+            Assert.Equal(0f, row.minWidth);
+            Assert.Equal(0f, row.preferredWidth);
+        }
+
         [Fact]
         public void TheMainMenuPromptUnloadsTheLevelAndAPremiumMenuReturnsToIt()
         {
