@@ -27,9 +27,6 @@ public class ButtonCheckpoint : MonoBehaviour {
 	private TinyTween tween;
 
 	private void Awake() {
-		circle.sprite = whiteSprite;
-		image.sprite = whiteSprite;
-
 		// Scales the button from 0 to 1 over 0.5 s. It is stopped right away, so it only plays
 		// through StartAnimation.
 		this.tween = new TinyTween(0.5f, null, TinyTween.WrapMode.ONCE, null, delegate(TinyTween tween) {
@@ -50,6 +47,8 @@ public class ButtonCheckpoint : MonoBehaviour {
 			// The sprite covers only the bottom-left pixel of the 2x2 texture.
 			whiteSprite = Sprite.Create(whiteTexture, new Rect(0, 0, 1, 1), new Vector2(0.5F, 0.5F));
 		}
+		circle.sprite = whiteSprite;
+		image.sprite = whiteSprite;
 	}
 
 	public void Init(CanvasControl canvasControl, LevelAsset levelAsset, CheckpointAsset checkpointAsset){
