@@ -19,12 +19,12 @@ public class SlotPanel : MonoBehaviour
 	public State state;
 
 	/// <summary>
-	/// Color takes components from 0 to 1, so these values above 1 saturate to white in the
-	/// inspector defaults unless they are overridden.
+	/// The defaults are given on the 0 to 255 scale of Color32, which converts them to Color's 0
+	/// to 1: a dark, a light and an almost white grey.
 	/// </summary>
-	public Color emptySlotColor = new Color(71f, 71f, 71f, 255f);
-	public Color startedSlotColor = new Color(193f, 193f, 193f, 255f);
-	public Color selectedSlotColor = new Color(245f, 245f, 245f, 255f);
+	public Color emptySlotColor = new Color32(71, 71, 71, 255);
+	public Color startedSlotColor = new Color32(193, 193, 193, 255);
+	public Color selectedSlotColor = new Color32(245, 245, 245, 255);
 
 	protected SlotManager manager;
 
