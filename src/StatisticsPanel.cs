@@ -259,6 +259,8 @@ public class StatisticsPanel : MonoBehaviour {
     yield return new WaitForEndOfFrame();
     yield return new WaitForEndOfFrame();
 
+    // An earlier rebuild may have created its rows meanwhile; they go before these are made.
+    DestroyAchievements();
     CreateAchievements();
   }
 
