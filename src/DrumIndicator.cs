@@ -39,6 +39,10 @@ public class DrumIndicator : MonoBehaviour {
 		onDrumScrollerChange(scroller.normalizedPosition);
 	}
 
+	protected virtual void OnDisable() {
+		scroller.onValueChanged.RemoveListener(onDrumScrollerChange);
+	}
+
 	protected virtual void chageColors(float value) {}
 
 	protected void chagePosition(float value) {
@@ -47,7 +51,7 @@ public class DrumIndicator : MonoBehaviour {
 			// first and last icon centres.
 			indicatorTransform.anchoredPosition = new Vector2(
 				(rectWidth * 0.5f) - (iconSize * 0.5f) - indicator.padding.left // move startpoint to 0
-				- (rectWidth - iconSize - indicator.spacing) * (value), // scroll thru the width
+				- (rectWidth - iconSize - indicator.padding.left - indicator.padding.right) * (value), // scroll thru the width
 				0.5f);
 		}
 	}
