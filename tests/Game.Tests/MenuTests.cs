@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -140,6 +141,44 @@ namespace Game.Tests
             Assert.Same(SVGImporter.SVGAtlas.Instance.opaqueGradient, materials[0]);
             Assert.NotNull(SVGImporter.SVGAtlas.Instance.opaqueSolid);
             Assert.Same(SVGImporter.SVGAtlas.Instance.opaqueSolid, solid.sharedMaterials[0]);
+        }
+
+        // The quit dialog hides MAIN below it: the switcher's listeners hear that MAIN is disabled.
+        [Fact]
+        public void HidingAScreenUnderADialogTellsTheSwitchersListenersItIsDisabled()
+        {
+            Flow.Start();
+            var log = new List<string>();
+            CanvasSwitcher.OnScreenDisabled += s => log.Add("disabled " + s.screenID);
+            CanvasSwitcher.OnScreenEnabled += s => log.Add("enabled " + s.screenID);
+
+            Flow.Back();
+            Assert.False(CanvasSwitcher.getActiveScreen(CanvasSwitcher.MAIN).canvas.enabled);
+            Assert.Equal(new[] { "disabled " + CanvasSwitcher.MAIN }, log);
+        }
+
+        // A SelectUIElement enabled with no selectable set selects nothing and throws nothing.
+        [Fact]
+        public void ASelectUIElementWithNoSelectableSelectsNothing()
+        {
+            Flow.Start();
+            var errors = new System.IO.StringWriter();
+            var old = System.Console.Error;
+            System.Console.SetError(errors);
+            try { new GameObject("Select").AddComponent<SelectUIElement>(); EngineLoop.RunFrames(1); }
+            finally { System.Console.SetError(old); }
+            Assert.Equal("", errors.ToString());
+        }
+
+        // J02: a zig-zag row of one child gives its parent finite sizes, here its padding of 0.
+        [Fact]
+        public void AZigZagRowOfOneChildGivesFiniteLayoutSizes()
+        {
+            var row = Hero.UI<ZigZagLayoutGroup>(Hero.Canvas(), "Row");
+            new GameObject("Icon").AddComponent<RectTransform>().SetParent(row.transform, false);
+            row.spacing = 10;
+            Assert.Equal(0f, row.minWidth);
+            Assert.Equal(0f, row.preferredWidth);
         }
 
         [Fact]
