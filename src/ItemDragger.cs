@@ -60,12 +60,14 @@ public class ItemDragger : UIBehaviour, IDragHandler, IEndDragHandler, IBeginDra
 	} 
 
 	public void OnDrag(PointerEventData eventData) {
-       if(_interactive == false || dragable == false) return;
+       if(_interactive == false || dragable == false || _dragging == false) return;
 		_dragging = true;
        transform.position = eventData.position;
     }
 
 	public void OnEndDrag(PointerEventData eventData) {
+		// A drag that OnBeginDrag refused has nothing to drop or return.
+		if(_dragging == false) return;
 		if(_dragging == true) {
 			if(_interactive == false || dragable == false) return;
 		}
@@ -94,6 +96,7 @@ public class ItemDragger : UIBehaviour, IDragHandler, IEndDragHandler, IBeginDra
 	}
 
 	public bool VerifyDrop(ItemSlot slot) {
+		if(_dragging == false) return false;
 		if(slots == null || slots.Length == 0) return true;
 		for(int i = 0; i < slots.Length; i++) {
 			if (slots[i] == slot) return true;

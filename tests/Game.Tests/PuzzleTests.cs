@@ -567,5 +567,29 @@ namespace Game.Tests
             Assert.Equal(Vector3.zero, item.transform.localPosition);
             Assert.True(dragger.canvasGroup.blocksRaycasts);
         }
+
+        // J55: a drag that OnBeginDrag refused moves the item nowhere and no slot takes it.
+        [Fact]
+        public void ItemNotDragableStaysHomeAndNoSlotTakesIt()
+        {
+            var home = new GameObject("Home").transform;
+            var item = new GameObject("Item");
+            item.transform.SetParent(home, false);
+            var dragger = item.AddComponent<ItemDragger>();
+            dragger.canvasGroup = item.AddComponent<CanvasGroup>();
+            dragger.dragable = false;
+            var slot = new GameObject("Slot").AddComponent<ItemSlot>();
+            slot.transform.position = new Vector3(400, 100, 0);
+            int added = 0;
+            slot.onAdded.AddListener(d => added++);
+
+            PointerSimulator.Drag(item, Vector2.zero, new Vector2(200, 300), 5);
+            EngineLoop.RunSeconds(0.5f);
+            PointerSimulator.Drop(item, slot.gameObject, 5);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Equal(0, added);
+            Assert.Equal(home, item.transform.parent);
+            Assert.Equal(Vector3.zero, item.transform.localPosition);
+        }
     }
 }
