@@ -243,11 +243,11 @@ public class ShiftPuzzle : MonoBehaviour, IPointerDownHandler
     }
 
     /// <summary>
-    /// Also fires after Complete, which re-enables the collider on a finished puzzle.
+    /// Also fires after Complete, and then leaves the collider of the finished puzzle disabled.
     /// </summary>
     private void OnMovementEnded(AbstractGoTween tween)
     {
-        GetComponent<BoxCollider2D>().enabled = true;
+        GetComponent<BoxCollider2D>().enabled = !_completed;
     }
 
     /// <summary>
@@ -274,7 +274,7 @@ public class ShiftPuzzle : MonoBehaviour, IPointerDownHandler
     public void Complete()
     {
         Debug.Log("ShiftPuzzle completed");
-        // Disables further taps once solved, until a tween callback enables it again.
+        // Disables further taps once solved; the tween callbacks leave it disabled.
         GetComponent<BoxCollider2D>().enabled = false;
         this._completed = true;
         m_onComplete.Invoke();

@@ -180,6 +180,11 @@ namespace Game.Tests
             Assert.Equal(-0.5f, tiles[2].transform.localPosition.y, 3);
             Assert.Equal(1, completed);
             Assert.True(puzzle.completed);
+
+            // Solved: the ended tween does not open the board to taps again.
+            PointerSimulator.Click(T2.Screen(new Vector2(-0.5f, 0.5f)));
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Equal(1, moved);
         }
 
         [Fact]
