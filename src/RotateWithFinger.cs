@@ -347,7 +347,8 @@ public class RotateWithFinger : UIBehaviour,
     
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (!IsActive() || !moveable || eventData.button != PointerEventData.InputButton.Left || pointerId != eventData.pointerId)
+        // Not checking moveable: a drag that began while moveable must still release the dial.
+        if (!IsActive() || eventData.button != PointerEventData.InputButton.Left || pointerId != eventData.pointerId)
         {
             return;
         }

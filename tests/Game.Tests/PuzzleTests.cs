@@ -539,6 +539,20 @@ namespace Game.Tests
             Assert.Equal(45f, wheel._rotation);
         }
 
+        [Fact]
+        public void WheelLockedDuringADragIsReleasedWhenTheDragEnds()
+        {
+            T2.Camera();
+            var wheel = Wheel();
+            Circle(wheel.gameObject, 0, 45, 30);
+            wheel.Moveable(false);
+            PointerSimulator.PointerUp(wheel.gameObject, T2.Screen(new Vector2(0, 2)));
+            EngineLoop.RunSeconds(1f);
+            float angle = wheel._rotation;
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(angle, wheel._rotation);
+        }
+
         // J55: UI drag and drop of an item into a slot it accepts.
         [Fact]
         public void ItemDroppedOnAcceptingSlotMovesInElseReturns()
