@@ -195,9 +195,9 @@ public class RotateWithFinger : UIBehaviour,
             // make it snap if it's too slow
             if (snap && snapAngle > 0)
             {
-                // This snaps toward the snap step at or below the angle (floor), not the nearest
-                // one. For example, 100 with a step of 45 pulls toward 90.
-                float nearestRotation = Mathf.Floor(_directionAngle / snapAngle) * snapAngle;
+                // This snaps toward the nearest snap step. For example, 100 with a step of 45 pulls
+                // toward 90, and 80 toward 90 too.
+                float nearestRotation = Mathf.Round(_directionAngle / snapAngle) * snapAngle;
                 _velocity -= (_directionAngle - nearestRotation) * snapDampening;
             }
         }

@@ -540,6 +540,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WheelSnapsToTheNearestStep()
+        {
+            var go = new GameObject("Wheel");
+            go.SetActive(false);
+            var wheel = go.AddComponent<RotateWithFinger>();
+            wheel.snap = true;
+            wheel._rotation = 40;
+            go.SetActive(true);
+            EngineLoop.RunSeconds(3f);
+            Assert.InRange(wheel._rotation, 44.5f, 45.5f);
+        }
+
+        [Fact]
         public void WheelLockedDuringADragIsReleasedWhenTheDragEnds()
         {
             T2.Camera();
