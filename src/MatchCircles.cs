@@ -107,7 +107,7 @@ public class MatchCircles : UIBehaviour
 				circles[i].circle.moveable = false;
 				// Snaps to the destination in the circle's current turn, e.g. rotation 725 with
 				// destination 10 -> 720 + 10 = 730, avoiding a full spin back.
-				circles[i].circle.RotateTo(Mathf.RoundToInt(circles[i].circle._rotation / 360f) * 360 + Mathf.Sign(circles[i].circle._rotation) * circles[i].destinationAngle);
+				circles[i].circle.RotateTo(Mathf.RoundToInt(circles[i].circle._rotation / 360f) * 360 + circles[i].destinationAngle);
 			}
 			
 			m_onComplete.Invoke();

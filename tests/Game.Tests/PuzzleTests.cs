@@ -77,6 +77,18 @@ namespace Game.Tests
             Assert.False(match.enabled);
         }
 
+        [Fact]
+        public void MatchCirclesSnapsACircleTurnedBackToItsDestination()
+        {
+            var c = Circle(-350);
+            var go = new GameObject("Match");
+            go.SetActive(false);
+            go.AddComponent<MatchCircles>().circles = new[] { new MathCirclesItem { circle = c, destinationAngle = 10 } };
+            go.SetActive(true);
+            EngineLoop.RunSeconds(1.2f);
+            Assert.Equal(-350f, c._rotation, 1);
+        }
+
         // J53
         [Fact]
         public void DestructiblePlatformBreaksAfterRequiredTaps()
