@@ -71,7 +71,7 @@ public class RotateWithFingerAuto : RotateWithFinger
 		}
 		else
 		{
-			if (!springRunning && _rotation <= minAngle + tolerance)
+			if (!springRunning && _rotation <= maxAngle - tolerance)
 			{
 				springRunning = true;
 			}

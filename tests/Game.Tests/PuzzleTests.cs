@@ -89,6 +89,24 @@ namespace Game.Tests
             Assert.Equal(-350f, c._rotation, 1);
         }
 
+        [Fact]
+        public void AutoWheelArmsItsSpringWithinToleranceOfItsEndAndHitsItOnce()
+        {
+            var go = new GameObject("Auto");
+            go.SetActive(false);
+            var wheel = go.AddComponent<RotateWithFingerAuto>();
+            wheel.autoSpeed = 100;
+            wheel.limitMinAngle = wheel.limitMaxAngle = true;
+            wheel.maxAngle = 100;
+            wheel.springTolerance = 0.2f;
+            wheel._rotation = 50;
+            int hits = 0;
+            wheel.onSpringHit.AddListener(() => hits++);
+            go.SetActive(true);
+            EngineLoop.RunSeconds(2f);
+            Assert.Equal(1, hits);
+        }
+
         // J53
         [Fact]
         public void DestructiblePlatformBreaksAfterRequiredTaps()
