@@ -87,7 +87,7 @@ public class RotateUI : UIBehaviour,  IPointerDownHandler, IDragHandler, IPointe
         tweener.Stop();
 
         initialAngle = transform.eulerAngles.z;
-        directionAngle = _rotation;
+        directionAngle = _rotation + initialAngle;
         transform.rotation = Quaternion.Euler(0, 0, _rotation);
     }
 
@@ -246,12 +246,12 @@ public class RotateUI : UIBehaviour,  IPointerDownHandler, IDragHandler, IPointe
     public void OnEndDrag(PointerEventData eventData) {
         if (!IsActive() || !moveable || eventData.button != PointerEventData.InputButton.Left || pointerId != eventData.pointerId) return;
 
-        if (limitMinAngle && directionAngle < minAngle) {
-            directionAngle = minAngle;
+        if (limitMinAngle && directionAngle < minAngle + initialAngle) {
+            directionAngle = minAngle + initialAngle;
         }
 
-        if (limitMaxAngle && directionAngle > maxAngle) {
-            directionAngle = maxAngle;
+        if (limitMaxAngle && directionAngle > maxAngle + initialAngle) {
+            directionAngle = maxAngle + initialAngle;
         }
         pointerId = int.MinValue;
         // Multiplying by 10 turns the last per-frame drag delta into a release fling.
@@ -304,7 +304,7 @@ public class RotateUI : UIBehaviour,  IPointerDownHandler, IDragHandler, IPointe
     public void RotateTo(float angle) {
         velocity = 0;
         rotateFromAngle = directionAngle;
-        rotateToAngle = angle;
+        rotateToAngle = angle + initialAngle;
         tweener.Restart();
     }
 

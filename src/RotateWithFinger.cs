@@ -100,7 +100,7 @@ public class RotateWithFinger : UIBehaviour,
     Vector2 fingerDownPos;
     Vector2 fingerMovePos;
 
-    float initialAngle;
+    protected float initialAngle;
 
     protected float _directionAngle;
     public float directionAngle { get { return _directionAngle; } }
@@ -129,7 +129,7 @@ public class RotateWithFinger : UIBehaviour,
         initialAngle = transform.eulerAngles.z;
 
         // The serialized _rotation is applied at Awake, before Start reports it to listeners.
-        _directionAngle = _rotation;
+        _directionAngle = _rotation + initialAngle;
         transform.rotation = Quaternion.Euler(0, 0, _rotation);
     }
 
@@ -245,14 +245,14 @@ public class RotateWithFinger : UIBehaviour,
                 directionNormalizedLast = directionNormalized;
             }
 
-            if (limitMinAngle && _directionAngle < minAngle)
+            if (limitMinAngle && _directionAngle < minAngle + initialAngle)
             {
-                _directionAngle = minAngle;
+                _directionAngle = minAngle + initialAngle;
             }
 
-            if (limitMaxAngle && _directionAngle > maxAngle)
+            if (limitMaxAngle && _directionAngle > maxAngle + initialAngle)
             {
-                _directionAngle = maxAngle;
+                _directionAngle = maxAngle + initialAngle;
             }
         }
         else if (Mathf.Abs(_velocity) < 0.1f)
@@ -353,14 +353,14 @@ public class RotateWithFinger : UIBehaviour,
             return;
         }
 
-        if (limitMinAngle && _directionAngle < minAngle)
+        if (limitMinAngle && _directionAngle < minAngle + initialAngle)
         {
-            _directionAngle = minAngle;
+            _directionAngle = minAngle + initialAngle;
         }
 
-        if (limitMaxAngle && _directionAngle > maxAngle)
+        if (limitMaxAngle && _directionAngle > maxAngle + initialAngle)
         {
-            _directionAngle = maxAngle;
+            _directionAngle = maxAngle + initialAngle;
         }
 
         // Releasing the pointer lets FixedUpdate start slowing the dial and Update let it coast.
@@ -425,7 +425,7 @@ public class RotateWithFinger : UIBehaviour,
     {
         _velocity = 0;
         rotateFromAngle = _directionAngle;
-        rotateToAngle = angle;
+        rotateToAngle = angle + initialAngle;
         // The tween runs from the current angle to the target. The limits are checked only when
         // Update clamps the rotation it reports.
         tweener.Play();

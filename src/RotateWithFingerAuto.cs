@@ -43,14 +43,14 @@ public class RotateWithFingerAuto : RotateWithFinger
 			_directionAngle += autoSpeed * Time.deltaTime;
 		}
 
-		if (limitMinAngle && _directionAngle < minAngle)
+		if (limitMinAngle && _directionAngle < minAngle + initialAngle)
 		{
-			_directionAngle = minAngle;
+			_directionAngle = minAngle + initialAngle;
 		}
 
-		if (limitMaxAngle && _directionAngle > maxAngle)
+		if (limitMaxAngle && _directionAngle > maxAngle + initialAngle)
 		{
-			_directionAngle = maxAngle;
+			_directionAngle = maxAngle + initialAngle;
 		}
 
 		// The spring is armed only after moving far enough from its end; it fires within 0.5

@@ -596,6 +596,37 @@ namespace Game.Tests
             Assert.Equal(angle, wheel._rotation);
         }
 
+        // Dials placed turned by 30 degrees keep their angle and, dragged past their limit, stop on it.
+        [Fact]
+        public void TurnedDialsKeepTheirAngleAndStopOnTheirLimit()
+        {
+            T2.Camera();
+            var ui = new GameObject("Dial");
+            var go = new GameObject("Wheel");
+            ui.SetActive(false);
+            go.SetActive(false);
+            ui.transform.position = new Vector3(640, 360, 0);
+            ui.transform.rotation = go.transform.rotation = Quaternion.Euler(0, 0, 30);
+            var dial = ui.AddComponent<RotateUI>();
+            var wheel = go.AddComponent<RotateWithFinger>();
+            dial.limitMaxAngle = wheel.limitMaxAngle = true;
+            dial.maxAngle = wheel.maxAngle = 45;
+            ui.SetActive(true);
+            go.SetActive(true);
+            EngineLoop.RunFrames(2);
+            Assert.Equal(0f, dial._rotation);
+            Assert.Equal(0f, wheel._rotation);
+
+            foreach (var o in new[] { ui, go })
+            {
+                Circle(o, 0, 90, 60);
+                PointerSimulator.PointerUp(o, T2.Screen(new Vector2(0, 2)));
+            }
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(45f, dial._rotation);
+            Assert.Equal(45f, wheel._rotation);
+        }
+
         // J55: UI drag and drop of an item into a slot it accepts.
         [Fact]
         public void ItemDroppedOnAcceptingSlotMovesInElseReturns()
