@@ -72,14 +72,14 @@ public class TapTutorialTrigger : MonoBehaviour
 
 	/// <summary>
 	/// Each 0.7 second move to the current position acts as a timer; its callback repeats the tap
-	/// while enabled.
+	/// while enabled and in START.
 	/// </summary>
 	private void TapGesture()
 	{
 		if (!this.enabled) { return; }
 		cursor.Tap(.1f);
 		cursor.MoveTo(cursor.transform.position, .7f, delegate (TinyTween tween1) {
-			if (this.enabled) {
+			if (this.enabled && state == PuzzleState.START) {
 				cursor.Idle(.1f);
 				TapGesture();
 			}

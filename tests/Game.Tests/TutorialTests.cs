@@ -104,6 +104,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TapHintStopsTappingOnNoneAndTapsAgainOnStart()
+        {
+            var cursor = Cursor();
+            var controller = new RuntimeAnimatorController();
+            foreach (var n in new[] { "hide", "idle", "tap" })
+                controller.states.Add(new AnimatorStateDefinition { name = n });
+            cursor.animator.runtimeAnimatorController = controller;
+            var go = new GameObject("Tap Tutorial");
+            go.SetActive(false);
+            var tutorial = go.AddComponent<TapTutorialTrigger>();
+            tutorial.cursor = cursor;
+            go.SetActive(true);
+
+            tutorial.ChangeStateStart();
+            EngineLoop.RunSeconds(1f);
+            tutorial.ChangeStateNone();
+            EngineLoop.RunSeconds(1.5f);
+            Assert.True(cursor.animator.GetCurrentAnimatorStateInfo(0).IsName("hide"));
+            tutorial.ChangeStateStart();
+            EngineLoop.RunFrames(2);
+            Assert.True(cursor.animator.GetCurrentAnimatorStateInfo(0).IsName("tap"));
+        }
+
+        [Fact]
         public void WheelHintCirclesTheCursorUntilTheWheelReachesItsAngleThenCompletesOnce()
         {
             LevelScene.Load();
