@@ -105,15 +105,15 @@ public class InteractionHint : MonoBehaviour
 
     public void Next() {
         // There is no place to go.
-        if (interactionTargets == null || interactionTargets.Length == 1)
+        if (interactionTargets == null || interactionTargets.Length <= 1)
             return;
-        _currentIndex = SVGMath.PositiveModulo (_currentIndex + 1, interactionTargets.Length - 1);
+        _currentIndex = SVGMath.PositiveModulo (_currentIndex + 1, interactionTargets.Length);
     }
 
     public void Previous() {
         // There is no place to go.
-        if (interactionTargets == null || interactionTargets.Length == 1)
+        if (interactionTargets == null || interactionTargets.Length <= 1)
             return;
-        _currentIndex = SVGMath.PositiveModulo (_currentIndex - 1, interactionTargets.Length - 1);
+        _currentIndex = SVGMath.PositiveModulo (_currentIndex - 1, interactionTargets.Length);
     }
 }

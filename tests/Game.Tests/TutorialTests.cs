@@ -127,6 +127,34 @@ namespace Game.Tests
             Assert.True(cursor.animator.GetCurrentAnimatorStateInfo(0).IsName("tap"));
         }
 
+        // InteractionHint steps through all its targets, forward and back.
+        [Fact]
+        public void InteractionHintNextAndPreviousReachEveryTarget()
+        {
+            var go = new GameObject("Hint");
+            go.SetActive(false);
+            var hint = go.AddComponent<InteractionHint>();
+            hint.uvModifier = go.AddComponent<SVGImporter.SVGUVModifier>();
+            var t = new Transform[3];
+            for (int i = 0; i < 3; i++)
+                t[i] = LevelScene.Child(go.transform, "T" + i, new Vector3(i, 0, 0)).transform;
+            hint.interactionTargets = new[] { t[0], t[1] };
+            go.SetActive(true);
+
+            hint.Next();
+            hint.Stop();
+            Assert.Equal((Vector2)t[1].position, hint.uvModifier.svgTransform.position);
+            hint.interactionTargets = t;
+            hint.Reset();
+            hint.Previous();
+            hint.Stop();
+            Assert.Equal((Vector2)t[2].position, hint.uvModifier.svgTransform.position);
+            hint.Next();
+            hint.Next();
+            hint.Stop();
+            Assert.Equal((Vector2)t[2].position, hint.uvModifier.svgTransform.position);
+        }
+
         [Fact]
         public void WheelHintCirclesTheCursorUntilTheWheelReachesItsAngleThenCompletesOnce()
         {
