@@ -18,7 +18,7 @@ public class PlayerCursorTarget : MonoBehaviour
             {
                 if (target == null)
                 {
-                    return transform.localToWorldMatrix.MultiplyPoint((Vector3)((Vector2)transform.localPosition + offset));
+                    return transform.localToWorldMatrix.MultiplyPoint((Vector3)offset);
                 }
                 else
                 {

@@ -126,5 +126,28 @@ namespace Game.Tests
             Input.SetKey(KeyCode.RightArrow, false);
             Assert.Equal(x, c.transform.position.x, 2);
         }
+
+        // A PlayerCursorTarget in local mode without a target puts the cursor at its offset from the collider.
+        [Fact]
+        public void AppleTVCursorSnapsToTheLocalOffsetOfACursorTarget()
+        {
+            CALDAZACharacterController c;
+            UseRemote(out c);
+            CanvasSwitcher.instance.showScreen(CanvasSwitcher.GAME);
+            var target = new GameObject("Tap Target") { layer = LayerMask.NameToLayer("TouchColliders") };
+            target.transform.position = new Vector3(c.transform.position.x + 2f, 3f, 0);
+            target.AddComponent<CircleCollider2D>().isTrigger = true;
+            var snap = target.AddComponent<PlayerCursorTarget>();
+            snap.localTransform = true;
+            snap.offset = new Vector2(0, -1);
+            EngineLoop.RunFrames(3);
+
+            Input.SetKey(KeyCode.C, true);
+            EngineLoop.Step();
+            Input.SetKey(KeyCode.C, false);
+            EngineLoop.RunSeconds(1f);
+            Vector3 onScreen = CameraController.instance.camera.WorldToScreenPoint(target.transform.position + Vector3.down);
+            Assert.True(Vector2.Distance(PlayerCursor.position, onScreen) < 2f);
+        }
     }
 }
