@@ -130,7 +130,8 @@ public class Crafting : UIBehaviour
         CraftingAsset firstCraftingAsset, secondCraftingAsset;
         GetCraftingAssets(craftableProduct, out firstCraftingAsset, out secondCraftingAsset);
 
-        if (firstCraftingAsset == null || secondCraftingAsset == null)
+        if (firstCraftingAsset == null || secondCraftingAsset == null ||
+            firstCraftingAsset.prefab == null || secondCraftingAsset.prefab == null)
             return Vector3.zero;
 
         Debug.Log("Crafting Split: Product: " + craftableProduct.gameObject.name);
