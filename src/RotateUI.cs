@@ -244,7 +244,8 @@ public class RotateUI : UIBehaviour,  IPointerDownHandler, IDragHandler, IPointe
     }
 
     public void OnEndDrag(PointerEventData eventData) {
-        if (!IsActive() || !moveable || eventData.button != PointerEventData.InputButton.Left || pointerId != eventData.pointerId) return;
+        // Not checking moveable: a drag that began while moveable must still release the dial.
+        if (!IsActive() || eventData.button != PointerEventData.InputButton.Left || pointerId != eventData.pointerId) return;
 
         if (limitMinAngle && directionAngle < minAngle + initialAngle) {
             directionAngle = minAngle + initialAngle;

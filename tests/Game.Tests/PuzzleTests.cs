@@ -594,6 +594,20 @@ namespace Game.Tests
             float angle = wheel._rotation;
             EngineLoop.RunSeconds(1f);
             Assert.Equal(angle, wheel._rotation);
+
+            // The UI dial, unlocked again at once, snaps after such a drag.
+            var ui = new GameObject("Dial");
+            ui.SetActive(false);
+            ui.transform.position = new Vector3(640, 360, 0);
+            var dial = ui.AddComponent<RotateUI>();
+            dial.snap = true;
+            ui.SetActive(true);
+            Circle(ui, 0, 30, 20);
+            dial.Moveable(false);
+            PointerSimulator.PointerUp(ui, T2.Screen(new Vector2(0, 2)));
+            dial.Moveable(true);
+            EngineLoop.RunSeconds(5f);
+            Assert.InRange(dial._rotation, 44f, 46f);
         }
 
         // Dials placed turned by 30 degrees keep their angle and, dragged past their limit, stop on it.
