@@ -100,7 +100,7 @@ public class RotateWithFinger : UIBehaviour,
     Vector2 fingerDownPos;
     Vector2 fingerMovePos;
 
-    float initialAngle;
+    protected float initialAngle;
 
     protected float _directionAngle;
     public float directionAngle { get { return _directionAngle; } }
@@ -129,7 +129,7 @@ public class RotateWithFinger : UIBehaviour,
         initialAngle = transform.eulerAngles.z;
 
         // The serialized _rotation is applied at Awake, before Start reports it to listeners.
-        _directionAngle = _rotation;
+        _directionAngle = _rotation + initialAngle;
         transform.rotation = Quaternion.Euler(0, 0, _rotation);
     }
 
@@ -195,9 +195,9 @@ public class RotateWithFinger : UIBehaviour,
             // make it snap if it's too slow
             if (snap && snapAngle > 0)
             {
-                // This snaps toward the snap step at or below the angle (floor), not the nearest
-                // one. For example, 100 with a step of 45 pulls toward 90.
-                float nearestRotation = Mathf.Floor(_directionAngle / snapAngle) * snapAngle;
+                // This snaps toward the nearest snap step. For example, 100 with a step of 45 pulls
+                // toward 90, and 80 toward 90 too.
+                float nearestRotation = Mathf.Round(_directionAngle / snapAngle) * snapAngle;
                 _velocity -= (_directionAngle - nearestRotation) * snapDampening;
             }
         }
@@ -245,14 +245,14 @@ public class RotateWithFinger : UIBehaviour,
                 directionNormalizedLast = directionNormalized;
             }
 
-            if (limitMinAngle && _directionAngle < minAngle)
+            if (limitMinAngle && _directionAngle < minAngle + initialAngle)
             {
-                _directionAngle = minAngle;
+                _directionAngle = minAngle + initialAngle;
             }
 
-            if (limitMaxAngle && _directionAngle > maxAngle)
+            if (limitMaxAngle && _directionAngle > maxAngle + initialAngle)
             {
-                _directionAngle = maxAngle;
+                _directionAngle = maxAngle + initialAngle;
             }
         }
         else if (Mathf.Abs(_velocity) < 0.1f)
@@ -347,19 +347,20 @@ public class RotateWithFinger : UIBehaviour,
     
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (!IsActive() || !moveable || eventData.button != PointerEventData.InputButton.Left || pointerId != eventData.pointerId)
+        // Not checking moveable: a drag that began while moveable must still release the dial.
+        if (!IsActive() || eventData.button != PointerEventData.InputButton.Left || pointerId != eventData.pointerId)
         {
             return;
         }
 
-        if (limitMinAngle && _directionAngle < minAngle)
+        if (limitMinAngle && _directionAngle < minAngle + initialAngle)
         {
-            _directionAngle = minAngle;
+            _directionAngle = minAngle + initialAngle;
         }
 
-        if (limitMaxAngle && _directionAngle > maxAngle)
+        if (limitMaxAngle && _directionAngle > maxAngle + initialAngle)
         {
-            _directionAngle = maxAngle;
+            _directionAngle = maxAngle + initialAngle;
         }
 
         // Releasing the pointer lets FixedUpdate start slowing the dial and Update let it coast.
@@ -424,7 +425,7 @@ public class RotateWithFinger : UIBehaviour,
     {
         _velocity = 0;
         rotateFromAngle = _directionAngle;
-        rotateToAngle = angle;
+        rotateToAngle = angle + initialAngle;
         // The tween runs from the current angle to the target. The limits are checked only when
         // Update clamps the rotation it reports.
         tweener.Play();

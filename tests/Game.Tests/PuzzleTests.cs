@@ -77,6 +77,36 @@ namespace Game.Tests
             Assert.False(match.enabled);
         }
 
+        [Fact]
+        public void MatchCirclesSnapsACircleTurnedBackToItsDestination()
+        {
+            var c = Circle(-350);
+            var go = new GameObject("Match");
+            go.SetActive(false);
+            go.AddComponent<MatchCircles>().circles = new[] { new MathCirclesItem { circle = c, destinationAngle = 10 } };
+            go.SetActive(true);
+            EngineLoop.RunSeconds(1.2f);
+            Assert.Equal(-350f, c._rotation, 1);
+        }
+
+        [Fact]
+        public void AutoWheelArmsItsSpringWithinToleranceOfItsEndAndHitsItOnce()
+        {
+            var go = new GameObject("Auto");
+            go.SetActive(false);
+            var wheel = go.AddComponent<RotateWithFingerAuto>();
+            wheel.autoSpeed = 100;
+            wheel.limitMinAngle = wheel.limitMaxAngle = true;
+            wheel.maxAngle = 100;
+            wheel.springTolerance = 0.2f;
+            wheel._rotation = 50;
+            int hits = 0;
+            wheel.onSpringHit.AddListener(() => hits++);
+            go.SetActive(true);
+            EngineLoop.RunSeconds(2f);
+            Assert.Equal(1, hits);
+        }
+
         // J53
         [Fact]
         public void DestructiblePlatformBreaksAfterRequiredTaps()
@@ -180,6 +210,11 @@ namespace Game.Tests
             Assert.Equal(-0.5f, tiles[2].transform.localPosition.y, 3);
             Assert.Equal(1, completed);
             Assert.True(puzzle.completed);
+
+            // Solved: the ended tween does not open the board to taps again.
+            PointerSimulator.Click(T2.Screen(new Vector2(-0.5f, 0.5f)));
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Equal(1, moved);
         }
 
         [Fact]
@@ -534,6 +569,78 @@ namespace Game.Tests
             Assert.Equal(45f, wheel._rotation);
         }
 
+        [Fact]
+        public void WheelSnapsToTheNearestStep()
+        {
+            var go = new GameObject("Wheel");
+            go.SetActive(false);
+            var wheel = go.AddComponent<RotateWithFinger>();
+            wheel.snap = true;
+            wheel._rotation = 40;
+            go.SetActive(true);
+            EngineLoop.RunSeconds(3f);
+            Assert.InRange(wheel._rotation, 44.5f, 45.5f);
+        }
+
+        [Fact]
+        public void WheelLockedDuringADragIsReleasedWhenTheDragEnds()
+        {
+            T2.Camera();
+            var wheel = Wheel();
+            Circle(wheel.gameObject, 0, 45, 30);
+            wheel.Moveable(false);
+            PointerSimulator.PointerUp(wheel.gameObject, T2.Screen(new Vector2(0, 2)));
+            EngineLoop.RunSeconds(1f);
+            float angle = wheel._rotation;
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(angle, wheel._rotation);
+
+            // The UI dial, unlocked again at once, snaps after such a drag.
+            var ui = new GameObject("Dial");
+            ui.SetActive(false);
+            ui.transform.position = new Vector3(640, 360, 0);
+            var dial = ui.AddComponent<RotateUI>();
+            dial.snap = true;
+            ui.SetActive(true);
+            Circle(ui, 0, 30, 20);
+            dial.Moveable(false);
+            PointerSimulator.PointerUp(ui, T2.Screen(new Vector2(0, 2)));
+            dial.Moveable(true);
+            EngineLoop.RunSeconds(5f);
+            Assert.InRange(dial._rotation, 44f, 46f);
+        }
+
+        // Dials placed turned by 30 degrees keep their angle and, dragged past their limit, stop on it.
+        [Fact]
+        public void TurnedDialsKeepTheirAngleAndStopOnTheirLimit()
+        {
+            T2.Camera();
+            var ui = new GameObject("Dial");
+            var go = new GameObject("Wheel");
+            ui.SetActive(false);
+            go.SetActive(false);
+            ui.transform.position = new Vector3(640, 360, 0);
+            ui.transform.rotation = go.transform.rotation = Quaternion.Euler(0, 0, 30);
+            var dial = ui.AddComponent<RotateUI>();
+            var wheel = go.AddComponent<RotateWithFinger>();
+            dial.limitMaxAngle = wheel.limitMaxAngle = true;
+            dial.maxAngle = wheel.maxAngle = 45;
+            ui.SetActive(true);
+            go.SetActive(true);
+            EngineLoop.RunFrames(2);
+            Assert.Equal(0f, dial._rotation);
+            Assert.Equal(0f, wheel._rotation);
+
+            foreach (var o in new[] { ui, go })
+            {
+                Circle(o, 0, 90, 60);
+                PointerSimulator.PointerUp(o, T2.Screen(new Vector2(0, 2)));
+            }
+            EngineLoop.RunSeconds(1f);
+            Assert.Equal(45f, dial._rotation);
+            Assert.Equal(45f, wheel._rotation);
+        }
+
         // J55: UI drag and drop of an item into a slot it accepts.
         [Fact]
         public void ItemDroppedOnAcceptingSlotMovesInElseReturns()
@@ -566,6 +673,30 @@ namespace Game.Tests
             Assert.Equal(good.transform, item.transform.parent);
             Assert.Equal(Vector3.zero, item.transform.localPosition);
             Assert.True(dragger.canvasGroup.blocksRaycasts);
+        }
+
+        // J55: a drag that OnBeginDrag refused moves the item nowhere and no slot takes it.
+        [Fact]
+        public void ItemNotDragableStaysHomeAndNoSlotTakesIt()
+        {
+            var home = new GameObject("Home").transform;
+            var item = new GameObject("Item");
+            item.transform.SetParent(home, false);
+            var dragger = item.AddComponent<ItemDragger>();
+            dragger.canvasGroup = item.AddComponent<CanvasGroup>();
+            dragger.dragable = false;
+            var slot = new GameObject("Slot").AddComponent<ItemSlot>();
+            slot.transform.position = new Vector3(400, 100, 0);
+            int added = 0;
+            slot.onAdded.AddListener(d => added++);
+
+            PointerSimulator.Drag(item, Vector2.zero, new Vector2(200, 300), 5);
+            EngineLoop.RunSeconds(0.5f);
+            PointerSimulator.Drop(item, slot.gameObject, 5);
+            EngineLoop.RunSeconds(0.5f);
+            Assert.Equal(0, added);
+            Assert.Equal(home, item.transform.parent);
+            Assert.Equal(Vector3.zero, item.transform.localPosition);
         }
     }
 }

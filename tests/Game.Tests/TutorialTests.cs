@@ -104,6 +104,58 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TapHintStopsTappingOnNoneAndTapsAgainOnStart()
+        {
+            var cursor = Cursor();
+            var controller = new RuntimeAnimatorController();
+            foreach (var n in new[] { "hide", "idle", "tap" })
+                controller.states.Add(new AnimatorStateDefinition { name = n });
+            cursor.animator.runtimeAnimatorController = controller;
+            var go = new GameObject("Tap Tutorial");
+            go.SetActive(false);
+            var tutorial = go.AddComponent<TapTutorialTrigger>();
+            tutorial.cursor = cursor;
+            go.SetActive(true);
+
+            tutorial.ChangeStateStart();
+            EngineLoop.RunSeconds(1f);
+            tutorial.ChangeStateNone();
+            EngineLoop.RunSeconds(1.5f);
+            Assert.True(cursor.animator.GetCurrentAnimatorStateInfo(0).IsName("hide"));
+            tutorial.ChangeStateStart();
+            EngineLoop.RunFrames(2);
+            Assert.True(cursor.animator.GetCurrentAnimatorStateInfo(0).IsName("tap"));
+        }
+
+        // InteractionHint steps through all its targets, forward and back.
+        [Fact]
+        public void InteractionHintNextAndPreviousReachEveryTarget()
+        {
+            var go = new GameObject("Hint");
+            go.SetActive(false);
+            var hint = go.AddComponent<InteractionHint>();
+            hint.uvModifier = go.AddComponent<SVGImporter.SVGUVModifier>();
+            var t = new Transform[3];
+            for (int i = 0; i < 3; i++)
+                t[i] = LevelScene.Child(go.transform, "T" + i, new Vector3(i, 0, 0)).transform;
+            hint.interactionTargets = new[] { t[0], t[1] };
+            go.SetActive(true);
+
+            hint.Next();
+            hint.Stop();
+            Assert.Equal((Vector2)t[1].position, hint.uvModifier.svgTransform.position);
+            hint.interactionTargets = t;
+            hint.Reset();
+            hint.Previous();
+            hint.Stop();
+            Assert.Equal((Vector2)t[2].position, hint.uvModifier.svgTransform.position);
+            hint.Next();
+            hint.Next();
+            hint.Stop();
+            Assert.Equal((Vector2)t[2].position, hint.uvModifier.svgTransform.position);
+        }
+
+        [Fact]
         public void WheelHintCirclesTheCursorUntilTheWheelReachesItsAngleThenCompletesOnce()
         {
             LevelScene.Load();
