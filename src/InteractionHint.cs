@@ -50,7 +50,7 @@ public class InteractionHint : MonoBehaviour
         }
     }
 
-    void Destroy() {
+    void OnDestroy() {
         if (tween != null) {
             tween.Destroy ();
             tween = null;
