@@ -255,7 +255,7 @@ namespace Melderel
             // A hidden level is replaced by the main menu unless in debug mode.
             if (nextLevel.hidden && !SaveManager.debugMode)
                 nextLevel = GameAsset.Instance.mainMenu;
-            Debug.Log("Load Scene Async: " + nextLevel.levelSceneName + ", CheckpointAsset: " + _respawnCheckpointAsset.name);
+            Debug.Log("Load Scene Async: " + nextLevel.levelSceneName + ", CheckpointAsset: " + (_respawnCheckpointAsset != null ? _respawnCheckpointAsset.name : "none"));
             _lastLoadedSceneUID = nextLevel.guid;
             return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(nextLevel.levelSceneName, LoadSceneMode.Additive);
         }

@@ -185,6 +185,17 @@ namespace Game.Tests
             Assert.Equal(CanvasSwitcher.MAIN, Flow.top.screenID);
         }
 
+        // The last level, loaded without a checkpoint asset, leads to the main menu, which has no checkpoints.
+        [Fact]
+        public void TheNextSceneLoadsWithoutARespawnCheckpointAsset()
+        {
+            Scenes.Register();
+            GameSceneManager.LoadScene(Flow.levels[Flow.levels.Length - 1]);
+            EngineLoop.Step();
+            Assert.NotNull(GameSceneManager.LoadNextSceneAsync());
+            Assert.Equal(GameAsset.Instance.mainMenu.guid, GameSceneManager.lastLoadedSceneUID);
+        }
+
         [Fact]
         public void ACollectShowsTheHudCounterAndThePauseButtonPausesWithTheLevelsCountsUntilResume()
         {
