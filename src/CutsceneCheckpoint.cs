@@ -36,7 +36,7 @@ public class CutsceneCheckpoint : MonoBehaviour {
     public void Play() {
         // Stop first so a repeat Play does not run two step lists at once.
         Stop();
-        StartCoroutine(PlayCoroutine());
+        lastCoroutine = StartCoroutine(PlayCoroutine());
     }
 
     public void Stop() {

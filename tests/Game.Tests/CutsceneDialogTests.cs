@@ -73,6 +73,23 @@ namespace Game.Tests
             Assert.True(cutscene.checkpoints[0].gameObject.activeSelf);
         }
 
+        [Fact]
+        public void ACheckpointPlayedAgainRestartsItsStepsAndStillWaits()
+        {
+            LevelScene.Load();
+            var cutscene = LevelScene.Cutscene(new[] { 0f, 0f },
+                new[] { CutsceneType.CUSTOM, CutsceneType.WAIT_FOREVER }, new[] { CutsceneType.WAIT_FOREVER });
+            cutscene.CutsceneStart();
+            EngineLoop.RunSeconds(0.2f);
+            cutscene.checkpoints[0].Play();
+            EngineLoop.RunSeconds(0.2f);
+            Assert.Equal(0, cutscene.checkpointCounter);
+            Assert.True(cutscene.waiting);
+            cutscene.Continue();
+            EngineLoop.RunSeconds(0.2f);
+            Assert.Equal(1, cutscene.checkpointCounter);
+        }
+
         // An inactive template of a message bubble holder, as a prefab holds it.
         static DialogMessageHolder Holder(string name, bool tappable)
         {
