@@ -28,7 +28,7 @@ public class ParticlesController : MonoBehaviour {
         // SetLifeTimePercent. Their indices must match particleSystems.
         for (int i = 0; i < particleSystems.Count; i++)
         {
-            defaultLifeTime.Add(particleSystems[i].startLifetime);
+            defaultLifeTime.Add(particleSystems[i] != null ? particleSystems[i].startLifetime : 0f);
         }
     }
 

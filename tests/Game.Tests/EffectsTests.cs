@@ -233,6 +233,13 @@ namespace Game.Tests
             controller.maxPlaybackSpeed = 3f;
             controller.SetSpeedPercent(0.5f);
             Assert.Equal(2f, smoke.playbackSpeed);
+
+            // An unassigned entry ahead of the system keeps the recorded lifetimes in step.
+            var second = Inactive<ParticlesController>("Second");
+            second.particleSystems = new List<ParticleSystem> { null, smoke };
+            second.gameObject.SetActive(true);
+            second.SetLifeTimePercent(0.5f);
+            Assert.Equal(1.5f, smoke.startLifetime);
         }
 
         [Fact]
