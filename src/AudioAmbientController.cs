@@ -37,15 +37,19 @@ public class AudioAmbientController : MonoBehaviour {
 		if (actualAudioSource == audioSource) {
 			return;
 		}
+		// A source still fading out from an unfinished cross-fade is not faded any further, so it
+		// is silenced.
+		if (oldAudioSource != actualAudioSource && oldAudioSource != audioSource) {
+			oldAudioSource.volume = 0f;
+			Audio.CheckMuted (oldAudioSource);
+		}
 		oldAudioSource = actualAudioSource;
 		actualAudioSource = audioSource;
 
-		// Before the initial fade-in ends the new source is only recorded; it is not faded in.
-		if (fadeInCompleted) {
-			// Stops any cross-fade in progress so two fades never write the same volumes.
-			StopAllCoroutines ();
-			StartCoroutine (CrossFade ());
-		}
+		// Stops the initial fade-in or any cross-fade in progress so two fades never write the
+		// same volumes.
+		StopAllCoroutines ();
+		StartCoroutine (CrossFade ());
 	}
 
 	public void DeactivateToDefaultAmbient () {

@@ -60,6 +60,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AmbientsActivatedDuringTheFadeInAndACrossFadeLeaveOnlyTheLastPlaying()
+        {
+            var main = Source("default");
+            main.gameObject.AddComponent<AudioAmbientController>().fadeoutCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            main.gameObject.SetActive(true);
+            var cave = Source("cave");
+            var caveTrigger = cave.gameObject.AddComponent<AudioAmbientTrigger>();
+            cave.gameObject.SetActive(true);
+            var wind = Source("wind");
+            var windTrigger = wind.gameObject.AddComponent<AudioAmbientTrigger>();
+            wind.gameObject.SetActive(true);
+
+            EngineLoop.RunSeconds(0.5f);
+            caveTrigger.ActivateCustomAmbient();
+            EngineLoop.RunSeconds(1f);
+            windTrigger.ActivateCustomAmbient();
+            EngineLoop.RunSeconds(2.1f);
+            Assert.Equal(1f, wind.volume);
+            Assert.False(main.isPlaying);
+            Assert.False(cave.isPlaying);
+        }
+
+        [Fact]
         public void PlayRandomPlaysEveryClipOncePerRoundWithoutRepeatingAcrossRounds()
         {
             Random.InitState(7);
