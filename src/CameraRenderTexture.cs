@@ -88,12 +88,12 @@ public class CameraRenderTexture : MonoBehaviour
 
     private void OnReflectionChanged(int reflections)
     {
-        UpdateReflectionTexture();
+        CreateRenderTextures(true);
     }
 
     private void OnAntialiasingChanged(int antialiasing)
     {
-        UpdateMainTexture();
+        CreateRenderTextures(true);
     }
 
     /// <summary>
@@ -118,7 +118,7 @@ public class CameraRenderTexture : MonoBehaviour
         }
         else
         {
-            ClearRendertTexture(_downsampledRenderTexture);
+            _downsampledRenderTexture = ClearRendertTexture(_downsampledRenderTexture);
         }
     }
 
@@ -134,7 +134,8 @@ public class CameraRenderTexture : MonoBehaviour
         }
         else
         {
-            ClearRendertTexture(_renderTexture);
+            _renderTexture = ClearRendertTexture(_renderTexture);
+            _downsampledRenderTexture = ClearRendertTexture(_downsampledRenderTexture);
         }
     }
 
@@ -236,7 +237,7 @@ public class CameraRenderTexture : MonoBehaviour
 
     public void Clear()
     {
-        ClearRendertTexture(_renderTexture);
-        ClearRendertTexture(_downsampledRenderTexture);
+        _renderTexture = ClearRendertTexture(_renderTexture);
+        _downsampledRenderTexture = ClearRendertTexture(_downsampledRenderTexture);
     }
 }

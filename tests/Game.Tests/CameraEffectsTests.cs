@@ -100,6 +100,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void QualityChangesHandListenersTheRebuiltTexturesAndNullsWithoutPostprocessing()
+        {
+            var textures = controller.cameraRenderTexture;
+            QualitySettingsManager.reflections = 2;
+            EngineLoop.Step();
+            RenderTexture main = null, small = null;
+            CameraRenderTexture.OnRenderTextureCreated += (m, s) => { main = m; small = s; };
+            QualitySettingsManager.antialiasing = 2;
+            Assert.NotNull(main);
+            Assert.Same(textures.renderTexture, main);
+            QualitySettingsManager.reflections = 1;
+            Assert.NotNull(small);
+            Assert.Same(textures.downsampledRenderTexture, small);
+
+            QualitySettingsManager.postprocess = false;
+            QualitySettingsManager.antialiasing = 1;
+            Assert.Null(main);
+            Assert.Null(small);
+            Assert.Null(textures.downsampledRenderTexture);
+        }
+
+        [Fact]
         public void CameraShakeJittersTheBehaviourOffsetThenResetsIt()
         {
             var shake = new GameObject("Shake").AddComponent<CameraShakeTrigger>();
