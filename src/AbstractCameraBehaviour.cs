@@ -32,6 +32,9 @@ public abstract class AbstractCameraBehaviour : MonoBehaviour {
 	[HideInInspector]
 	public Vector2 offset;
 
+	// The offset added to the camera in the last frame, taken off again before the next move.
+	protected Vector2 _appliedOffset;
+
 	public virtual void Activate () {
 		if (_active) {
 			return;
@@ -39,7 +42,7 @@ public abstract class AbstractCameraBehaviour : MonoBehaviour {
 		// Activating also turns the component on and clears the offset.
 		_active = enabled = true;
 
-		offset = Vector2.zero;
+		offset = _appliedOffset = Vector2.zero;
 	}
 
 	public virtual void Deactivate () {

@@ -54,6 +54,7 @@ public class CameraObjectFollow : AbstractCameraBehaviour
 
 		_smoothZoomDampVelocity = 0f;
 		_smoothDampVelocity = Vector3.zero;
+		_appliedOffset = Vector2.zero;
 	}
 
     private int forceUpdateFrame = 0;
@@ -66,9 +67,11 @@ public class CameraObjectFollow : AbstractCameraBehaviour
             return;
         if (target == null)
             return;
-        Vector3 normalizedPosition = Vector3.SmoothDamp(camera.transform.position, target.position, ref _smoothDampVelocity, smoothDampTime);
+        Vector3 normalizedPosition = Vector3.SmoothDamp(camera.transform.position - (Vector3)_appliedOffset, target.position, ref _smoothDampVelocity, smoothDampTime);
 
-        // The X/Y is smoothed but Z is kept from the camera, then the behaviour offset is added.
+        // The X/Y is smoothed from the position without last frame's offset but Z is kept from
+        // the camera, then the behaviour offset is added.
+        _appliedOffset = offset;
         camera.transform.position = new Vector3(normalizedPosition.x, normalizedPosition.y, camera.transform.position.z) + (Vector3)offset;
         cameraController.zoom = Mathf.SmoothDamp(cameraController.zoom, (cameraController.defaultZoom / zoom), ref _smoothZoomDampVelocity,
                                           smoothZoomDampTime);

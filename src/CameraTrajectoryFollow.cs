@@ -60,7 +60,7 @@ public class CameraTrajectoryFollow : AbstractCameraBehaviour
 
         // On a locked axis the camera keeps its position unless a trajectory exists, then it jumps
         // to the curve's closest point.
-        Vector3 cameraDestination = camera.transform.position;
+        Vector3 cameraDestination = camera.transform.position - (Vector3)_appliedOffset;
         if (moveAlongX)
             cameraDestination.x = cameraPosition.x;
         if (moveAlongY)
@@ -82,6 +82,7 @@ public class CameraTrajectoryFollow : AbstractCameraBehaviour
 
         _smoothDampVelocity = Vector3.zero;
         _smoothZoomDampVelocity = 0f;
+        _appliedOffset = Vector2.zero;
     }
 
     private int forceUpdateFrame = 0;
@@ -93,7 +94,7 @@ public class CameraTrajectoryFollow : AbstractCameraBehaviour
         if (characterController == null)
             return;
 
-        Vector3 cameraPosition = camera.transform.position;        
+        Vector3 cameraPosition = camera.transform.position - (Vector3)_appliedOffset;
         Vector3 objectivePosition = characterController.transform.position;
                 
         Vector3 velocity = characterController.velocity;
@@ -107,7 +108,7 @@ public class CameraTrajectoryFollow : AbstractCameraBehaviour
         
         cameraPosition = Vector3.SmoothDamp(cameraPosition, objectivePosition + _cameraOffset, ref _smoothDampVelocity, smoothDampTime);
 
-        Vector3 cameraDestination = camera.transform.position;
+        Vector3 cameraDestination = camera.transform.position - (Vector3)_appliedOffset;
         if (moveAlongX)
             cameraDestination.x = cameraPosition.x;
         if (moveAlongY)
@@ -126,6 +127,7 @@ public class CameraTrajectoryFollow : AbstractCameraBehaviour
                 cameraDestination.x = Mathf.Lerp(cameraDestination.x, trajectoryDestination.x, Time.deltaTime * offsetSpeed);
         }
         
+        _appliedOffset = offset;
         camera.transform.position = cameraDestination + (Vector3)offset;
 
         cameraController.zoom = Mathf.SmoothDamp(cameraController.zoom, (cameraController.defaultZoom / zoom), ref _smoothZoomDampVelocity,

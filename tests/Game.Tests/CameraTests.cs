@@ -91,6 +91,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBehaviourOffsetShiftsTheCameraByItsSizeAndAShakeLeavesALockedAxisWhereItWas()
+        {
+            var scene = LevelScene.Load();
+            var cam = scene.camera.transform;
+            scene.camera.GetComponent<CameraTrajectoryFollow>().moveAlongY = false;
+            float y = cam.position.y;
+            var shake = new GameObject("Shake").AddComponent<CameraShakeTrigger>();
+            shake.intensity = 0.5f;
+            shake.ShakeCamera();
+            EngineLoop.RunSeconds(1);
+            Assert.Equal(y, cam.position.y, 3);
+
+            var sign = LevelScene.Child(null, "Sign", new Vector3(8, 6, 0));
+            scene.camera.GetComponent<CameraObjectFollow>().SetTarget(sign.transform);
+            scene.camera.activeMovementType = CameraMovementTypes.target;
+            scene.camera.activeBehavior.offset = new Vector2(1, 0);
+            EngineLoop.RunSeconds(3);
+            Assert.Equal(9f, cam.position.x, 1);
+            Assert.Equal(6f, cam.position.y, 1);
+        }
+
+        [Fact]
         public void ParallaxLayersScrollWithTheMasterLayerByTheirSpeed()
         {
             LevelScene.Load();
