@@ -171,6 +171,7 @@ public class Cutscene : MonoBehaviour {
 
 	public void CameraControlToObject(Transform target)
 	{
+		CameraController.instance.GetComponent<CameraObjectFollow> ().SetTarget (target);
 		CameraController.instance.activeMovementType = CameraMovementTypes.target;
 	}
 

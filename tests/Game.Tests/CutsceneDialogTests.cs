@@ -90,6 +90,21 @@ namespace Game.Tests
             Assert.Equal(1, cutscene.checkpointCounter);
         }
 
+        [Fact]
+        public void CutsceneHandsTheCameraToTheGivenObjectAndBack()
+        {
+            var scene = LevelScene.Load();
+            var cutscene = LevelScene.Cutscene(new[] { 0f }, new[] { CutsceneType.WAIT_FOREVER });
+            var sign = LevelScene.Child(null, "Sign", new Vector3(8, 6, 0));
+            cutscene.CameraControlToObject(sign.transform);
+            EngineLoop.RunSeconds(2);
+            Assert.Equal(8f, scene.camera.transform.position.x, 1);
+            Assert.Equal(6f, scene.camera.transform.position.y, 1);
+            cutscene.CameraControlToCharacter();
+            EngineLoop.RunSeconds(2);
+            Assert.Equal(0f, scene.camera.transform.position.x, 1);
+        }
+
         // An inactive template of a message bubble holder, as a prefab holds it.
         static DialogMessageHolder Holder(string name, bool tappable)
         {
