@@ -357,6 +357,16 @@ public class CameraController : MonoBehaviour
 			cinematicTransitionTween.Destroy();
 			cinematicTransitionTween = null;
 		}
+		if (barkEffectTween != null)
+		{
+			barkEffectTween.Destroy();
+			barkEffectTween = null;
+		}
+		if (blurTransitionTween != null)
+		{
+			blurTransitionTween.Destroy();
+			blurTransitionTween = null;
+		}
 	}
 
     /// <summary>

@@ -61,9 +61,8 @@ public class CheckpointRenderer : MonoBehaviour
 
     void OnTweenUpdate(TinyTween tween)
     {
-        // Example: start -180, end 0 gives -180 + 180 * progress, reaching 0. Sign(0) is 1 in
-        // Unity.
-        graphicsTrasform.localRotation = Quaternion.Euler(0, 0, startRotation + Mathf.Abs(startRotation-endRotation) * tween.easingProgress * Mathf.Sign(endRotation));
+        // Example: start -180, end 0 gives -180 + 180 * progress, reaching 0.
+        graphicsTrasform.localRotation = Quaternion.Euler(0, 0, startRotation + (endRotation-startRotation) * tween.easingProgress);
 
         Color color = svg.color;
         color.a = tween.easingProgress;
