@@ -73,6 +73,38 @@ namespace Game.Tests
             Assert.True(cutscene.checkpoints[0].gameObject.activeSelf);
         }
 
+        [Fact]
+        public void ACheckpointPlayedAgainRestartsItsStepsAndStillWaits()
+        {
+            LevelScene.Load();
+            var cutscene = LevelScene.Cutscene(new[] { 0f, 0f },
+                new[] { CutsceneType.CUSTOM, CutsceneType.WAIT_FOREVER }, new[] { CutsceneType.WAIT_FOREVER });
+            cutscene.CutsceneStart();
+            EngineLoop.RunSeconds(0.2f);
+            cutscene.checkpoints[0].Play();
+            EngineLoop.RunSeconds(0.2f);
+            Assert.Equal(0, cutscene.checkpointCounter);
+            Assert.True(cutscene.waiting);
+            cutscene.Continue();
+            EngineLoop.RunSeconds(0.2f);
+            Assert.Equal(1, cutscene.checkpointCounter);
+        }
+
+        [Fact]
+        public void CutsceneHandsTheCameraToTheGivenObjectAndBack()
+        {
+            var scene = LevelScene.Load();
+            var cutscene = LevelScene.Cutscene(new[] { 0f }, new[] { CutsceneType.WAIT_FOREVER });
+            var sign = LevelScene.Child(null, "Sign", new Vector3(8, 6, 0));
+            cutscene.CameraControlToObject(sign.transform);
+            EngineLoop.RunSeconds(2);
+            Assert.Equal(8f, scene.camera.transform.position.x, 1);
+            Assert.Equal(6f, scene.camera.transform.position.y, 1);
+            cutscene.CameraControlToCharacter();
+            EngineLoop.RunSeconds(2);
+            Assert.Equal(0f, scene.camera.transform.position.x, 1);
+        }
+
         // An inactive template of a message bubble holder, as a prefab holds it.
         static DialogMessageHolder Holder(string name, bool tappable)
         {
