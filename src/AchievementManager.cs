@@ -53,26 +53,26 @@ public class AchievementManager {
 	public static List<Achievement> GetUnlockedAchievements () {
 		Init ();
 
-		string[] list = SaveManager.GetAchievements ();
+		string[] achievementIds = SaveManager.GetAchievements ();
 
-		if (list != null && list.Length > 0) {
-			List<Achievement> _list = new List<Achievement> ();
+		if (achievementIds != null && achievementIds.Length > 0) {
+			List<Achievement> unlockedAchievements = new List<Achievement> ();
 
-			for (int i = 0, l = list.Length; i < l; i++) {
-				if (list [i] == null || list [i].Length == 0) {
+			for (int i = 0, l = achievementIds.Length; i < l; i++) {
+				if (achievementIds [i] == null || achievementIds [i].Length == 0) {
 					continue;
 				}
 
-				Achievement achievement = GetAchievement (list [i]);
+				Achievement achievement = GetAchievement (achievementIds [i]);
 
 				if (achievement == null) {
 					continue;
 				}
 
-				_list.Add (achievement);
+				unlockedAchievements.Add (achievement);
 			}
 
-			return _list;
+			return unlockedAchievements;
 		}
 
 		return null;
