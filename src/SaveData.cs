@@ -80,7 +80,7 @@ public class SaveData
         
         // Levels that are null or have no usable first checkpoint are skipped. If none qualify,
         // unlockedLevels is left unchanged rather than emptied.
-        List<LevelData> array = new List<LevelData>();
+        List<LevelData> levelDataList = new List<LevelData>();
         for (int i = 0, len = GameAsset.Instance.levels.Length; i < len; i++)
         {
             if (GameAsset.Instance.levels[i] == null) continue;
@@ -90,11 +90,11 @@ public class SaveData
             if (GameAsset.Instance.levels[i].checkpoints[0] == null) continue;
 
             levelData.AddLevelStageData(GameAsset.Instance.levels[i].checkpoints[0].guid);
-            array.Add(levelData);
+            levelDataList.Add(levelData);
         }
-        if (array.Count > 0)
+        if (levelDataList.Count > 0)
         {
-            unlockedLevels = array.ToArray();
+            unlockedLevels = levelDataList.ToArray();
         }
     }
 }
