@@ -18,12 +18,12 @@ public class ControlsMapSettingsModule : SettingsModule {
     /// </summary>
     public override void UpdateNavigation(Navigation navigation)
     {
-        var upNav = mapControlButton.navigation;
-        upNav.selectOnUp = navigation.selectOnUp;
-        upNav.selectOnDown = navigation.selectOnDown;
-        upNav.selectOnLeft = navigation.selectOnLeft;
-        upNav.selectOnRight = navigation.selectOnRight;
-        mapControlButton.navigation = upNav;
+        var buttonNav = mapControlButton.navigation;
+        buttonNav.selectOnUp = navigation.selectOnUp;
+        buttonNav.selectOnDown = navigation.selectOnDown;
+        buttonNav.selectOnLeft = navigation.selectOnLeft;
+        buttonNav.selectOnRight = navigation.selectOnRight;
+        mapControlButton.navigation = buttonNav;
     }
 
     public void Scroll(RectTransform rectTransform)
