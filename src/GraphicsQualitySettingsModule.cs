@@ -77,9 +77,9 @@ public class GraphicsQualitySettingsModule : SettingsModule
     void Awake() {
         for ( int i = 0; i < qualityButtons.Length; i++ ) {
             // Copies the index so each listener keeps its own button, not the final loop value.
-            int button = i;
+            int index = i;
             qualityButtons[i].button.onClick.AddListener(() => {
-                OnSelectGraphics((int)qualityButtons[button].quality);
+                OnSelectGraphics((int)qualityButtons[index].quality);
             });
 
             // The custom button is always hidden here, leaving it out of the row.
