@@ -138,11 +138,11 @@ public class SkinManager : UIBehaviour
 	{
 		// A right neighbour past the end of a short last row comes back null, since its index is
 		// at least Count.
-		int item = y * collumnCount + x;
+		int index = y * collumnCount + x;
 
-		if (item < 0 || item >= skinItems.Count) return null;
+		if (index < 0 || index >= skinItems.Count) return null;
 
-		return skinItems[item].button;
+		return skinItems[index].button;
 	}
 
 	public void UpdateSkins () 
