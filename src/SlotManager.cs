@@ -93,11 +93,9 @@ public class SlotManager : MonoBehaviour
 	{
 		GameObject go = (GameObject)Instantiate(slotPrefab.gameObject, parentTransform.position, Quaternion.identity);
 		go.transform.SetParent(parentTransform);
-		go.transform.localScale = new Vector3(1f, 1f, 1f);
+		go.transform.localScale = Vector3.one;
 
-		SlotPanel slot = go.GetComponent<SlotPanel>();
-
-		return slot;
+		return go.GetComponent<SlotPanel>();
 	}
 
 	public void selectSlot (int index)
