@@ -25,13 +25,13 @@ public class HighscoresConstants {
 	/// Returns -1 when the name is not found.
 	/// </summary>
 	public static int GetIndex (string name) {
-		int n = -1;
+		int index = -1;
 		for (int i = 0; i < array.Length; i++) {
 			if (array[i] == name){
-				n = i;
+				index = i;
 				break;
 			}
 		}
-		return n;
+		return index;
 	}
 }
