@@ -109,12 +109,12 @@ public class FacebookManager : MonoBehaviour {
         Debug.Log("Email Fetched");
         var responseData = result.ResultDictionary as Dictionary<string, object>;
 
-        object emailm = null;
+        object emailValue = null;
         string email = null;
         if (responseData != null) {
-            responseData.TryGetValue("email", out emailm);
+            responseData.TryGetValue("email", out emailValue);
         }
-        email = emailm as string;
+        email = emailValue as string;
 
         if (!string.IsNullOrEmpty(email)) {
             user.Email = email;
