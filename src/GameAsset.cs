@@ -158,18 +158,15 @@ public class GameAsset : ScriptableObject
        
         if(asset is BoneAsset)
         {
-            BoneAsset boneAsset = asset as BoneAsset;
-            SaveManager.SaveBone(boneAsset);
+            SaveManager.SaveBone(asset as BoneAsset);
         }
         else if(asset is BulbAsset)
         {
-            BulbAsset bulbAsset = asset as BulbAsset;
-            SaveManager.SaveBulb(bulbAsset);
+            SaveManager.SaveBulb(asset as BulbAsset);
         }
         else if(asset is SkinAsset)
         {
-            SkinAsset skinAsset = asset as SkinAsset;
-            SaveManager.SaveSkin(skinAsset);
+            SaveManager.SaveSkin(asset as SkinAsset);
         }
 
         UpdateAchievements();
@@ -204,18 +201,15 @@ public class GameAsset : ScriptableObject
         
         if(asset is BoneAsset)
         {
-            BoneAsset boneAsset = asset as BoneAsset;
-            return SaveManager.HasBone(boneAsset);
+            return SaveManager.HasBone(asset as BoneAsset);
         }
         else if(asset is BulbAsset)
         {
-            BulbAsset bulbAsset = asset as BulbAsset;
-            return SaveManager.HasBulb(bulbAsset);
+            return SaveManager.HasBulb(asset as BulbAsset);
         }
         else if(asset is SkinAsset)
         {
-            SkinAsset skinAsset = asset as SkinAsset;
-            return SaveManager.HasSkin(skinAsset);
+            return SaveManager.HasSkin(asset as SkinAsset);
         }
         
         return false;
