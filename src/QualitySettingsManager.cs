@@ -204,30 +204,30 @@ public class QualitySettingsManager : MonoBehaviour
 
     public static Resolution GetResolution(int resolutionIndex)
     {
-        Resolution[] array = Screen.resolutions;
+        Resolution[] resolutions = Screen.resolutions;
         // -1 means the current resolution. Any other index is clamped into the list range.
         if (resolutionIndex == -1)
         {
             return Screen.currentResolution;
         }
-        resolutionIndex = Mathf.Clamp(resolutionIndex, 0, array.Length - 1);
-        return array[resolutionIndex];
+        resolutionIndex = Mathf.Clamp(resolutionIndex, 0, resolutions.Length - 1);
+        return resolutions[resolutionIndex];
     }
 
     public static int GetResolutionIndex()
     {
-        Resolution[] array = Screen.resolutions;
+        Resolution[] resolutions = Screen.resolutions;
         Resolution currentResolution = Screen.currentResolution;
-        for (int i = 0; i < array.Length; i++)
+        for (int i = 0; i < resolutions.Length; i++)
         {
-            if (array[i].width == currentResolution.width && array[i].height == currentResolution.height)
+            if (resolutions[i].width == currentResolution.width && resolutions[i].height == currentResolution.height)
             {
                 return i;
             }
         }
         // When no resolution matches the current size, the last entry is returned. An empty list
         // gives -1.
-        return array.Length - 1;
+        return resolutions.Length - 1;
     }
 
     public static void UpdateResolution()
