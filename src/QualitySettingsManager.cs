@@ -177,20 +177,20 @@ public class QualitySettingsManager : MonoBehaviour
     /// </summary>
     public static void UpdateAntialiasing(int antialiasing)
     {
-        int antiAliasing = 0;
+        int sampleCount = 0;
         if (antialiasing == 1)
         {
-            antiAliasing = 2;
+            sampleCount = 2;
         }
         else if (antialiasing == 2)
         {
-            antiAliasing = 4;
+            sampleCount = 4;
         }
         else if (antialiasing == 3)
         {
-            antiAliasing = 8;
+            sampleCount = 8;
         }
-        QualitySettings.antiAliasing = antiAliasing;
+        QualitySettings.antiAliasing = sampleCount;
     }
 
     public static void UpdateFullScreen()
