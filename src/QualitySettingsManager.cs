@@ -239,14 +239,13 @@ public class QualitySettingsManager : MonoBehaviour
     {
         if (QualitySettingsManager._instance == null)
         {
-            GameObject gameObject = new GameObject("Quality Settings Manager");
-            QualitySettingsManager._instance = gameObject.AddComponent<QualitySettingsManager>();
+            GameObject go = new GameObject("Quality Settings Manager");
+            QualitySettingsManager._instance = go.AddComponent<QualitySettingsManager>();
         }
         QualitySettingsManager.UpdateVSync();
         QualitySettingsManager.UpdateFullScreen();
         QualitySettingsManager.UpdateResolution();
-        GraphicsSettings graphicsDetail = SaveManager.GraphicsDetail;
-        switch (graphicsDetail)
+        switch (SaveManager.GraphicsDetail)
         {
             case GraphicsSettings.AUTO:
                 // AUTO always uses the Android thresholds here.
