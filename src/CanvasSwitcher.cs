@@ -254,13 +254,13 @@ public class CanvasSwitcher : MonoBehaviour
     /// </summary>
     protected void refreshActiveCanvases()
     {
-        bool flag = false;
+        bool belowOverlay = false;
         for (int i = 0; i < this.activeCanvases.Count; i++)
         {
             if (this.activeCanvases[i] != null)
             {
                 this.activeCanvases[i].canvas.sortingOrder = this.activeCanvases.Count - i;
-                if (flag)
+                if (belowOverlay)
                 {
                     this.activeCanvases[i].hide();
                 }
@@ -270,7 +270,7 @@ public class CanvasSwitcher : MonoBehaviour
                 }
                 if (this.activeCanvases[i].isOverlaying())
                 {
-                    flag = true;
+                    belowOverlay = true;
                 }
             }
         }
@@ -288,8 +288,8 @@ public class CanvasSwitcher : MonoBehaviour
 
     protected DialogControl showDialog(DialogControl dialog, DIALOG_TYPE type, string caption, DialogControl.OnActionDelegate onOk = null, DialogControl.OnActionDelegate onCancel = null)
     {
-        GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(dialog.gameObject, Vector3.zero, Quaternion.identity);
-        DialogControl dialogControl = gameObject.GetComponent<DialogControl>();
+        GameObject dialogObject = (GameObject)UnityEngine.Object.Instantiate(dialog.gameObject, Vector3.zero, Quaternion.identity);
+        DialogControl dialogControl = dialogObject.GetComponent<DialogControl>();
         if (CanvasSwitcher.OnScreenCreation != null)
         {
             CanvasSwitcher.OnScreenCreation(dialogControl);
@@ -396,25 +396,25 @@ public class CanvasSwitcher : MonoBehaviour
 
     protected CanvasControl spawnCanvas(CanvasControl prefab)
     {
-        GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(prefab.gameObject, Vector3.zero, Quaternion.identity);
-        CanvasControl component = gameObject.GetComponent<CanvasControl>();
+        GameObject canvasObject = (GameObject)UnityEngine.Object.Instantiate(prefab.gameObject, Vector3.zero, Quaternion.identity);
+        CanvasControl canvasControl = canvasObject.GetComponent<CanvasControl>();
         if (CanvasSwitcher.OnScreenCreation != null)
         {
-            CanvasSwitcher.OnScreenCreation(component);
+            CanvasSwitcher.OnScreenCreation(canvasControl);
         }
-        component.unhide();
+        canvasControl.unhide();
         // Only the main menu drives the background scroller. closeScreen detaches it again when
         // MAIN closes.
-        if (component.screenID == CanvasSwitcher.MAIN)
+        if (canvasControl.screenID == CanvasSwitcher.MAIN)
         {
-            this.mainMenuBackground.setScroller(component.snapper);
+            this.mainMenuBackground.setScroller(canvasControl.snapper);
         }
-        return component;
+        return canvasControl;
     }
 
     public void showTransition()
     {
-        GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.transition.gameObject, Vector3.zero, Quaternion.identity);
+        GameObject transitionObject = (GameObject)UnityEngine.Object.Instantiate(this.transition.gameObject, Vector3.zero, Quaternion.identity);
     }
 
     public void DelayedStartMusic(bool value)
@@ -448,12 +448,12 @@ public class CanvasSwitcher : MonoBehaviour
         // Passed to the screen's show call. For MAIN it is the level index to scroll to. For the
         // settings prefab it picks a tab: 1 is settings, 2 skins, 3 slots, 4 stats. Other screens
         // get 0.
-        int list = 0;
+        int index = 0;
         switch (screen)
         {
             case CanvasSwitcher.MAIN:
                 prefab = this.main;
-                list = 0;
+                index = 0;
                 // Restores normal time whenever the main menu opens, for example when leaving a
                 // paused game.
                 Time.timeScale = 1f;
@@ -462,65 +462,65 @@ public class CanvasSwitcher : MonoBehaviour
                     int levelIndex = GameAsset.Instance.getLevelIndex(SceneManager.lastLoadedSceneUID);
                     UnityEngine.Debug.Log("[SCROLLING TO]:" + levelIndex);
 
-                    // A negative index means the stored level was not found, so the list stays at
+                    // A negative index means the stored level was not found, so the index stays at
                     // 0.
                     if (levelIndex >= 0)
                     {
-                        list = levelIndex;
+                        index = levelIndex;
                     }
                 }
                 break;
             case CanvasSwitcher.SETTINGS:
                 prefab = this.settings;
-                list = 1;
+                index = 1;
                 break;
             case CanvasSwitcher.SKINS:
                 prefab = this.settings;
-                list = 2;
+                index = 2;
                 break;
             case CanvasSwitcher.SLOTS:
                 prefab = this.settings;
-                list = 3;
+                index = 3;
                 break;
             case CanvasSwitcher.STATS:
                 prefab = this.settings;
-                list = 4;
+                index = 4;
                 break;
             case CanvasSwitcher.LOADING:
                 prefab = this.loading;
-                list = 0;
+                index = 0;
                 break;
             case CanvasSwitcher.GAME:
                 prefab = this.game;
-                list = 0;
+                index = 0;
                 break;
             case CanvasSwitcher.PAUSE:
                 prefab = this.pause;
-                list = 0;
+                index = 0;
                 break;
             case CanvasSwitcher.HINT:
                 prefab = this.hint;
-                list = 0;
+                index = 0;
                 break;
             case CanvasSwitcher.WINSCREEN:
                 prefab = this.winScreen;
-                list = 0;
+                index = 0;
                 break;
             case CanvasSwitcher.ENDSCREEN:
                 prefab = this.endScreen;
-                list = 0;
+                index = 0;
                 break;
             case CanvasSwitcher.DEATHSCREEN:
                 prefab = this.deathScreen;
-                list = 0;
+                index = 0;
                 break;
             case CanvasSwitcher.GOPREMIUMSCREEN:
                 prefab = this.goPremiumScreen;
-                list = 0;
+                index = 0;
                 break;
             case CanvasSwitcher.MAPCONTROLS:
                 prefab = this.mapControls;
-                list = 0;
+                index = 0;
                 break;
         }
         CanvasControl thisScreen = (CanvasControl)CanvasSwitcher.getActiveScreen(screen);
@@ -575,7 +575,7 @@ public class CanvasSwitcher : MonoBehaviour
         {
             thisScreen.canvas.sortingOrder = 0;
         }
-        thisScreen.show(this, list);
+        thisScreen.show(this, index);
         this.activeCanvases.Insert(0, thisScreen);
         if (screen != CanvasSwitcher.LOADING)
         {
