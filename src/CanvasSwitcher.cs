@@ -139,8 +139,7 @@ public class CanvasSwitcher : MonoBehaviour
 
     public static bool isScreenActive(string screenName)
     {
-        ScreenControl activeScreen = CanvasSwitcher.getActiveScreen(screenName);
-        return activeScreen != null;
+        return CanvasSwitcher.getActiveScreen(screenName) != null;
     }
 
     
@@ -200,8 +199,7 @@ public class CanvasSwitcher : MonoBehaviour
         // The handler is cleared in LevelLoadedCoroutine after the game starts, so only this load
         // triggers levelLoaded.
         SceneManager.OnAddSceneHandler = new SceneManager.AddSceneDelegate(CanvasSwitcher.levelLoaded);
-        var levelLoader = SceneManager.LoadSceneAsync(level, checkpoint);
-        yield return levelLoader;
+        yield return SceneManager.LoadSceneAsync(level, checkpoint);
     }
 
     public static void levelLoaded(SceneManager lvl)
@@ -281,8 +279,7 @@ public class CanvasSwitcher : MonoBehaviour
         // Back goes only to the top screen, and only when at least one screen is open.
         if (PlayerInput.Get.GetButtonDown(PlayerInput.Back) && this.activeCanvases.Count > 0)
         {
-            ScreenControl screenControl = this.activeCanvases[0];
-            screenControl.escapePressed();
+            this.activeCanvases[0].escapePressed();
         }
     }
 
