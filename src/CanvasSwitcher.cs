@@ -528,7 +528,7 @@ public class CanvasSwitcher : MonoBehaviour
             // Only one listener may be enabled at a time. In game the camera's listener is used,
             // and in menus this one is.
             this.audioListener.enabled = false;
-            if ((bool)CameraController.instance)
+            if (CameraController.instance)
             {
                 CameraController.instance.audioListener.enabled = true;
             }
@@ -547,12 +547,12 @@ public class CanvasSwitcher : MonoBehaviour
                 this.DelayedStartMusic(true);
             }
             this.audioListener.enabled = true;
-            if ((bool)CameraController.instance)
+            if (CameraController.instance)
             {
                 CameraController.instance.audioListener.enabled = false;
             }
         }
-        if ((bool)thisScreen)
+        if (thisScreen)
         {
             this.activeCanvases.Remove(thisScreen);
         }
