@@ -297,7 +297,7 @@ public class CanvasSwitcher : MonoBehaviour
         // assigned.
         this.activeCanvases.Insert(0, dialogControl);
         this.refreshActiveCanvases();
-        dialogControl.canvas.sortingOrder = 32767;
+        dialogControl.canvas.sortingOrder = short.MaxValue;
         return dialogControl;
     }
 
