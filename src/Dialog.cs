@@ -242,12 +242,12 @@ public class Dialog : MonoBehaviour
 		// Works on a runtime copy of the asset so that swapping in scene instances of holders and
 		// answers never alters the shared asset.
 		dialog = Instantiate<DialogAsset>(dialogAsset);
-		GameObject wrongAnswerObj = (GameObject)Instantiate(((Component)dialog.wrongAnswerHolder).gameObject, base.transform.position, base.transform.rotation);
+		GameObject wrongAnswerObj = (GameObject)Instantiate(dialog.wrongAnswerHolder.gameObject, base.transform.position, base.transform.rotation);
 
 		wrongAnswerObj.transform.SetParent(base.transform);
 		wrongAnswer = wrongAnswerObj.GetComponent<DialogMessageHolder>();
 		wrongAnswer.targetDialog = this;
-		((Component)wrongAnswer).gameObject.SetActive(false);
+		wrongAnswer.gameObject.SetActive(false);
 
 		for (int i = 0; i < dialogAsset.characters.Length; i++)
 		{
@@ -274,25 +274,25 @@ public class Dialog : MonoBehaviour
 
 			dialog.messages[i].messageHolder = Instantiate<DialogMessageHolder>(dialogAsset.messages[i].messageHolder);
 			dialog.messages[i].messageHolder.targetDialog = this;
-			((Component)dialog.messages[i].messageHolder).gameObject.SetActive(false);
-			((Component)dialog.messages[i].messageHolder).transform.SetParent(holder.transform);
+			dialog.messages[i].messageHolder.gameObject.SetActive(false);
+			dialog.messages[i].messageHolder.transform.SetParent(holder.transform);
 
-			dialog.messages[i].messageHolder.bubbleArrow = SpawnBubbleArrow(((Component)dialog.messages[i].messageHolder).transform, GetCharacter(dialog.messages[i].character));
+			dialog.messages[i].messageHolder.bubbleArrow = SpawnBubbleArrow(dialog.messages[i].messageHolder.transform, GetCharacter(dialog.messages[i].character));
 
 			if (dialog.messages[i].type == DialogMessageType.QUESTION)
 			{
-				((Component)dialog.messages[i].messageHolder).GetComponent<Collider2D>().enabled = false;
+				dialog.messages[i].messageHolder.GetComponent<Collider2D>().enabled = false;
 			}
 
 			DialogCharacter cc = GetCharacter(dialog.messages[i].character);
 			if (cc != null)
 			{
 				dialog.messages[i].messageHolder.targetTransform = cc.transform;
-				((Component)dialog.messages[i].messageHolder).transform.position = cc.transform.position;
+				dialog.messages[i].messageHolder.transform.position = cc.transform.position;
 			}
 			else
 			{
-				((Component)dialog.messages[i].messageHolder).transform.localPosition = Vector3.zero;
+				dialog.messages[i].messageHolder.transform.localPosition = Vector3.zero;
 			}
 
 			for (int a = 0; a < dialogAsset.messages[i].answers.Count; a++)
@@ -301,9 +301,9 @@ public class Dialog : MonoBehaviour
 					continue;
 
 				dialog.messages[i].answers[a].answer = Instantiate<DialogAnswerTrigger>(dialogAsset.messages[i].answers[a].answer);
-				((Component)dialog.messages[i].answers[a].answer).gameObject.SetActive(false);
-				((Component)dialog.messages[i].answers[a].answer).transform.SetParent(holder.transform);
-				((Component)dialog.messages[i].answers[a].answer).transform.localPosition = Vector3.zero;
+				dialog.messages[i].answers[a].answer.gameObject.SetActive(false);
+				dialog.messages[i].answers[a].answer.transform.SetParent(holder.transform);
+				dialog.messages[i].answers[a].answer.transform.localPosition = Vector3.zero;
 				dialog.messages[i].answers[a].answer.targetDialog = this;
 			}
 		}
@@ -467,9 +467,9 @@ public class Dialog : MonoBehaviour
 		Debug.Log("Dialog failed");
 		DeactivateQuestion(questionCounter);
 
-		((Component)wrongAnswer).transform.position = talkingCharacter.transform.position + new Vector3(0f, talkingCharacter.placementRadius * placementRadius, 0f);
+		wrongAnswer.transform.position = talkingCharacter.transform.position + new Vector3(0f, talkingCharacter.placementRadius * placementRadius, 0f);
 
-		((Component)wrongAnswer).gameObject.SetActive(true);
+		wrongAnswer.gameObject.SetActive(true);
 
 		yield return new WaitForSeconds(1f);
 
@@ -477,7 +477,7 @@ public class Dialog : MonoBehaviour
 		// _dialogStarted is reset only after the handlers run, so that call still returns early.
 		activeFailedCoroutine = null;
 
-		((Component)wrongAnswer).gameObject.SetActive(false);
+		wrongAnswer.gameObject.SetActive(false);
 
 		m_onDialogFailed.Invoke(questionCounter);
 
@@ -593,7 +593,7 @@ public class Dialog : MonoBehaviour
 
 		float deltaTime = Time.deltaTime;
 
-		var trans = ((Component)currentMessage.messageHolder).transform;
+		var trans = currentMessage.messageHolder.transform;
 		Vector3 posVector = trans.position;
 
 		trans.position = talkingCharacter.transform.position + new Vector3(0f, talkingCharacter.placementRadius * placementRadius, 0f);
@@ -628,7 +628,7 @@ public class Dialog : MonoBehaviour
 				calcVector.y = Mathf.Sin(calcAngle) * answeringCharacter.placementRadius * placementRadius;
 
 				DialogAnswer dialogAnswer = currentMessage.answers[i];
-				Transform transAnswer = ((Component)dialogAnswer.answer).transform;
+				Transform transAnswer = dialogAnswer.answer.transform;
 				transAnswer.position = targetPos + calcVector;
 			}
 		}
