@@ -30,7 +30,7 @@ public class DialogControl : ScreenControl {
 		return false;
 	}
 
-    public void show(CanvasSwitcher switcher0, DIALOG_TYPE type, string caption, OnActionDelegate onOk = null, OnActionDelegate onCancel = null)
+    public void show(CanvasSwitcher switcher, DIALOG_TYPE type, string caption, OnActionDelegate onOk = null, OnActionDelegate onCancel = null)
     {
         Debug.Log("Show Dialog type: " + type + ", caption: " + caption);
 
@@ -52,7 +52,7 @@ public class DialogControl : ScreenControl {
 
         textField.text = caption;
         canvas.enabled = true;
-        switcher = switcher0;
+        this.switcher = switcher;
         // Callbacks are overwritten on every show; a null leaves that button only closing the
         // dialog.
         OnTapOkButton = onOk;
