@@ -9,7 +9,6 @@ public class PanelSizer : MonoBehaviour {
     public int count;
 
     void Awake() {
-        var v2 = new Vector2(count * Screen.width,trans.sizeDelta.y);
-        trans.sizeDelta = v2;
+        trans.sizeDelta = new Vector2(count * Screen.width,trans.sizeDelta.y);
     }
 }
