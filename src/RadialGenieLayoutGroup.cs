@@ -141,11 +141,11 @@ public class RadialGenieLayoutGroup : LayoutGroup
                 // m_size and m_radius are in units, so the default 100 gives children 100 units
                 // across on a circle of radius 100 round the rect's centre.
                 realSize = m_size * scaleCurve.Evaluate(difference);
-                RectTransform child1 = rectChildren[i];
+                RectTransform child = rectChildren[i];
                 // Cosine drives the horizontal axis and sine the vertical; the half size is
                 // subtracted so the child is centred on its point of the circle.
                 float pos = size * 0.5f + Mathf.Cos(itemOffset) * m_radius - realSize*0.5f;
-                SetChildAlongAxis(child1, axis, pos, realSize);
+                SetChildAlongAxis(child, axis, pos, realSize);
             }
         } else
         {
@@ -160,9 +160,9 @@ public class RadialGenieLayoutGroup : LayoutGroup
                 realSize = m_size * scaleCurve.Evaluate(difference);
 
                 itemSize = realSize;
-                RectTransform child2 = rectChildren[i];
+                RectTransform child = rectChildren[i];
                 float pos = size * 0.5f + Mathf.Sin(itemOffset) * m_radius - itemSize * 0.5f;
-                SetChildAlongAxis(child2, axis, pos, itemSize);
+                SetChildAlongAxis(child, axis, pos, itemSize);
             }
         }
     }
