@@ -30,10 +30,10 @@ public class SlotPanel : MonoBehaviour
 
 	protected int number;
 
-	public void initSlot (SlotManager manager0, int number0, float percents, State state0)
+	public void initSlot (SlotManager manager, int number, float percents, State state)
 	{
-		manager = manager0;
-		number = number0;
+		this.manager = manager;
+		this.number = number;
 		if (slotNumber != null) slotNumber.text = (number+1).ToString();
 		if (slotPercents != null) slotPercents.text = percents.ToString("F0")+"%";
 
@@ -55,7 +55,7 @@ public class SlotPanel : MonoBehaviour
 			deleteSlot();
 		});
 
-		setState(state0);
+		setState(state);
 	}
 
 	protected void setState (State newState)
