@@ -116,16 +116,16 @@ public class StatisticsPanel : MonoBehaviour {
   /// <param name="guid">GUID.</param>
   private StatsUIItemAchievement CreateAchievementItem(string guid) {
     
-    Achievement a = AchievementManager.GetAchievement(guid);
-    if (a == null) {
+    Achievement achievement = AchievementManager.GetAchievement(guid);
+    if (achievement == null) {
       return null;
     }
 
     // Check achievement
-    bool achieved = SaveManager.HasAchievement(a);
+    bool achieved = SaveManager.HasAchievement(achievement);
 
     // Hide if hidden
-    if (a.hidden && !achieved) {
+    if (achievement.hidden && !achieved) {
       return null;
     }
 
@@ -135,7 +135,7 @@ public class StatisticsPanel : MonoBehaviour {
     goRect.SetParent(autoScrollContent.transform);
     goRect.localScale = Vector3.one;
     StatsUIItemAchievement script = go.GetComponent<StatsUIItemAchievement>();
-    script.icon = a.icon;
+    script.icon = achievement.icon;
     script.achievementGUID = guid;
     // Unearned but visible achievements are shown faded to 0.2 alpha.
     if (achieved) {
@@ -144,8 +144,8 @@ public class StatisticsPanel : MonoBehaviour {
       script.alpha = 0.2f;
     }
 
-    script.nameLabel = ScriptLocalization.Get(a.captionKey);
-    script.descriptionLabel = ScriptLocalization.Get(a.descriptionKey);
+    script.nameLabel = ScriptLocalization.Get(achievement.captionKey);
+    script.descriptionLabel = ScriptLocalization.Get(achievement.descriptionKey);
     // Uses the same counter as the name and value rows so the stripes alternate across both kinds.
     if (itemIndex % 2 == 0) {
       script.bgColor = new Color(0f, 0f, 0f, 0.1f);
