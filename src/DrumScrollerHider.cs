@@ -21,17 +21,17 @@ public class DrumScrollerHider : MonoBehaviour {
 		// Maps the normalized position to a child index; for example 0.5 with 5 children gives 2.
 		float position = scroller.horizontalNormalizedPosition * (childCount - 1);
 
-		int normalized = Mathf.RoundToInt(position);
+		int nearest = Mathf.RoundToInt(position);
 		int minimum = Mathf.FloorToInt(position);
 		int maximium = Mathf.CeilToInt(position);
 
-		float deltaNormalized = Mathf.Abs(normalized - position);
+		float nearestDistance = Mathf.Abs(nearest - position);
 
 		// Within 0.01 of a whole index only that child stays on; otherwise the two neighbours both
 		// show during the transition.
-		if (deltaNormalized < 0.01f) {
+		if (nearestDistance < 0.01f) {
 			for(int i = 0; i < childCount; i++) {
-				scroller.children[i].gameObject.SetActive(i == normalized);
+				scroller.children[i].gameObject.SetActive(i == nearest);
 			}	
 		} else {
 			for(int i = 0; i < childCount; i++) {
