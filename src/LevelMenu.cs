@@ -93,7 +93,7 @@ public class LevelMenu : UIBehaviour {
 
     LevelAsset[] allLevels = GameAsset.Instance.levels;
 
-    GameObject prefab;
+    GameObject instance;
 
     int totalScreens = this.totalScreens;
     levelButtons = new LevelButton[totalScreens];
@@ -108,25 +108,25 @@ public class LevelMenu : UIBehaviour {
       // With the challenge screen, level 2 goes to slot 3.
       int levelMenuIndex = showChallengeScreen ? i + 1 : i;
 
-      prefab = Instantiate(levelIconButtonPrefab.gameObject);
-      prefab.transform.SetParent(levelIconHolder);
-      prefab.transform.localScale = Vector3.one;
-      levelButtons[levelMenuIndex] = prefab.GetComponent<LevelButton>();
+      instance = Instantiate(levelIconButtonPrefab.gameObject);
+      instance.transform.SetParent(levelIconHolder);
+      instance.transform.localScale = Vector3.one;
+      levelButtons[levelMenuIndex] = instance.GetComponent<LevelButton>();
 
       // The icon path must contain "Resources/" and end in ".asset". For example,
       // "Assets/Resources/Icons/a.asset" becomes "Icons/a" for Resources.Load.
-      int pIndex = allLevels[i].icon.IndexOf(resPath) + resPath.Length;
-      string temp = allLevels[i].icon.Substring(pIndex, allLevels[i].icon.Length - pIndex - assetExtension.Length);
+      int pathStart = allLevels[i].icon.IndexOf(resPath) + resPath.Length;
+      string iconPath = allLevels[i].icon.Substring(pathStart, allLevels[i].icon.Length - pathStart - assetExtension.Length);
       ///   load image
-      levelButtons[levelMenuIndex].levelImg.vectorGraphics = Resources.Load<SVGImporter.VrSVGAsset>(temp);
+      levelButtons[levelMenuIndex].levelImg.vectorGraphics = Resources.Load<SVGImporter.VrSVGAsset>(iconPath);
       levelButtons[levelMenuIndex].index = levelMenuIndex;
       levelButtons[levelMenuIndex].onClick += index => {
         levelScreenScroll.ScrollTo(index);
       };
 
-      prefab = Instantiate(levelScreenPrefab.gameObject);
-      prefab.transform.SetParent(levelScreenHolder);
-      levelScreens[levelMenuIndex] = prefab.GetComponent<LevelScreen>();
+      instance = Instantiate(levelScreenPrefab.gameObject);
+      instance.transform.SetParent(levelScreenHolder);
+      levelScreens[levelMenuIndex] = instance.GetComponent<LevelScreen>();
       levelScreens[levelMenuIndex].levelMenu = this;
       levelScreens[levelMenuIndex].canvasControl = canvasControl;
       levelScreens[levelMenuIndex].mainScrollRect = levelScreenScroll;
@@ -208,12 +208,12 @@ public class LevelMenu : UIBehaviour {
     int totalScreens = this.totalScreens;
     LevelAsset[] allLevels = GameAsset.Instance.levels;
 
-    GameObject prefab;
+    GameObject instance;
 
-    prefab = Instantiate(levelIconButtonPrefab.gameObject);
-    prefab.transform.SetParent(levelIconHolder);
-    prefab.transform.localScale = Vector3.one;
-    levelButtons[0] = prefab.GetComponent<LevelButton>();
+    instance = Instantiate(levelIconButtonPrefab.gameObject);
+    instance.transform.SetParent(levelIconHolder);
+    instance.transform.localScale = Vector3.one;
+    levelButtons[0] = instance.GetComponent<LevelButton>();
     levelButtons[0].levelImg.vectorGraphics = challengeIcon;
     levelButtons[0].index = 0;
     levelButtons[0].setCrown(false);
@@ -221,9 +221,9 @@ public class LevelMenu : UIBehaviour {
       levelScreenScroll.ScrollTo(index);
     };
 
-    prefab = Instantiate(challengeScreenPrefab.gameObject);
-    prefab.transform.SetParent(levelScreenHolder);
-    levelScreens[0] = prefab.GetComponent<LevelScreen>();
+    instance = Instantiate(challengeScreenPrefab.gameObject);
+    instance.transform.SetParent(levelScreenHolder);
+    levelScreens[0] = instance.GetComponent<LevelScreen>();
     levelScreens[0].levelMenu = this;
     levelScreens[0].canvasControl = canvasControl;
     levelScreens[0].mainScrollRect = levelScreenScroll;
