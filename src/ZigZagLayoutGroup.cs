@@ -105,28 +105,28 @@ public class ZigZagLayoutGroup : LayoutGroup
 
         float count = rectChildren.Count;
         //If none
-        float calc = 0;
+        float scale = 0;
         float setSize = size;
         if( count != 0 )
         {
-            // calc ends up as count / 100, so the zigzag amplitude grows with the child count,
+            // scale ends up as count / 100, so the zigzag amplitude grows with the child count,
             // e.g. 4 children and zigZag 100 give 4.
-            calc = 100 / count;
+            scale = 100 / count;
         }
-        if( calc != 0)
+        if( scale != 0)
         {
-            calc = 1 / calc;
+            scale = 1 / scale;
         }
 
         if (alongOtherAxis)
         { 
             for (int i = 0; i < count; i++)
             {
-                RectTransform child1 = rectChildren[i];
+                RectTransform child = rectChildren[i];
                 float min, preferred, flexible;
-                min = LayoutUtility.GetMinSize(child1, axis);
-                preferred = LayoutUtility.GetPreferredSize(child1, axis);
-                flexible = LayoutUtility.GetFlexibleSize(child1, axis);
+                min = LayoutUtility.GetMinSize(child, axis);
+                preferred = LayoutUtility.GetPreferredSize(child, axis);
+                flexible = LayoutUtility.GetFlexibleSize(child, axis);
 
                 if ((axis == 0 ? childForceExpandWidth : childForceExpandHeight))
                 {
@@ -134,11 +134,11 @@ public class ZigZagLayoutGroup : LayoutGroup
                 }
 
                 float itemSize = Mathf.Clamp(innerSize, (float)min, flexible > 0 ? (float)size : (float)preferred);
-                float itemBottom = calc * m_zigZag;
+                float itemBottom = scale * m_zigZag;
                 // Even indices get -itemBottom and odd ones +itemBottom, which alternates the
                 // children up and down.
-                float itemNegative = ( -1 + (i % 2) * 2 ) * itemBottom;
-                SetChildAlongAxis(child1, axis, itemNegative, itemSize);
+                float itemOffset = ( -1 + (i % 2) * 2 ) * itemBottom;
+                SetChildAlongAxis(child, axis, itemOffset, itemSize);
             }
         }
         else
