@@ -133,7 +133,7 @@ public class ZigZagLayoutGroup : LayoutGroup
                     flexible = Mathf.Max(flexible, 1);
                 }
 
-                float itemSize = Mathf.Clamp(innerSize, (float)min, flexible > 0 ? (float)size : (float)preferred);
+                float itemSize = Mathf.Clamp(innerSize, min, flexible > 0 ? size : preferred);
                 float itemBottom = scale * m_zigZag;
                 // Even indices get -itemBottom and odd ones +itemBottom, which alternates the
                 // children up and down.
