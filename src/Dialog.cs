@@ -252,11 +252,11 @@ public class Dialog : MonoBehaviour
 		for (int i = 0; i < dialogAsset.characters.Length; i++)
 		{
 			DialogCharacter character = GetCharacter(dialogAsset.characters[i]);
-			AudioSource asrc = character.transform.gameObject.AddComponent<AudioSource>();
+			AudioSource audioSource = character.transform.gameObject.AddComponent<AudioSource>();
 			// Uses the first mixer group whose path matches "Objects". The spatial blend of 0
 			// plays the line as 2D, at the same volume wherever the character stands.
-			asrc.outputAudioMixerGroup = CanvasSwitcher.instance.audioMixer.FindMatchingGroups("Objects")[0];
-			asrc.spatialBlend = 0f;
+			audioSource.outputAudioMixerGroup = CanvasSwitcher.instance.audioMixer.FindMatchingGroups("Objects")[0];
+			audioSource.spatialBlend = 0f;
 		}
 
 		for (int i = 0; i < dialogAsset.messages.Count; i++)
@@ -284,11 +284,11 @@ public class Dialog : MonoBehaviour
 				dialog.messages[i].messageHolder.GetComponent<Collider2D>().enabled = false;
 			}
 
-			DialogCharacter cc = GetCharacter(dialog.messages[i].character);
-			if (cc != null)
+			DialogCharacter character = GetCharacter(dialog.messages[i].character);
+			if (character != null)
 			{
-				dialog.messages[i].messageHolder.targetTransform = cc.transform;
-				dialog.messages[i].messageHolder.transform.position = cc.transform.position;
+				dialog.messages[i].messageHolder.targetTransform = character.transform;
+				dialog.messages[i].messageHolder.transform.position = character.transform.position;
 			}
 			else
 			{
@@ -603,7 +603,7 @@ public class Dialog : MonoBehaviour
 			Vector3 targetPos = answeringCharacter.transform.position;
 
 			int count = currentMessage.answers.Count;
-			float count1 = count - 1;
+			float lastIndex = count - 1;
 			float calcMinAngle = minAngle * Mathf.Deg2Rad;
 
 			// Answers fan out on an arc centred straight up (PI05) above the answering character.
@@ -619,7 +619,7 @@ public class Dialog : MonoBehaviour
 			{
 				// A single answer takes the midpoint, straight up, and this avoids a division by
 				// zero.
-				normalizedCurrentAngle = count1 > 0 ? i / (count1) : .5f;
+				normalizedCurrentAngle = lastIndex > 0 ? i / (lastIndex) : .5f;
 
 				// The 1 - t term puts answer 0 on the left, so the left and right inputs move
 				// through the list in screen order.
