@@ -242,21 +242,21 @@ public class Dialog : MonoBehaviour
 		// Works on a runtime copy of the asset so that swapping in scene instances of holders and
 		// answers never alters the shared asset.
 		dialog = Instantiate<DialogAsset>(dialogAsset);
-		GameObject wrongAnswerObj = (GameObject)Instantiate(((Component)dialog.wrongAnswerHolder).gameObject, base.transform.position, base.transform.rotation);
+		GameObject wrongAnswerObj = (GameObject)Instantiate(dialog.wrongAnswerHolder.gameObject, base.transform.position, base.transform.rotation);
 
 		wrongAnswerObj.transform.SetParent(base.transform);
 		wrongAnswer = wrongAnswerObj.GetComponent<DialogMessageHolder>();
 		wrongAnswer.targetDialog = this;
-		((Component)wrongAnswer).gameObject.SetActive(false);
+		wrongAnswer.gameObject.SetActive(false);
 
 		for (int i = 0; i < dialogAsset.characters.Length; i++)
 		{
 			DialogCharacter character = GetCharacter(dialogAsset.characters[i]);
-			AudioSource asrc = character.transform.gameObject.AddComponent<AudioSource>();
+			AudioSource audioSource = character.transform.gameObject.AddComponent<AudioSource>();
 			// Uses the first mixer group whose path matches "Objects". The spatial blend of 0
 			// plays the line as 2D, at the same volume wherever the character stands.
-			asrc.outputAudioMixerGroup = CanvasSwitcher.instance.audioMixer.FindMatchingGroups("Objects")[0];
-			asrc.spatialBlend = 0f;
+			audioSource.outputAudioMixerGroup = CanvasSwitcher.instance.audioMixer.FindMatchingGroups("Objects")[0];
+			audioSource.spatialBlend = 0f;
 		}
 
 		for (int i = 0; i < dialogAsset.messages.Count; i++)
@@ -274,25 +274,25 @@ public class Dialog : MonoBehaviour
 
 			dialog.messages[i].messageHolder = Instantiate<DialogMessageHolder>(dialogAsset.messages[i].messageHolder);
 			dialog.messages[i].messageHolder.targetDialog = this;
-			((Component)dialog.messages[i].messageHolder).gameObject.SetActive(false);
-			((Component)dialog.messages[i].messageHolder).transform.SetParent(holder.transform);
+			dialog.messages[i].messageHolder.gameObject.SetActive(false);
+			dialog.messages[i].messageHolder.transform.SetParent(holder.transform);
 
-			dialog.messages[i].messageHolder.bubbleArrow = SpawnBubbleArrow(((Component)dialog.messages[i].messageHolder).transform, GetCharacter(dialog.messages[i].character));
+			dialog.messages[i].messageHolder.bubbleArrow = SpawnBubbleArrow(dialog.messages[i].messageHolder.transform, GetCharacter(dialog.messages[i].character));
 
 			if (dialog.messages[i].type == DialogMessageType.QUESTION)
 			{
-				((Component)dialog.messages[i].messageHolder).GetComponent<Collider2D>().enabled = false;
+				dialog.messages[i].messageHolder.GetComponent<Collider2D>().enabled = false;
 			}
 
-			DialogCharacter cc = GetCharacter(dialog.messages[i].character);
-			if (cc != null)
+			DialogCharacter character = GetCharacter(dialog.messages[i].character);
+			if (character != null)
 			{
-				dialog.messages[i].messageHolder.targetTransform = cc.transform;
-				((Component)dialog.messages[i].messageHolder).transform.position = cc.transform.position;
+				dialog.messages[i].messageHolder.targetTransform = character.transform;
+				dialog.messages[i].messageHolder.transform.position = character.transform.position;
 			}
 			else
 			{
-				((Component)dialog.messages[i].messageHolder).transform.localPosition = Vector3.zero;
+				dialog.messages[i].messageHolder.transform.localPosition = Vector3.zero;
 			}
 
 			for (int a = 0; a < dialogAsset.messages[i].answers.Count; a++)
@@ -301,9 +301,9 @@ public class Dialog : MonoBehaviour
 					continue;
 
 				dialog.messages[i].answers[a].answer = Instantiate<DialogAnswerTrigger>(dialogAsset.messages[i].answers[a].answer);
-				((Component)dialog.messages[i].answers[a].answer).gameObject.SetActive(false);
-				((Component)dialog.messages[i].answers[a].answer).transform.SetParent(holder.transform);
-				((Component)dialog.messages[i].answers[a].answer).transform.localPosition = Vector3.zero;
+				dialog.messages[i].answers[a].answer.gameObject.SetActive(false);
+				dialog.messages[i].answers[a].answer.transform.SetParent(holder.transform);
+				dialog.messages[i].answers[a].answer.transform.localPosition = Vector3.zero;
 				dialog.messages[i].answers[a].answer.targetDialog = this;
 			}
 		}
@@ -467,9 +467,9 @@ public class Dialog : MonoBehaviour
 		Debug.Log("Dialog failed");
 		DeactivateQuestion(questionCounter);
 
-		((Component)wrongAnswer).transform.position = talkingCharacter.transform.position + new Vector3(0f, talkingCharacter.placementRadius * placementRadius, 0f);
+		wrongAnswer.transform.position = talkingCharacter.transform.position + new Vector3(0f, talkingCharacter.placementRadius * placementRadius, 0f);
 
-		((Component)wrongAnswer).gameObject.SetActive(true);
+		wrongAnswer.gameObject.SetActive(true);
 
 		yield return new WaitForSeconds(1f);
 
@@ -477,7 +477,7 @@ public class Dialog : MonoBehaviour
 		// _dialogStarted is reset only after the handlers run, so that call still returns early.
 		activeFailedCoroutine = null;
 
-		((Component)wrongAnswer).gameObject.SetActive(false);
+		wrongAnswer.gameObject.SetActive(false);
 
 		m_onDialogFailed.Invoke(questionCounter);
 
@@ -593,7 +593,7 @@ public class Dialog : MonoBehaviour
 
 		float deltaTime = Time.deltaTime;
 
-		var trans = ((Component)currentMessage.messageHolder).transform;
+		var trans = currentMessage.messageHolder.transform;
 		Vector3 posVector = trans.position;
 
 		trans.position = talkingCharacter.transform.position + new Vector3(0f, talkingCharacter.placementRadius * placementRadius, 0f);
@@ -603,7 +603,7 @@ public class Dialog : MonoBehaviour
 			Vector3 targetPos = answeringCharacter.transform.position;
 
 			int count = currentMessage.answers.Count;
-			float count1 = count - 1;
+			float lastIndex = count - 1;
 			float calcMinAngle = minAngle * Mathf.Deg2Rad;
 
 			// Answers fan out on an arc centred straight up (PI05) above the answering character.
@@ -619,7 +619,7 @@ public class Dialog : MonoBehaviour
 			{
 				// A single answer takes the midpoint, straight up, and this avoids a division by
 				// zero.
-				normalizedCurrentAngle = count1 > 0 ? i / (count1) : .5f;
+				normalizedCurrentAngle = lastIndex > 0 ? i / (lastIndex) : .5f;
 
 				// The 1 - t term puts answer 0 on the left, so the left and right inputs move
 				// through the list in screen order.
@@ -628,7 +628,7 @@ public class Dialog : MonoBehaviour
 				calcVector.y = Mathf.Sin(calcAngle) * answeringCharacter.placementRadius * placementRadius;
 
 				DialogAnswer dialogAnswer = currentMessage.answers[i];
-				Transform transAnswer = ((Component)dialogAnswer.answer).transform;
+				Transform transAnswer = dialogAnswer.answer.transform;
 				transAnswer.position = targetPos + calcVector;
 			}
 		}
