@@ -111,39 +111,39 @@ namespace Melderel
                     return null;
                 }
 
-                var temp = _loadedScene._checkpoints;
-                if (temp == null || temp.Length == 0)
+                var checkpoints = _loadedScene._checkpoints;
+                if (checkpoints == null || checkpoints.Length == 0)
                 {
                     Debug.LogError("No Checkpoint in scene!");
                     return null;
                 }
 
-                // Without a chosen asset, the first BEGINNING checkpoint wins, then temp[0]. With
-                // an asset, the match is by reference, with temp[0] as the fallback.
+                // Without a chosen asset, the first BEGINNING checkpoint wins, then checkpoints[0]. With
+                // an asset, the match is by reference, with checkpoints[0] as the fallback.
                 if (_respawnCheckpointAsset == null)
                 {
-                    for (var i = 0; i < temp.Length; i++)
+                    for (var i = 0; i < checkpoints.Length; i++)
                     {
-                        if (temp[i] == null || temp[i].checkpointAsset == null || temp[i].checkpointAsset.type != CheckpointType.BEGINNING)
+                        if (checkpoints[i] == null || checkpoints[i].checkpointAsset == null || checkpoints[i].checkpointAsset.type != CheckpointType.BEGINNING)
                             continue;
 
-                        return temp[i];
+                        return checkpoints[i];
                     }
 
                     Debug.LogWarning("No Checkpoint is set as beginning, taking first");
-                    return temp[0];
+                    return checkpoints[0];
                 }
 
-                for (var i = 0; i < temp.Length; i++)
+                for (var i = 0; i < checkpoints.Length; i++)
                 {
-                    if (temp[i] == null || temp[i].checkpointAsset == null || temp[i].checkpointAsset != _respawnCheckpointAsset)
+                    if (checkpoints[i] == null || checkpoints[i].checkpointAsset == null || checkpoints[i].checkpointAsset != _respawnCheckpointAsset)
                         continue;
 
-                    return temp[i];
+                    return checkpoints[i];
                 }
 
                 Debug.LogWarning("Checkpoint not found, taking first");
-                return temp[0];
+                return checkpoints[0];
             }
         }
 
