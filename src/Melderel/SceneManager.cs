@@ -463,14 +463,14 @@ namespace Melderel
 
             // Time is frozen during the respawn. The previous scale is restored only when the
             // transition callback runs.
-            var temp = Time.timeScale;
+            var previousTimeScale = Time.timeScale;
             Time.timeScale = 0;
             RespawnInternal(character);
 
             CameraController.ForceUpdate ();
             CameraController.ShowTransition(false, 0.5f, character.trigger.transform, delegate()
                 {
-                    Time.timeScale = temp;
+                    Time.timeScale = previousTimeScale;
                     _spawning = false;
                 }, TransitionType.DEFAULT);
         }
@@ -481,7 +481,7 @@ namespace Melderel
             // run its own setup first.
             yield return new WaitForEndOfFrame();
 
-            var temp = Time.timeScale;
+            var previousTimeScale = Time.timeScale;
             Time.timeScale = 0;
             RespawnInternal(character);
             character.gameObject.SetActive(true);
@@ -496,7 +496,7 @@ namespace Melderel
             CameraController.ShowTransition(false, 0.5f, character.trigger.transform, delegate()
                 {
 
-					Time.timeScale = temp;
+					Time.timeScale = previousTimeScale;
                     _spawning = false;
                     // OnFirstSpawn fires only for the first spawn, after the transition ends.
                     if (firstSpawn && OnFirstSpawn != null)
