@@ -67,12 +67,12 @@ public class CameraObjectFollow : AbstractCameraBehaviour
             return;
         if (target == null)
             return;
-        Vector3 normalizedPosition = Vector3.SmoothDamp(camera.transform.position - (Vector3)_appliedOffset, target.position, ref _smoothDampVelocity, smoothDampTime);
+        Vector3 smoothedPosition = Vector3.SmoothDamp(camera.transform.position - (Vector3)_appliedOffset, target.position, ref _smoothDampVelocity, smoothDampTime);
 
         // The X/Y is smoothed from the position without last frame's offset but Z is kept from
         // the camera, then the behaviour offset is added.
         _appliedOffset = offset;
-        camera.transform.position = new Vector3(normalizedPosition.x, normalizedPosition.y, camera.transform.position.z) + (Vector3)offset;
+        camera.transform.position = new Vector3(smoothedPosition.x, smoothedPosition.y, camera.transform.position.z) + (Vector3)offset;
         cameraController.zoom = Mathf.SmoothDamp(cameraController.zoom, (cameraController.defaultZoom / zoom), ref _smoothZoomDampVelocity,
                                           smoothZoomDampTime);
     }
