@@ -411,8 +411,8 @@ public class CameraController : MonoBehaviour
 
         if (instance.circleMaskController == null)
         {
-            GameObject instantiate = new GameObject("Circle Mask");
-            instance.circleMaskController = instantiate.AddComponent<CircleMaskController>();
+            GameObject maskObject = new GameObject("Circle Mask");
+            instance.circleMaskController = maskObject.AddComponent<CircleMaskController>();
         }
 
         CircleMaskController maskController = instance.circleMaskController;
@@ -464,8 +464,8 @@ public class CameraController : MonoBehaviour
 
 		if (instance.cinemaMaskController == null)
 		{
-            GameObject instantiate = new GameObject("Cinema Mask");
-			instance.cinemaMaskController = instantiate.AddComponent<CinemaMaskController>();
+            GameObject maskObject = new GameObject("Cinema Mask");
+			instance.cinemaMaskController = maskObject.AddComponent<CinemaMaskController>();
 		}
 		
         CinemaMaskController maskController = instance.cinemaMaskController;
