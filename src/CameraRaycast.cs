@@ -217,7 +217,7 @@ public class CameraRaycast : MonoBehaviour
 		RAYCAST_CAMERAS.Sort(SortCameraArray);
 	}
 	
-	public static void RemoveCamera(CameraRaycast Camera)
+	public static void RemoveCamera(CameraRaycast camera)
 	{
 		if(RAYCAST_CAMERAS == null)
 		{
@@ -226,7 +226,7 @@ public class CameraRaycast : MonoBehaviour
 		
 		// Null resets the list so the search overloads can return early without touching an empty
 		// list.
-		RAYCAST_CAMERAS.Remove(Camera);
+		RAYCAST_CAMERAS.Remove(camera);
 		
 		if(RAYCAST_CAMERAS.Count == 0)
 		{
