@@ -57,7 +57,6 @@ public class AudioAmbientController : MonoBehaviour {
 	}
 
 	IEnumerator FadeIn () {
-		float direction = 1f;
 		float target = 1f;
 		bool end = false;
 
@@ -87,9 +86,7 @@ public class AudioAmbientController : MonoBehaviour {
 	}
 
 	IEnumerator CrossFade () {
-		float direction = 1f;
 		float target = 1f;
-		float v = 0f;
 		bool end = false;
 
 		normalVolume = 0f;
