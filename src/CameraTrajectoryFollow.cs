@@ -54,8 +54,6 @@ public class CameraTrajectoryFollow : AbstractCameraBehaviour
         Vector3 cameraPosition = camera.transform.position;
         Vector3 objectivePosition = characterController.transform.position;
 
-        Vector3 velocity = characterController.velocity;
-        float velocityThreshold = 0.01f;
         cameraPosition = objectivePosition + _cameraOffset;
 
         // On a locked axis the camera keeps its position unless a trajectory exists, then it jumps
