@@ -83,8 +83,8 @@ public class ShiftPuzzle : MonoBehaviour, IPointerDownHandler
         }
 
         //preprocess puzzle
-        topLeft.x = -(float)(columns * tileSpacing - tileSpacing) * 0.5f;
-        topLeft.y = (float)(rows * tileSpacing - tileSpacing) * 0.5f;
+        topLeft.x = -(columns * tileSpacing - tileSpacing) * 0.5f;
+        topLeft.y = (rows * tileSpacing - tileSpacing) * 0.5f;
 
         List<int> finalPositions = new List<int>();
         for (int i = 0; i < tiles.Count; i++)
@@ -98,8 +98,8 @@ public class ShiftPuzzle : MonoBehaviour, IPointerDownHandler
             }
             finalPositions.Add(tiles[i].finalPosition);
             tiles[i].transform.localPosition = new Vector3(
-                topLeft.x + (tileSpacing * (Mathf.Repeat((float)i, (float)columns))),
-                topLeft.y - (tileSpacing * (Mathf.Floor((float)(i / columns)))),
+                topLeft.x + (tileSpacing * (Mathf.Repeat(i, columns))),
+                topLeft.y - (tileSpacing * (Mathf.Floor(i / columns))),
                 0);
             // Tiles are laid out in child order, so the shuffle is whatever order the children
             // have in the hierarchy.
@@ -127,10 +127,10 @@ public class ShiftPuzzle : MonoBehaviour, IPointerDownHandler
         {
             // Hit test against each cell's half-spacing square; a tap on the gap cell also matches
             // and is ignored by TileClicked.
-            if (pos.x < (topLeft.x + (tileSpacing * Mathf.Repeat((float)i, (float)columns))) + (tileSpacing * 0.5f) &&
-                pos.x > (topLeft.x + (tileSpacing * Mathf.Repeat((float)i, (float)columns))) - (tileSpacing * 0.5f) &&
-                pos.y < (topLeft.y - (tileSpacing * (Mathf.Floor((float)(i / columns))))) + (tileSpacing * 0.5f) &&
-                pos.y > (topLeft.y - (tileSpacing * (Mathf.Floor((float)(i / columns))))) - (tileSpacing * 0.5f))
+            if (pos.x < (topLeft.x + (tileSpacing * Mathf.Repeat(i, columns))) + (tileSpacing * 0.5f) &&
+                pos.x > (topLeft.x + (tileSpacing * Mathf.Repeat(i, columns))) - (tileSpacing * 0.5f) &&
+                pos.y < (topLeft.y - (tileSpacing * (Mathf.Floor(i / columns)))) + (tileSpacing * 0.5f) &&
+                pos.y > (topLeft.y - (tileSpacing * (Mathf.Floor(i / columns)))) - (tileSpacing * 0.5f))
             {
                 TileClicked(i);
                 break;
@@ -144,10 +144,10 @@ public class ShiftPuzzle : MonoBehaviour, IPointerDownHandler
     /// <param name="tile">index of clicked tile</param>
     public void TileClicked(int tile)
     {
-        int tileRow = Mathf.FloorToInt((float)(tile / columns));
+        int tileRow = Mathf.FloorToInt(tile / columns);
         int tileColumn = tile - tileRow * columns;
 
-        int gapRow = Mathf.FloorToInt((float)(gap / columns));
+        int gapRow = Mathf.FloorToInt(gap / columns);
         int gapColumn = gap - gapRow * columns;
 
         // A tile moves only when it shares a row or column with the gap; taps on the gap itself or
@@ -225,7 +225,7 @@ public class ShiftPuzzle : MonoBehaviour, IPointerDownHandler
         {
             if (tiles[i].position == tile)
             {
-                int newRow = Mathf.FloorToInt((float)(newTile / columns));
+                int newRow = Mathf.FloorToInt(newTile / columns);
                 int newColumn = newTile - newRow * columns;
 
                 // Taps are blocked while the tween runs; the first finishing tween re-enables
