@@ -231,8 +231,8 @@ public class RotateWithFinger : UIBehaviour,
                 // dividing by zero.
                 if (magnitude != 0)
                 {
-                    directionNormalized.x = (float)newPos.x / magnitude;
-                    directionNormalized.y = (float)newPos.y / magnitude;
+                    directionNormalized.x = newPos.x / magnitude;
+                    directionNormalized.y = newPos.y / magnitude;
                 }
 
                 // In finger mode, the change in angle since the last frame, converted to degrees
