@@ -214,12 +214,12 @@ public class RotateWithFinger : UIBehaviour,
             // 100 turns world units into degrees per second.
             if (PlayerCursor.active)
             {
-                var prevPos = (Vector2)CameraRaycast.ScreenToWorld(targetCamera, fingerDownPos, transform);
+                var downPos = (Vector2)CameraRaycast.ScreenToWorld(targetCamera, fingerDownPos, transform);
                 var newPos = (Vector2)CameraRaycast.ScreenToWorld(targetCamera, fingerMovePos, transform);
 
                 // fingerDownPos is never updated during a drag, so the speed grows with total
                 // distance, like a joystick, and does not track movement per frame.
-                _velocity = -(newPos.x - prevPos.x) * 100.0f;
+                _velocity = -(newPos.x - downPos.x) * 100.0f;
                 _directionAngle += Mathf.Clamp(_velocity, -rotationHoldingSpeed, rotationHoldingSpeed) * Time.deltaTime;
             }
             else
