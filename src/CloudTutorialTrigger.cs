@@ -114,13 +114,13 @@ public class CloudTutorialTrigger : MonoBehaviour {
     /// The swipe loop re-arms itself through the tween callbacks; it only starts while enabled and
     /// the trigger holds a collider, and falls back to NONE as soon as either stops being true.
     /// </summary>
-    private void SwipeGesture(Transform @from, Transform to) {
+    private void SwipeGesture(Transform from, Transform to) {
         if (!this.enabled || !this.trigger.occupied)
             return;
         
         // The outline is shown only when the two points are more than half a unit apart, so a
         // near-zero drag shows no target.
-        if (Vector2.Distance(@from.position, to.position) > 0.5f) {
+        if (Vector2.Distance(from.position, to.position) > 0.5f) {
             this.cloudOutline.gameObject.SetActive(true);
         }
 
@@ -130,9 +130,9 @@ public class CloudTutorialTrigger : MonoBehaviour {
             if (this.enabled && this.trigger.occupied) {
                 this.cloudOutline.gameObject.SetActive(false);
                 this.cursor.MouseUp(0.1f);
-                this.cursor.MoveTo(@from, 0.5f, delegate(TinyTween tween2) {
+                this.cursor.MoveTo(from, 0.5f, delegate(TinyTween tween2) {
                     if (this.enabled && this.trigger.occupied) {
-                        this.SwipeGesture(@from, to);
+                        this.SwipeGesture(from, to);
                     }
                     else {
                         this.ChangeState(PuzzleState.NONE);

@@ -116,7 +116,7 @@ public class MoveToTutorialTrigger : MonoBehaviour {
                 this.cursor.MouseUp(0.1f);
                 this.cursor.MoveTo(from, 0.5f, delegate(TinyTween tween2) {
                     if (this.enabled && this.trigger.occupied) {
-                        this.SwipeGesture(@from, to);
+                        this.SwipeGesture(from, to);
                     }
                     else {
                         this.ChangeState(PuzzleState.NONE);
