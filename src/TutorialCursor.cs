@@ -77,8 +77,8 @@ public class TutorialCursor : MonoBehaviour {
     public void MoveTo(Vector3 position, float duration = 1f, TinyTween.TinyTweenDelegate onComplete = null) {
 		CreateTween();
 		tween.duration = duration;
-		tween.OnUpdate = delegate (TinyTween tempTween) {
-			Vector3 pos = Vector3.Lerp(this.transform.position, position, tempTween.easingProgress);
+		tween.OnUpdate = delegate (TinyTween t) {
+			Vector3 pos = Vector3.Lerp(this.transform.position, position, t.easingProgress);
 			pos.z = this.transform.position.z;
 			this.transform.position = pos;
 		};
@@ -99,10 +99,10 @@ public class TutorialCursor : MonoBehaviour {
 		startCursorPosition = this.transform.position;
 		CreateTween();
 		tween.duration = duration;
-		tween.OnUpdate = delegate (TinyTween tempTween) {
+		tween.OnUpdate = delegate (TinyTween t) {
 			// Stops moving if the target is destroyed mid-tween.
 			if(position != null) {
-				Vector3 pos = Vector3.Lerp(startCursorPosition, position.position + offset, tempTween.easingProgress);
+				Vector3 pos = Vector3.Lerp(startCursorPosition, position.position + offset, t.easingProgress);
 				pos.z = this.transform.position.z;
 				this.transform.position = pos;
 			}
