@@ -89,10 +89,10 @@ public class TutorialCursor : MonoBehaviour {
 	/// <summary>
 	/// Follows a moving Transform from a fixed start position; a null target is ignored.
 	/// </summary>
-	public void MoveTo(Transform position, Vector3 offset, float duration = 1f,
+	public void MoveTo(Transform target, Vector3 offset, float duration = 1f,
 		TinyTween.TinyTweenDelegate onComplete = null) {
 
-		if(position == null) {
+		if(target == null) {
 			return;
 		}
 
@@ -101,8 +101,8 @@ public class TutorialCursor : MonoBehaviour {
 		tween.duration = duration;
 		tween.OnUpdate = delegate (TinyTween t) {
 			// Stops moving if the target is destroyed mid-tween.
-			if(position != null) {
-				Vector3 pos = Vector3.Lerp(startCursorPosition, position.position + offset, t.easingProgress);
+			if(target != null) {
+				Vector3 pos = Vector3.Lerp(startCursorPosition, target.position + offset, t.easingProgress);
 				pos.z = this.transform.position.z;
 				this.transform.position = pos;
 			}
@@ -111,9 +111,9 @@ public class TutorialCursor : MonoBehaviour {
 		tween.Restart();
 	}
 
-	public void MoveTo(Transform position, float duration = 1f,
+	public void MoveTo(Transform target, float duration = 1f,
 		TinyTween.TinyTweenDelegate onComplete = null) {
-		MoveTo(position, Vector3.zero, duration, onComplete);
+		MoveTo(target, Vector3.zero, duration, onComplete);
 	}
 	
 	public void Show(float duration = 0.1f) {
