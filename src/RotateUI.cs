@@ -181,8 +181,8 @@ public class RotateUI : UIBehaviour,  IPointerDownHandler, IDragHandler, IPointe
                     // Snapping acts like a spring toward the nearest multiple of snapAngle; with
                     // snapAngle 45 and directionAngle 50, the target is 45 and velocity drops by 5
                     // * snapDampening each frame.
-                    float snapAngleAdd = Mathf.Round(directionAngle / snapAngle) * snapAngle;
-                    velocity -= (directionAngle - snapAngleAdd) * snapDampening;
+                    float nearestSnapAngle = Mathf.Round(directionAngle / snapAngle) * snapAngle;
+                    velocity -= (directionAngle - nearestSnapAngle) * snapDampening;
                 }
             }
             directionAngle += velocity * deltaTime;
