@@ -90,17 +90,17 @@ public class MatchCircles : UIBehaviour
 	
 	void Update ()
 	{
-		bool check = true;
+		bool allMatching = true;
 		// Every item is checked without stopping early, so each one's match events stay current.
 		for (int i = 0; i < circles.Length; i ++)
 		{
 			if (!circles[i].isMatchingAngle)
 			{
-				check = false;
+				allMatching = false;
 			}
 		}
 		
-		if (check)
+		if (allMatching)
 		{
 			for (int i = 0; i < circles.Length; i ++)
 			{
