@@ -157,7 +157,7 @@ public class HintScreenControl : MonoBehaviour
 				float normalizedEnd = roateUI.maxAngle - 5f;
 				float normalized = Mathf.InverseLerp(normalizedStart, normalizedEnd, roateUI._rotation);
 
-				float st = 0;
+				float itemPosition = 0;
 				float delta = 0;
 				int count = hintItems.Count;
 				float maxIndex = count - 1;
@@ -165,9 +165,9 @@ public class HintScreenControl : MonoBehaviour
 
 				for(int i = 0; i < count; i++) {
 					if (maxIndex > 0) {
-						st = ((float)i / maxIndex);
+						itemPosition = ((float)i / maxIndex);
 					}
-					delta = Mathf.Abs(st - normalized);
+					delta = Mathf.Abs(itemPosition - normalized);
 
 					if (hintItems[i] == null)
 						continue;
