@@ -9,8 +9,7 @@ public class KingAnimationSmb : StateMachineBehaviour {
     const string walkAnimation = "4 walk like boss";
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {
 
-        var walkAnimaitonHash = Animator.StringToHash(walkAnimation);
-        if (stateInfo.shortNameHash == walkAnimaitonHash) {
+        if (stateInfo.shortNameHash == Animator.StringToHash(walkAnimation)) {
                 // Forces the boss to face left with a -1 x scale before it starts moving.
                 animator.transform.localScale = new Vector3(-1, 1, 1);
                 animator.transform.parent.GetComponent<MovingObject>().ActivateMovement();
