@@ -39,7 +39,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
 
     //swipe detection
     // Looked up in Start: the engine rejects NameToLayer while the component is constructed.
-    private int layerMask;
+    private int touchCollidersLayer;
     private Vector2[] swipeBuffer = new Vector2[5];
 
     // controls how quickly you have to swipe in order for it to be detected (in pixels per second)
@@ -113,7 +113,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
 
         // The query is limited to the camera frustum bounds, so only targets on screen can be
         // picked.
-        Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << layerMask);
+        Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << touchCollidersLayer);
         if (overlaps != null && overlaps.Length > 0)
         {
             float closestDistance = 0;
@@ -165,7 +165,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
     {
         Bounds bounds = CameraController.instance.frustumBounds;
 
-        Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << layerMask);
+        Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << touchCollidersLayer);
         if (overlaps != null && overlaps.Length > 0)
         {
             Vector2 target;
@@ -333,7 +333,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
 
     void Start()
     {
-        layerMask = LayerMask.NameToLayer("TouchColliders");
+        touchCollidersLayer = LayerMask.NameToLayer("TouchColliders");
         ResetFinPosition();
     }
     Vector2 GetColliderPosition(Collider2D collider)
@@ -365,7 +365,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
         {
             Bounds bounds = CameraController.instance.frustumBounds;
 
-            Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << layerMask);
+            Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << touchCollidersLayer);
             if (overlaps != null && overlaps.Length > 0)
             {
                 for (int i = 0; i < overlaps.Length; i++)
