@@ -116,8 +116,8 @@ public class CALDAZAAppleTVInput : CALDAZAInput
         Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << touchCollidersLayer);
         if (overlaps != null && overlaps.Length > 0)
         {
-            float closestDistance = 0;
-            float leastClosestDistance = float.MaxValue;
+            float distance = 0;
+            float closestDistance = float.MaxValue;
             Collider2D closestItem = null;
 
             for (int i = 0; i < overlaps.Length; i++)
@@ -132,10 +132,10 @@ public class CALDAZAAppleTVInput : CALDAZAInput
                 // The current selection is skipped so that a new search always moves away from it.
                 if (_selectedCollider == overlaps[i]) continue;
 
-                closestDistance = (position - origin).magnitude;
-                if (closestDistance < leastClosestDistance)
+                distance = (position - origin).magnitude;
+                if (distance < closestDistance)
                 {
-                    leastClosestDistance = closestDistance;
+                    closestDistance = distance;
                     closestItem = overlaps[i];
                 }
             }
