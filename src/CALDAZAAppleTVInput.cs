@@ -168,7 +168,6 @@ public class CALDAZAAppleTVInput : CALDAZAInput
         Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << touchCollidersLayer);
         if (overlaps != null && overlaps.Length > 0)
         {
-            Vector2 target;
             Vector2 targetDir;
             float dot = 0;
             float distance = 0;
@@ -186,8 +185,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
 
                 if (_selectedCollider == overlaps[i]) continue;
 
-                target = position - origin;
-                targetDir = target;
+                targetDir = position - origin;
                 distance = targetDir.magnitude;
 
                 if (distance > 0f)
