@@ -309,12 +309,12 @@ public class CALDAZAAppleTVInput : CALDAZAInput
             else // will execute every frame after the button is pressed
             {
                 // get the data needed to define the swipe
-                Vector2 finPosition = GetFingerDelta();
+                Vector2 velocity = GetFingerDelta();
                 // convert the delta into a velocity
-                finPosition.x /= Time.unscaledDeltaTime;
-                finPosition.y /= Time.unscaledDeltaTime;
+                velocity.x /= Time.unscaledDeltaTime;
+                velocity.y /= Time.unscaledDeltaTime;
 
-                Swipe(finPosition); // record the swipe velocity
+                Swipe(velocity); // record the swipe velocity
             }
         }
     }
