@@ -355,7 +355,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
     void ResetFinPosition()
     {
         //check if lastCollider is still visible
-        bool resetPosition = false;
+        bool selectionVisible = false;
         // Keeps the current selection if it is still active and inside the camera frustum;
         // otherwise snaps to the item nearest the cursor, or to the screen centre when there is
         // none.
@@ -371,13 +371,13 @@ public class CALDAZAAppleTVInput : CALDAZAInput
                     if (overlaps[i] == null || !overlaps[i].isActiveAndEnabled) continue;
                     if (overlaps[i] == _selectedCollider)
                     {
-                        resetPosition = true;
+                        selectionVisible = true;
                         break;
                     }
                 }
             }
         }
-        if (!resetPosition)
+        if (!selectionVisible)
         {
             // Cleared first so that FindNearestItem does not skip the old selection.
             _selectedCollider = null;
