@@ -480,10 +480,10 @@ public class CALDAZAAppleTVInput : CALDAZAInput
                     localTouchStartPosition = GetFingerPosition();
             }
 
-            bool cursorMove = GetCursorDown();
-            if (cursorDown != cursorMove)
+            bool cursorHeld = GetCursorDown();
+            if (cursorDown != cursorHeld)
             {
-                cursorDown = cursorMove;
+                cursorDown = cursorHeld;
                 if (cursorDown)
                 {
                     cursorDownTime = Time.realtimeSinceStartup;
