@@ -390,13 +390,13 @@ public class CALDAZAAnimationController : MonoBehaviour
             var scale = renderer.originalLocalScale;
             Vector2 dir = characterController.rawInputDirection;
 
-            float negativeDir = 0;
+            float facing = 0;
 
             // While in the bark state, the character faces the target. Mathf.Sign returns 1 for 0,
             // so a target at the same x gives facing right.
             if (animator.GetCurrentAnimatorStateInfo(0).shortNameHash == barkHash && barkTarget != null)
             {
-                negativeDir = Mathf.Sign(barkTarget.position.x - characterController.transform.position.x);
+                facing = Mathf.Sign(barkTarget.position.x - characterController.transform.position.x);
             }
             else if (characterVelocityX == 0)
             {
@@ -404,25 +404,25 @@ public class CALDAZAAnimationController : MonoBehaviour
                 // left only, -x for right only.
                 if (characterController.collisionState.standindOnLeftSide == true && characterController.collisionState.standindOnRightSide == false)
                 {
-                    negativeDir = 1;
+                    facing = 1;
                 }
                 else if (characterController.collisionState.standindOnLeftSide == false && characterController.collisionState.standindOnRightSide == true)
                 {
-                    negativeDir = -1;
+                    facing = -1;
                 }
                 else
                 {
-                    negativeDir = dir.x;
+                    facing = dir.x;
                 }
                     
             }
             else
             {
-                negativeDir = dir.x;
+                facing = dir.x;
             }
 
             // Any non-negative value, including 0 with no input, leaves the skeleton unflipped.
-            skeletonAnimator.skeleton.FlipX = (negativeDir < 0);
+            skeletonAnimator.skeleton.FlipX = (facing < 0);
         }
     }
 
