@@ -105,30 +105,30 @@ public class CollisionTrigger : UIBehaviour {
     public void ColliderEnter(Collider2D collider) {
         // check non actual colliders
         // and make sure that this just a new colldier
-        var addon = false;
+        var found = false;
         for (var i = 0; i < this.colliders.Count; i++) {
             if (this.colliders[i] == null) {
                 // i-- keeps the index on the next element after removal.
                 this.colliders.RemoveAt(i--);
             }
             else if (this.colliders[i] == collider) {
-                addon = true;
+                found = true;
                 break;
             }
         }
 
-        if (!addon) {
-            var occupied = this.colliders.Count == 0;
+        if (!found) {
+            var wasEmpty = this.colliders.Count == 0;
 
             this.colliders.Add(collider);
 
-            if (occupied)
+            if (wasEmpty)
                 this.m_onBeginBeingOccupied.Invoke(collider);
         }
     }
 
     public void ColliderExit(Collider2D collider) {
-        var remove = false;
+        var removed = false;
 
         for (var i = 0; i < this.colliders.Count; i++) {
             if (this.colliders[i] == null) {
@@ -136,14 +136,14 @@ public class CollisionTrigger : UIBehaviour {
             }
             else if (this.colliders[i] == collider) {
                 this.colliders.RemoveAt(i--);
-                remove = true;
+                removed = true;
                 break;
             }
         }
 
         // onStopBeingOccupied fires only when this call removed a real entry and left the list
         // empty; a sweep of nulls alone raises nothing.
-        if (remove && this.colliders.Count == 0) {
+        if (removed && this.colliders.Count == 0) {
             this.m_onStopBeingOccupied.Invoke(collider);
         }
     }
