@@ -55,18 +55,18 @@ public class EyeController : MonoBehaviour
             Vector2 diff = (Vector2)(characterTransform.position - eyeGraphics.position);
             float diffMag = diff.magnitude;
 
-            Vector2 nNormal = Vector2.zero;
+            Vector2 direction = Vector2.zero;
             // A player exactly on the eye gives zero length; skipping the divide leaves the pupil
             // centred instead of producing NaN.
             if (diffMag != 0)
             {
-                nNormal.x = diff.x / diffMag;
-                nNormal.y = diff.y / diffMag;
+                direction.x = diff.x / diffMag;
+                direction.y = diff.y / diffMag;
             }
 
             // Offset grows linearly with distance and caps at areaRadius. With radius 0.25 and
             // areaRadius 3, a player 1.5 away puts the pupil 0.125 from centre.
-            Vector2 pupilPosWithRadius = nNormal * pupilMoveRadius * Mathf.Clamp01(diffMag / areaRadius);
+            Vector2 pupilPosWithRadius = direction * pupilMoveRadius * Mathf.Clamp01(diffMag / areaRadius);
 
             pupilGraphics.localPosition = new Vector3(pupilPosWithRadius.x, pupilPosWithRadius.y, pupilGraphics.localPosition.z);
 
