@@ -15,11 +15,11 @@ public class TeleportTrigger : MonoBehaviour
 			return;
 		}
 
-		ITeleportable platform = collider.attachedRigidbody.GetComponent(typeof(ITeleportable)) as ITeleportable;
-		if (platform == null) {
+		ITeleportable teleportable = collider.attachedRigidbody.GetComponent(typeof(ITeleportable)) as ITeleportable;
+		if (teleportable == null) {
 			return;
 		}
-		platform.Teleport(teleportTarget.position);
+		teleportable.Teleport(teleportTarget.position);
 		
 		var character = collider.attachedRigidbody.GetComponent<CALDAZACharacterController>();
 		// The camera is snapped after teleporting a character so it does not pan across the jump.
