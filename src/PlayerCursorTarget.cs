@@ -22,8 +22,7 @@ public class PlayerCursorTarget : MonoBehaviour
                 }
                 else
                 {
-                    Matrix4x4 matrix = transform.localToWorldMatrix;
-                    return matrix.MultiplyPoint((Vector3)((Vector2)transform.worldToLocalMatrix.MultiplyPoint(target.transform.position) + offset));
+                    return transform.localToWorldMatrix.MultiplyPoint((Vector3)((Vector2)transform.worldToLocalMatrix.MultiplyPoint(target.transform.position) + offset));
                 }
             }
             else
