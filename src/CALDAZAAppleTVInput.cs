@@ -39,7 +39,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
 
     //swipe detection
     // Looked up in Start: the engine rejects NameToLayer while the component is constructed.
-    private int layerMask;
+    private int touchCollidersLayer;
     private Vector2[] swipeBuffer = new Vector2[5];
 
     // controls how quickly you have to swipe in order for it to be detected (in pixels per second)
@@ -113,11 +113,11 @@ public class CALDAZAAppleTVInput : CALDAZAInput
 
         // The query is limited to the camera frustum bounds, so only targets on screen can be
         // picked.
-        Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << layerMask);
+        Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << touchCollidersLayer);
         if (overlaps != null && overlaps.Length > 0)
         {
-            float closestDistance = 0;
-            float leastClosestDistance = float.MaxValue;
+            float distance = 0;
+            float closestDistance = float.MaxValue;
             Collider2D closestItem = null;
 
             for (int i = 0; i < overlaps.Length; i++)
@@ -132,10 +132,10 @@ public class CALDAZAAppleTVInput : CALDAZAInput
                 // The current selection is skipped so that a new search always moves away from it.
                 if (_selectedCollider == overlaps[i]) continue;
 
-                closestDistance = (position - origin).magnitude;
-                if (closestDistance < leastClosestDistance)
+                distance = (position - origin).magnitude;
+                if (distance < closestDistance)
                 {
-                    leastClosestDistance = closestDistance;
+                    closestDistance = distance;
                     closestItem = overlaps[i];
                 }
             }
@@ -165,10 +165,9 @@ public class CALDAZAAppleTVInput : CALDAZAInput
     {
         Bounds bounds = CameraController.instance.frustumBounds;
 
-        Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << layerMask);
+        Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << touchCollidersLayer);
         if (overlaps != null && overlaps.Length > 0)
         {
-            Vector2 target;
             Vector2 targetDir;
             float dot = 0;
             float distance = 0;
@@ -186,8 +185,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
 
                 if (_selectedCollider == overlaps[i]) continue;
 
-                target = position - origin;
-                targetDir = target;
+                targetDir = position - origin;
                 distance = targetDir.magnitude;
 
                 if (distance > 0f)
@@ -311,12 +309,12 @@ public class CALDAZAAppleTVInput : CALDAZAInput
             else // will execute every frame after the button is pressed
             {
                 // get the data needed to define the swipe
-                Vector2 finPosition = GetFingerDelta();
+                Vector2 velocity = GetFingerDelta();
                 // convert the delta into a velocity
-                finPosition.x /= Time.unscaledDeltaTime;
-                finPosition.y /= Time.unscaledDeltaTime;
+                velocity.x /= Time.unscaledDeltaTime;
+                velocity.y /= Time.unscaledDeltaTime;
 
-                Swipe(finPosition); // record the swipe velocity
+                Swipe(velocity); // record the swipe velocity
             }
         }
     }
@@ -333,7 +331,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
 
     void Start()
     {
-        layerMask = LayerMask.NameToLayer("TouchColliders");
+        touchCollidersLayer = LayerMask.NameToLayer("TouchColliders");
         ResetFinPosition();
     }
     Vector2 GetColliderPosition(Collider2D collider)
@@ -357,7 +355,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
     void ResetFinPosition()
     {
         //check if lastCollider is still visible
-        bool resetPosition = false;
+        bool selectionVisible = false;
         // Keeps the current selection if it is still active and inside the camera frustum;
         // otherwise snaps to the item nearest the cursor, or to the screen centre when there is
         // none.
@@ -365,7 +363,7 @@ public class CALDAZAAppleTVInput : CALDAZAInput
         {
             Bounds bounds = CameraController.instance.frustumBounds;
 
-            Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << layerMask);
+            Collider2D[] overlaps = Physics2D.OverlapAreaAll(bounds.max, bounds.min, 1 << touchCollidersLayer);
             if (overlaps != null && overlaps.Length > 0)
             {
                 for (int i = 0; i < overlaps.Length; i++)
@@ -373,13 +371,13 @@ public class CALDAZAAppleTVInput : CALDAZAInput
                     if (overlaps[i] == null || !overlaps[i].isActiveAndEnabled) continue;
                     if (overlaps[i] == _selectedCollider)
                     {
-                        resetPosition = true;
+                        selectionVisible = true;
                         break;
                     }
                 }
             }
         }
-        if (!resetPosition)
+        if (!selectionVisible)
         {
             // Cleared first so that FindNearestItem does not skip the old selection.
             _selectedCollider = null;
@@ -482,10 +480,10 @@ public class CALDAZAAppleTVInput : CALDAZAInput
                     localTouchStartPosition = GetFingerPosition();
             }
 
-            bool cursorMove = GetCursorDown();
-            if (cursorDown != cursorMove)
+            bool cursorHeld = GetCursorDown();
+            if (cursorDown != cursorHeld)
             {
-                cursorDown = cursorMove;
+                cursorDown = cursorHeld;
                 if (cursorDown)
                 {
                     cursorDownTime = Time.realtimeSinceStartup;
