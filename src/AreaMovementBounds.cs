@@ -158,25 +158,25 @@ public class AreaMovementBounds : AbstractMovementBounds {
 			Matrix4x4 localToWorldMatrix = transform.localToWorldMatrix;
 			Matrix4x4 worldToLocalMatrix = transform.worldToLocalMatrix;
 			Vector2[] points = polygonCollider2D.points;
-			int num = points.Length;
+			int pointCount = points.Length;
 			// Starting with the last point closes the loop, so the edge from the last point back
 			// to the first is tested too.
-			Vector2 vector2_1 = points[num - 1];
+			Vector2 segmentEnd = points[pointCount - 1];
 			Vector2 result = from;
 			// The collider points are local, so the target is compared in local space and the
 			// result is mapped back to world space.
 			Vector2 localPoint = (Vector2)worldToLocalMatrix.MultiplyPoint((Vector3)to);
 			float minDistance = float.MaxValue;
 			Vector2 p;
-			for (int index = 0; index < num; ++index) {
-				Vector2 vector2_2 = points[index];
+			for (int index = 0; index < pointCount; ++index) {
+				Vector2 segmentStart = points[index];
 				Vector2 nearestPoint;
-				float d = SVGMath.ClosestPointToLine(vector2_2, vector2_1, localPoint, out nearestPoint);
-				if (d < minDistance) {
-					minDistance = d;
+				float distance = SVGMath.ClosestPointToLine(segmentStart, segmentEnd, localPoint, out nearestPoint);
+				if (distance < minDistance) {
+					minDistance = distance;
 					result = nearestPoint;
 				}
-				vector2_1 = vector2_2;
+				segmentEnd = segmentStart;
 			}
 			p = (Vector2)localToWorldMatrix.MultiplyPoint((Vector3)result);
 			return p;
