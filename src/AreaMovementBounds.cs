@@ -167,7 +167,6 @@ public class AreaMovementBounds : AbstractMovementBounds {
 			// result is mapped back to world space.
 			Vector2 localPoint = (Vector2)worldToLocalMatrix.MultiplyPoint((Vector3)to);
 			float minDistance = float.MaxValue;
-			Vector2 p;
 			for (int index = 0; index < pointCount; ++index) {
 				Vector2 segmentStart = points[index];
 				Vector2 nearestPoint;
@@ -178,8 +177,7 @@ public class AreaMovementBounds : AbstractMovementBounds {
 				}
 				segmentEnd = segmentStart;
 			}
-			p = (Vector2)localToWorldMatrix.MultiplyPoint((Vector3)result);
-			return p;
+			return (Vector2)localToWorldMatrix.MultiplyPoint((Vector3)result);
 		}
 	}
 
@@ -244,8 +242,7 @@ public class AreaMovementBounds : AbstractMovementBounds {
 			if (segments == 2) {
 				return new Vector2[] { target0, target2 };
 			} else {
-				Vector2[] corner = SVGBezier.QuadraticBezierCurve(segments, target0, current, target2);
-				return corner;
+				return SVGBezier.QuadraticBezierCurve(segments, target0, current, target2);
 			}
 		}
 	}
