@@ -189,25 +189,25 @@ public class AreaMovementBounds : AbstractMovementBounds {
 	private void UpdateMesh () {
 
 		Vector2[] points = polygonCollider2D.points;
-		int num = points.Length;
-		List<Vector2> vector2List = new List<Vector2>();
-		for (int index = 0; index < num; ++index) {
+		int pointCount = points.Length;
+		List<Vector2> outlinePoints = new List<Vector2>();
+		for (int index = 0; index < pointCount; ++index) {
 			// PositiveModulo wraps the neighbours, so the first and last points use each other as
 			// the previous and next point.
-			int idx0 = SVGMath.PositiveModulo(index - 1, num);
-			int idx1 = SVGMath.PositiveModulo(index + 1, num);
-			vector2List.AddRange(CreateLineCorner(points[idx0], points[index], points[idx1], lineCornerSegments, lineCornerRadius));
+			int previousIndex = SVGMath.PositiveModulo(index - 1, pointCount);
+			int nextIndex = SVGMath.PositiveModulo(index + 1, pointCount);
+			outlinePoints.AddRange(CreateLineCorner(points[previousIndex], points[index], points[nextIndex], lineCornerSegments, lineCornerRadius));
 		}
 
-		int lineLength = vector2List.Count;
+		int lineLength = outlinePoints.Count;
 		Vector2[] fullPositions = new Vector2[lineLength + 1];
 		for (int i = 0; i < lineLength; i++) {
-			fullPositions[i].x = vector2List[i].x;
-			fullPositions[i].y = vector2List[i].y;
+			fullPositions[i].x = outlinePoints[i].x;
+			fullPositions[i].y = outlinePoints[i].y;
 		}
 		// The first point is repeated at the end so the outline closes into a loop.
-		fullPositions[lineLength].x = vector2List[0].x;
-		fullPositions[lineLength].y = vector2List[0].y;
+		fullPositions[lineLength].x = outlinePoints[0].x;
+		fullPositions[lineLength].y = outlinePoints[0].y;
 
 		CreateLine(fullPositions);
 	}
