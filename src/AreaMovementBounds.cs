@@ -272,18 +272,18 @@ public class AreaMovementBounds : AbstractMovementBounds {
 		int _cornerVertices = _cornerSegments * 2;
 		int _fullLength = _fullPositions.Length;
 
-		int nfterVertices = _fullLength * _cornerVertices;
-		int nfterTriangles = ((_fullLength - 1) * (_cornerVertices - 1)) * 6;
+		int vertexCount = _fullLength * _cornerVertices;
+		int triangleIndexCount = ((_fullLength - 1) * (_cornerVertices - 1)) * 6;
 
 		// Setup Vertices/Triangles Arrays
-		if (_vertices == null || _vertices.Length != nfterVertices) { _vertices = new Vector3[nfterVertices]; }
-		if (_triangles == null || _triangles.Length != nfterTriangles) { _triangles = new int[nfterTriangles]; }
-		if (_colors == null || _colors.Length != nfterVertices) { _colors = new Color32[nfterVertices]; }
+		if (_vertices == null || _vertices.Length != vertexCount) { _vertices = new Vector3[vertexCount]; }
+		if (_triangles == null || _triangles.Length != triangleIndexCount) { _triangles = new int[triangleIndexCount]; }
+		if (_colors == null || _colors.Length != vertexCount) { _colors = new Color32[vertexCount]; }
 
 		if (_normals == null || _normals.Length != _fullLength) { _normals = new Vector2[_fullLength]; }
 
-		if (_uvs == null || _uvs.Length != nfterVertices) { _uvs = new Vector2[nfterVertices]; }
-		if (_uvs2 == null || _uvs2.Length != nfterVertices) { _uvs2 = new Vector2[nfterVertices]; }
+		if (_uvs == null || _uvs.Length != vertexCount) { _uvs = new Vector2[vertexCount]; }
+		if (_uvs2 == null || _uvs2.Length != vertexCount) { _uvs2 = new Vector2[vertexCount]; }
 
 		float[] pieceLengths = new float[_fullLength];
 
@@ -331,12 +331,12 @@ public class AreaMovementBounds : AbstractMovementBounds {
 
 		int normalLength = _normals.Length;
 		int normalLengthM = normalLength - 1;
-		int vMax = nfterVertices - 1;
+		int vMax = vertexCount - 1;
 		int fullLength = _fullPositions.Length;
 		int fullLengthM = _fullPositions.Length - 1;
 		float curSize = 0f;
 
-		for (int i = 0; i < nfterVertices; i += _cornerVertices) {
+		for (int i = 0; i < vertexCount; i += _cornerVertices) {
 			cornerCount = i / _cornerVertices;
 
 			float culvWeight = (float)cornerCount / (float)fullLengthM;
@@ -396,17 +396,17 @@ public class AreaMovementBounds : AbstractMovementBounds {
 
 		// Both end pairs are moved onto the same centred pair, so the closed loop's start and end
 		// match and leave no gap or crease.
-		Vector3 camGlobal = rotatedMatrix.Transform(Vector3.Lerp(_normals[0], _normals[_fullPositions.Length - 1], 0.5f).normalized);
+		Vector3 joinDirection = rotatedMatrix.Transform(Vector3.Lerp(_normals[0], _normals[_fullPositions.Length - 1], 0.5f).normalized);
 
 		Vector3 centerPoint = Vector3.Lerp(_fullPositions[0], _fullPositions[_fullPositions.Length - 1], 0.5f);
 
-		Vector3 buttPosStart = centerPoint - camGlobal * (lineSize * 0.5f);
-		Vector3 buttPosEnd = centerPoint + camGlobal * (lineSize * 0.5f);
+		Vector3 buttPosStart = centerPoint - joinDirection * (lineSize * 0.5f);
+		Vector3 buttPosEnd = centerPoint + joinDirection * (lineSize * 0.5f);
 
 		float cornerVerticesM = _cornerVertices - 1;
 		for (int i = 0; i < _cornerVertices; i++) {
 			float iwVal = i / cornerVerticesM;
-			int iEnd = nfterVertices - _cornerVertices + i;
+			int iEnd = vertexCount - _cornerVertices + i;
 			int iStart = i;
 			_vertices[iEnd] = _vertices[iStart] = Vector3.Lerp(buttPosStart, buttPosEnd, iwVal);
 			_colors[iEnd] = _colors[iStart] = Color32.Lerp(_colors[iEnd], _colors[iStart], 0.5f);
