@@ -25,8 +25,8 @@ public class BoundedPlatform : CorePlatform {
 		// polygon; other bounds set the position directly.
 		if (bounds is AreaMovementBounds) {
 			Vector2 vel = _masterRigidBody.velocity;
-			if (!(bounds as AreaMovementBounds).OverlapPoint(position + vel * Time.fixedDeltaTime)) {
-				_masterRigidBody.velocity = (bounds as AreaMovementBounds).Advance(vel, position) - position;
+			if (!bounds.OverlapPoint(position + vel * Time.fixedDeltaTime)) {
+				_masterRigidBody.velocity = bounds.Advance(vel, position) - position;
 			}
 		} else {
 			if ((positionChanged == true) && (animationOverride == false)) {
