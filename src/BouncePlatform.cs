@@ -69,19 +69,19 @@ public class BouncePlatform : CorePlatform {
         if (character != null) {
             float dt = Time.fixedDeltaTime;
 
-            float platformSpeed = character.velocity.magnitude;
+            float characterSpeed = character.velocity.magnitude;
 
-            Vector2 platformDirection = Vector2.zero;
+            Vector2 characterDirection = Vector2.zero;
             
             // A zero velocity leaves the direction at zero, which avoids dividing by zero.
-            if (platformSpeed != 0f) {
-                platformDirection.x = character.velocity.x / platformSpeed;
-                platformDirection.y = character.velocity.y / platformSpeed;
+            if (characterSpeed != 0f) {
+                characterDirection.x = character.velocity.x / characterSpeed;
+                characterDirection.y = character.velocity.y / characterSpeed;
             }
 
             // Vertical hits give 0 and sideways hits scale with speed; e.g. speed 4 at 90 degrees
             // to transform.up gives a bounce offset of 4.
-            platformBouncePosition = Mathf.Clamp01(1f - Vector2.Dot(transform.up, platformDirection)) * platformSpeed;
+            platformBouncePosition = Mathf.Clamp01(1f - Vector2.Dot(transform.up, characterDirection)) * characterSpeed;
 
             m_onJump.Invoke();
 
