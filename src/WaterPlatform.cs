@@ -67,20 +67,20 @@ public class WaterPlatform : CorePlatform
     {
         if (character != null)
         {
-            float force = character.velocity.magnitude;
+            float characterSpeed = character.velocity.magnitude;
 
             Vector2 direction = Vector2.zero;
 
-            if (force != 0)
+            if (characterSpeed != 0)
             {
-                direction.x = character.velocity.x / force;
-                direction.y = character.velocity.y / force;
+                direction.x = character.velocity.x / characterSpeed;
+                direction.y = character.velocity.y / characterSpeed;
             }
 
             // A head-on landing along the platform's up axis gives a dot near 1 and almost no
             // bounce; a sideways or upward hit gives up to the full speed, e.g. speed 4 straight
             // down gives 0, speed 4 sideways gives 4.
-            platformBouncePosition = Mathf.Clamp01(1f - Vector2.Dot(transform.up, direction)) * force;
+            platformBouncePosition = Mathf.Clamp01(1f - Vector2.Dot(transform.up, direction)) * characterSpeed;
         }
     }
 
@@ -144,7 +144,7 @@ public class WaterPlatform : CorePlatform
                 CALDAZACharacterController caldazaCharacter = characters[i];
                 // Characters within half a unit of the tilt point scale the tilt down; at 0.5
                 // units or more the factor is 1.
-                float forceMagnitude = Mathf.Clamp01(Vector2.Distance(tiltPoint, caldazaCharacter.position) * 2f);
+                float forceFactor = Mathf.Clamp01(Vector2.Distance(tiltPoint, caldazaCharacter.position) * 2f);
                 if (caldazaCharacter.position.x < tiltPoint.x)
                 {
                     tiltSpeed += characterTiltForce;
@@ -155,7 +155,7 @@ public class WaterPlatform : CorePlatform
                 }
                 // The scale hits the running tiltSpeed, so a character near the pivot also damps
                 // the push from those before it in the list.
-                tiltSpeed *= forceMagnitude;
+                tiltSpeed *= forceFactor;
             }
             // With returnSpeed 0 the platform never levels itself and keeps decelerating as if
             // occupied.
