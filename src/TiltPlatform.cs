@@ -23,7 +23,7 @@ public class TiltPlatform: CorePlatform {
 	protected override void FixedUpdate()
 	{
         Vector2 rotationPoint = _masterRigidBody.GetRelativePoint(tiltRotationOffset);
-		float _rotation = rotation;
+		float platformAngle = rotation;
 		for(int i = 0; i < characters.Count; i++)
 		{
 			CALDAZACharacterController character = characters[i];
@@ -52,7 +52,7 @@ public class TiltPlatform: CorePlatform {
 			tiltSpeed = Mathf.Clamp(tiltSpeed, -maxTiltSpeed, maxTiltSpeed);
 
 			// Time.deltaTime inside FixedUpdate equals the fixed step.
-			_rotation += tiltSpeed * Time.deltaTime;
+			platformAngle += tiltSpeed * Time.deltaTime;
 			
 			// Keep track when we last hit a character, so we can continue to tilt for a while longer
 			lastStanding = Time.time;
@@ -60,24 +60,24 @@ public class TiltPlatform: CorePlatform {
 			
 			tiltSpeed *= Mathf.Pow(tiltDecelerationrate, Time.fixedDeltaTime);
 			tiltSpeed = Mathf.Clamp(tiltSpeed, -maxTiltSpeed, maxTiltSpeed);
-			_rotation += tiltSpeed * Time.deltaTime;
+			platformAngle += tiltSpeed * Time.deltaTime;
 		
 		} else {
 			// Return to rest angle
-            _rotation = Mathf.Lerp(_rotation, 0, returnSpeed);
+            platformAngle = Mathf.Lerp(platformAngle, 0, returnSpeed);
 		}
 		
 		// Clamp rotation
     	if(limitMinAngle) {
     		// Each bound applies only when its own limit is set.
-    		_rotation = Mathf.Max(_rotation, minAngle);
+    		platformAngle = Mathf.Max(platformAngle, minAngle);
     	}
     	if(limitMaxAngle) {
-    		_rotation = Mathf.Min(_rotation, maxAngle);
+    		platformAngle = Mathf.Min(platformAngle, maxAngle);
     	}
     
     	// Apply rotation
-    	rotation = _rotation;
+    	rotation = platformAngle;
 
 		base.FixedUpdate();
 	}
