@@ -17,8 +17,8 @@ public class SliderPlatform : CorePlatform {
 
         // Treats the character as sitting on a circle around the platform's target position and
         // measures how far that point moves between the last and the target rotation.
-        Vector2 test = controller.position - new Vector2(_moveToPosition.x, _moveToPosition.y);
-		float radius =  test.magnitude;
+        Vector2 offset = controller.position - new Vector2(_moveToPosition.x, _moveToPosition.y);
+		float radius =  offset.magnitude;
         float _lastRotationRad = _lastRotation*Mathf.Deg2Rad;
         float _moveToRotationRad = _moveToRotation*Mathf.Deg2Rad;
 
