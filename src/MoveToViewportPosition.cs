@@ -35,7 +35,7 @@ public class MoveToViewportPosition : MonoBehaviour {
 
 			transform.position = Vector3.Lerp(startPosition, screenPosition, tween.normalizedProgress);
 
-		}, (TinyTween) => {
+		}, (tween) => {
 
 			m_onComplete.Invoke();
 		});
