@@ -88,7 +88,7 @@ public class MoveToPosition : MonoBehaviour {
 		// Routing through CorePlatform keeps the platform's own position in step; writing
 		// transform directly would bypass it. The existing z is always kept.
 		if(GetComponent<CorePlatform>()==null){
-			transform.position = new Vector3(newPos.x, newPos.y, transform.position.z);;
+			transform.position = new Vector3(newPos.x, newPos.y, transform.position.z);
 		}else{
 			GetComponent<CorePlatform>().position = new Vector3(newPos.x, newPos.y, transform.position.z);
 		}
