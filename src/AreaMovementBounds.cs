@@ -158,28 +158,26 @@ public class AreaMovementBounds : AbstractMovementBounds {
 			Matrix4x4 localToWorldMatrix = transform.localToWorldMatrix;
 			Matrix4x4 worldToLocalMatrix = transform.worldToLocalMatrix;
 			Vector2[] points = polygonCollider2D.points;
-			int num = points.Length;
+			int pointCount = points.Length;
 			// Starting with the last point closes the loop, so the edge from the last point back
 			// to the first is tested too.
-			Vector2 vector2_1 = points[num - 1];
+			Vector2 segmentEnd = points[pointCount - 1];
 			Vector2 result = from;
 			// The collider points are local, so the target is compared in local space and the
 			// result is mapped back to world space.
 			Vector2 localPoint = (Vector2)worldToLocalMatrix.MultiplyPoint((Vector3)to);
 			float minDistance = float.MaxValue;
-			Vector2 p;
-			for (int index = 0; index < num; ++index) {
-				Vector2 vector2_2 = points[index];
+			for (int index = 0; index < pointCount; ++index) {
+				Vector2 segmentStart = points[index];
 				Vector2 nearestPoint;
-				float d = SVGMath.ClosestPointToLine(vector2_2, vector2_1, localPoint, out nearestPoint);
-				if (d < minDistance) {
-					minDistance = d;
+				float distance = SVGMath.ClosestPointToLine(segmentStart, segmentEnd, localPoint, out nearestPoint);
+				if (distance < minDistance) {
+					minDistance = distance;
 					result = nearestPoint;
 				}
-				vector2_1 = vector2_2;
+				segmentEnd = segmentStart;
 			}
-			p = (Vector2)localToWorldMatrix.MultiplyPoint((Vector3)result);
-			return p;
+			return (Vector2)localToWorldMatrix.MultiplyPoint((Vector3)result);
 		}
 	}
 
@@ -191,25 +189,25 @@ public class AreaMovementBounds : AbstractMovementBounds {
 	private void UpdateMesh () {
 
 		Vector2[] points = polygonCollider2D.points;
-		int num = points.Length;
-		List<Vector2> vector2List = new List<Vector2>();
-		for (int index = 0; index < num; ++index) {
+		int pointCount = points.Length;
+		List<Vector2> outlinePoints = new List<Vector2>();
+		for (int index = 0; index < pointCount; ++index) {
 			// PositiveModulo wraps the neighbours, so the first and last points use each other as
 			// the previous and next point.
-			int idx0 = SVGMath.PositiveModulo(index - 1, num);
-			int idx1 = SVGMath.PositiveModulo(index + 1, num);
-			vector2List.AddRange(CreateLineCorner(points[idx0], points[index], points[idx1], lineCornerSegments, lineCornerRadius));
+			int previousIndex = SVGMath.PositiveModulo(index - 1, pointCount);
+			int nextIndex = SVGMath.PositiveModulo(index + 1, pointCount);
+			outlinePoints.AddRange(CreateLineCorner(points[previousIndex], points[index], points[nextIndex], lineCornerSegments, lineCornerRadius));
 		}
 
-		int lineLength = vector2List.Count;
+		int lineLength = outlinePoints.Count;
 		Vector2[] fullPositions = new Vector2[lineLength + 1];
 		for (int i = 0; i < lineLength; i++) {
-			fullPositions[i].x = vector2List[i].x;
-			fullPositions[i].y = vector2List[i].y;
+			fullPositions[i].x = outlinePoints[i].x;
+			fullPositions[i].y = outlinePoints[i].y;
 		}
 		// The first point is repeated at the end so the outline closes into a loop.
-		fullPositions[lineLength].x = vector2List[0].x;
-		fullPositions[lineLength].y = vector2List[0].y;
+		fullPositions[lineLength].x = outlinePoints[0].x;
+		fullPositions[lineLength].y = outlinePoints[0].y;
 
 		CreateLine(fullPositions);
 	}
@@ -244,8 +242,7 @@ public class AreaMovementBounds : AbstractMovementBounds {
 			if (segments == 2) {
 				return new Vector2[] { target0, target2 };
 			} else {
-				Vector2[] corner = SVGBezier.QuadraticBezierCurve(segments, target0, current, target2);
-				return corner;
+				return SVGBezier.QuadraticBezierCurve(segments, target0, current, target2);
 			}
 		}
 	}
@@ -275,18 +272,18 @@ public class AreaMovementBounds : AbstractMovementBounds {
 		int _cornerVertices = _cornerSegments * 2;
 		int _fullLength = _fullPositions.Length;
 
-		int nfterVertices = _fullLength * _cornerVertices;
-		int nfterTriangles = ((_fullLength - 1) * (_cornerVertices - 1)) * 6;
+		int vertexCount = _fullLength * _cornerVertices;
+		int triangleIndexCount = ((_fullLength - 1) * (_cornerVertices - 1)) * 6;
 
 		// Setup Vertices/Triangles Arrays
-		if (_vertices == null || _vertices.Length != nfterVertices) { _vertices = new Vector3[nfterVertices]; }
-		if (_triangles == null || _triangles.Length != nfterTriangles) { _triangles = new int[nfterTriangles]; }
-		if (_colors == null || _colors.Length != nfterVertices) { _colors = new Color32[nfterVertices]; }
+		if (_vertices == null || _vertices.Length != vertexCount) { _vertices = new Vector3[vertexCount]; }
+		if (_triangles == null || _triangles.Length != triangleIndexCount) { _triangles = new int[triangleIndexCount]; }
+		if (_colors == null || _colors.Length != vertexCount) { _colors = new Color32[vertexCount]; }
 
 		if (_normals == null || _normals.Length != _fullLength) { _normals = new Vector2[_fullLength]; }
 
-		if (_uvs == null || _uvs.Length != nfterVertices) { _uvs = new Vector2[nfterVertices]; }
-		if (_uvs2 == null || _uvs2.Length != nfterVertices) { _uvs2 = new Vector2[nfterVertices]; }
+		if (_uvs == null || _uvs.Length != vertexCount) { _uvs = new Vector2[vertexCount]; }
+		if (_uvs2 == null || _uvs2.Length != vertexCount) { _uvs2 = new Vector2[vertexCount]; }
 
 		float[] pieceLengths = new float[_fullLength];
 
@@ -334,12 +331,12 @@ public class AreaMovementBounds : AbstractMovementBounds {
 
 		int normalLength = _normals.Length;
 		int normalLengthM = normalLength - 1;
-		int vMax = nfterVertices - 1;
+		int vMax = vertexCount - 1;
 		int fullLength = _fullPositions.Length;
 		int fullLengthM = _fullPositions.Length - 1;
 		float curSize = 0f;
 
-		for (int i = 0; i < nfterVertices; i += _cornerVertices) {
+		for (int i = 0; i < vertexCount; i += _cornerVertices) {
 			cornerCount = i / _cornerVertices;
 
 			float culvWeight = (float)cornerCount / (float)fullLengthM;
@@ -399,17 +396,17 @@ public class AreaMovementBounds : AbstractMovementBounds {
 
 		// Both end pairs are moved onto the same centred pair, so the closed loop's start and end
 		// match and leave no gap or crease.
-		Vector3 camGlobal = rotatedMatrix.Transform(Vector3.Lerp(_normals[0], _normals[_fullPositions.Length - 1], 0.5f).normalized);
+		Vector3 joinDirection = rotatedMatrix.Transform(Vector3.Lerp(_normals[0], _normals[_fullPositions.Length - 1], 0.5f).normalized);
 
 		Vector3 centerPoint = Vector3.Lerp(_fullPositions[0], _fullPositions[_fullPositions.Length - 1], 0.5f);
 
-		Vector3 buttPosStart = centerPoint - camGlobal * (lineSize * 0.5f);
-		Vector3 buttPosEnd = centerPoint + camGlobal * (lineSize * 0.5f);
+		Vector3 buttPosStart = centerPoint - joinDirection * (lineSize * 0.5f);
+		Vector3 buttPosEnd = centerPoint + joinDirection * (lineSize * 0.5f);
 
 		float cornerVerticesM = _cornerVertices - 1;
 		for (int i = 0; i < _cornerVertices; i++) {
 			float iwVal = i / cornerVerticesM;
-			int iEnd = nfterVertices - _cornerVertices + i;
+			int iEnd = vertexCount - _cornerVertices + i;
 			int iStart = i;
 			_vertices[iEnd] = _vertices[iStart] = Vector3.Lerp(buttPosStart, buttPosEnd, iwVal);
 			_colors[iEnd] = _colors[iStart] = Color32.Lerp(_colors[iEnd], _colors[iStart], 0.5f);
