@@ -27,7 +27,7 @@ public class CinemaMaskController : MonoBehaviour
             // 0.15 places the bars just behind the circle mask at 0.1.
             transform.localPosition = new Vector3(0, 0, camera.nearClipPlane + 0.15f);
         }
-        gameObject.layer = 30;
+        gameObject.layer = DeformViewController.cullingLayer;
         mask.Init();
     }    
     

@@ -40,7 +40,7 @@ public class CircleMaskController : MonoBehaviour
             transform.localPosition = new Vector3(0, 0, camera.nearClipPlane + 0.1f);
         }
         // Layer 30 is shared with the cinema mask.
-        gameObject.layer = 30;
+        gameObject.layer = DeformViewController.cullingLayer;
         mask.Init();
     }    
     
