@@ -102,13 +102,13 @@ public class Ferr2D_ProceduralDecorator : MonoBehaviour
 				float snapped;
 				if (angle != 0f)
 				{
-					snapped = Mathf.Round(angle / ((float)Math.PI / 2f)) * ((float)Math.PI / 2f);
+					snapped = Mathf.Round(angle / PI_05) * PI_05;
 				}
 				else
 				{
 					snapped = angle;
 				}
-				snapped *= 57.29578f;
+				snapped *= Mathf.Rad2Deg;
 				if (snapped == 90f)
 				{
 					topSegments.Add(new Segment2D(i - 1, i, magnitude));
