@@ -71,14 +71,14 @@ public class Ferr2D_ProceduralDecorator : MonoBehaviour
 	{
 		if (terrain != null && terrain.Path != null)
 		{
-			System.Collections.Generic.List<Vector2> vertsRaw = terrain.Path.GetVertsRaw();
-			List<Segment2D> topSegments = new System.Collections.Generic.List<Segment2D>();
+			List<Vector2> vertsRaw = terrain.Path.GetVertsRaw();
+			List<Segment2D> topSegments = new List<Segment2D>();
 			float topLength = 0f;
-			List<Segment2D> leftSegments = new System.Collections.Generic.List<Segment2D>();
+			List<Segment2D> leftSegments = new List<Segment2D>();
 			float leftLength = 0f;
-			List<Segment2D> rightSegments = new System.Collections.Generic.List<Segment2D>();
+			List<Segment2D> rightSegments = new List<Segment2D>();
 			float rightLength = 0f;
-			List<Segment2D> bottomSegments = new System.Collections.Generic.List<Segment2D>();
+			List<Segment2D> bottomSegments = new List<Segment2D>();
 			float bottomLength = 0f;
 			// Each edge is sorted into a side by its normal, (y, -x) of the edge, snapped to the
 			// nearest quarter turn: 90 is top, 180 left, -90 bottom, anything else right. A
@@ -136,7 +136,7 @@ public class Ferr2D_ProceduralDecorator : MonoBehaviour
 			int lastBottom = bottomSegments.Count - 1;
 			float progress = 0f;
 			float placedCount = 0f;
-			float lastChildIndex = (float)(base.transform.childCount - 1);
+			float lastChildIndex = transform.childCount - 1;
 			float spawnTotal = spawnTop + spawnBottom + spawnLeft + spawnRight;
 			float topEnd = 0f;
 			float bottomEnd = 0f;
@@ -155,7 +155,7 @@ public class Ferr2D_ProceduralDecorator : MonoBehaviour
 			float segmentPercent = 0f;
 			Segment2D segment = default(Segment2D);
 			int oldSeed = UnityEngine.Random.seed;
-			foreach (UnityEngine.Transform child in base.transform)
+			foreach (Transform child in transform)
 			{
 				if (child != null)
 				{
@@ -245,17 +245,17 @@ public class Ferr2D_ProceduralDecorator : MonoBehaviour
 					{
 						// Scatter is in world units, turned into a fraction of the segment;
 						// Vector2.Lerp clamps t, so the point stays on the segment.
-						t += UnityEngine.Random.Range(0f - positionScatter, positionScatter) / segment.length;
+						t += UnityEngine.Random.Range(-positionScatter, positionScatter) / segment.length;
 					}
 					Vector2 point = Vector2.Lerp(vertsRaw[segment.startIndex], vertsRaw[segment.endIndex], t);
 					Vector2 segmentDir = vertsRaw[segment.startIndex] - vertsRaw[segment.endIndex];
 					Vector2 segmentNormal = Vector3.Cross(segmentDir.normalized, Vector3.forward);
 					// alignToNormal blends from unrotated to local up along the edge normal, then
 					// a random z spin is added.
-					child.rotation = Quaternion.Lerp(Quaternion.identity, Quaternion.LookRotation(Vector3.forward, segmentNormal), UnityEngine.Random.Range(alignToNormalMin, alignToNormalMax)) * Quaternion.Euler(0f, 0f, UnityEngine.Random.Range((0f - rotationScatter) * localRotationMin, rotationScatter * localRotationMax));
+					child.rotation = Quaternion.Lerp(Quaternion.identity, Quaternion.LookRotation(Vector3.forward, segmentNormal), UnityEngine.Random.Range(alignToNormalMin, alignToNormalMax)) * Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(-rotationScatter * localRotationMin, rotationScatter * localRotationMax));
 					// Draws below localScaleMin are clamped up; with defaults 0.5 and 1, every
 					// draw from -0.5 to 0.5 becomes 0.5.
-					float scale = Mathf.Clamp(UnityEngine.Random.Range((0f - scaleScatter) * localScaleMin, scaleScatter * localScaleMax), localScaleMin, localScaleMax);
+					float scale = Mathf.Clamp(UnityEngine.Random.Range(-scaleScatter * localScaleMin, scaleScatter * localScaleMax), localScaleMin, localScaleMax);
 					child.localScale = new Vector3(scale, scale, 1f);
 					Vector3 worldPoint = terrain.Path.transform.TransformPoint(point);
 					rotationMatrix = Matrix4x4.TRS(Vector3.zero, child.rotation, Vector3.one);
