@@ -642,28 +642,28 @@ public class AnimatedRope : MonoBehaviour
 		mesh.uv = _uvs;
 		mesh.colors32 = _colors;
 
-		int temp = 0;
+		int capCount = 0;
 		if (head && !closeLine)
 		{
-			temp++;
+			capCount++;
 		}
 		if (tail && !closeLine)
 		{
-			temp++;
+			capCount++;
 		}
 
-		if (temp > 0)
+		if (capCount > 0)
 		{
 			// The rope body is submesh 0 and each cap gets its own submesh, so caps can use
 			// separate materials.
-			mesh.subMeshCount = temp + 1;
+			mesh.subMeshCount = capCount + 1;
 
-			int temp2 = 0;
+			int mainTriangleIter = 0;
 			int[] mainTriangles = new int[extraTriangles];
 			for (int i = 0; i < extraTriangles; i++)
 			{
-				mainTriangles[temp2] = _triangles[i];
-				temp2++;
+				mainTriangles[mainTriangleIter] = _triangles[i];
+				mainTriangleIter++;
 			}
 			mesh.SetTriangles(mainTriangles, 0);
 
