@@ -11,7 +11,7 @@ public class UVMapper2D : MonoBehaviour {
 	public bool worldSpace;
 	public SVGTransform2D vrTransform;
 	
-	protected SVGTransform2D tempTransform = new SVGTransform2D();
+	protected SVGTransform2D uvTransform = new SVGTransform2D();
 	protected Mesh localMesh;
 	protected MeshFilter meshFilter;
 	protected Mesh lastSharedMesh;
@@ -57,25 +57,25 @@ public class UVMapper2D : MonoBehaviour {
 		int vertexCount = mesh.vertexCount;
 		Bounds bounds = mesh.bounds;
 		
-		tempTransform.SetTransform(vrTransform);
+		uvTransform.SetTransform(vrTransform);
 		
 		if(worldSpace)
 		{
 			// vrTransform is expressed in this object's local space, so the mapping stays fixed in
 			// the world as the object moves.
-			tempTransform = SVGTransform2D.DecomposeMatrix(transform.worldToLocalMatrix * vrTransform.matrix);
+			uvTransform = SVGTransform2D.DecomposeMatrix(transform.worldToLocalMatrix * vrTransform.matrix);
 		}
 		
-		Quaternion q = Quaternion.Euler(0, 0, -tempTransform.rotation);
+		Quaternion q = Quaternion.Euler(0, 0, -uvTransform.rotation);
 		// Zero scale gives 0 instead of infinity, collapsing that axis to 0.5.
-		Vector2 uvScale = new Vector2(tempTransform.scale.x == 0 ? 0 : 1 / tempTransform.scale.x, tempTransform.scale.y == 0 ? 0 : 1 / tempTransform.scale.y);
+		Vector2 uvScale = new Vector2(uvTransform.scale.x == 0 ? 0 : 1 / uvTransform.scale.x, uvTransform.scale.y == 0 ? 0 : 1 / uvTransform.scale.y);
 		
 		for(int i = 0; i < vertexCount; i++)
 		{
 			// Example: vertex (1,0), position (0,0), rotation 0, scale 2 gives (-1,0), then
 			// (-0.5,0), then (0,0.5).
-			uv[i].x = -vertices[i].x + tempTransform.position.x;
-			uv[i].y = -vertices[i].y + tempTransform.position.y;
+			uv[i].x = -vertices[i].x + uvTransform.position.x;
+			uv[i].y = -vertices[i].y + uvTransform.position.y;
 			uv[i] = q * uv[i];
 			uv[i].x *= uvScale.x;
 			uv[i].y *= uvScale.y;
