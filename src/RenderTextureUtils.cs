@@ -18,7 +18,7 @@ public class RenderTextureUtils
 		
 		// Root is activated during the capture; its active state and all layers are restored
 		// afterwards.
-		bool setActive = root.gameObject.activeSelf;
+		bool wasActive = root.gameObject.activeSelf;
 		
 		root.gameObject.SetActive(true);
 		
@@ -69,11 +69,11 @@ public class RenderTextureUtils
 		// width scaled by aspect, e.g. size (4,2), PPM 72 gives 144×72.
 		camera.orthographicSize = size.y * 0.5f;
 		
-		float width = size.x / size.y;
+		float aspect = size.x / size.y;
 		
-		camera.aspect = width;
+		camera.aspect = aspect;
 
-		RenderTexture sceneCapture = new RenderTexture(Mathf.RoundToInt(PPM * width), PPM, 16, RenderTextureFormat.ARGB32 );
+		RenderTexture sceneCapture = new RenderTexture(Mathf.RoundToInt(PPM * aspect), PPM, 16, RenderTextureFormat.ARGB32 );
 
 		camera.targetTexture = sceneCapture;
 		
@@ -90,7 +90,7 @@ public class RenderTextureUtils
 		
 		root.gameObject.layer = rootLayer;
 
-		root.gameObject.SetActive(setActive);
+		root.gameObject.SetActive(wasActive);
 		
 		return sceneCapture;
 	}
