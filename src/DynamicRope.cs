@@ -197,15 +197,15 @@ public class DynamicRope : MonoBehaviour
 			// is raised to 1.
 			int resolutionPoints = Mathf.Clamp (Mathf.RoundToInt (lineSmoothness * Mathf.InverseLerp (0f, 10f, totalLength)), 1, 30);
 			Vector2[] controlPoints = SVGImporter.Rendering.SVGBezier.PathControlPointGenerator (_graphicalPoints);
-			int m = _physicalPoints.Length;
-			int l = m * resolutionPoints;
-			int l1 = l - 1;
-			Vector2[] finalPoints = new Vector2[l];
-			for (int i = 0; i < l; i++) {
-				// l1 is the divisor so the last sample lands exactly on t = 1. If l were 1, l1
-				// would be 0 and t would not be a number; with six points and at least one sample
-				// each, l is at least 6.
-				float t = (float)i / l1;
+			int pointCount = _physicalPoints.Length;
+			int sampleCount = pointCount * resolutionPoints;
+			int lastSample = sampleCount - 1;
+			Vector2[] finalPoints = new Vector2[sampleCount];
+			for (int i = 0; i < sampleCount; i++) {
+				// lastSample is the divisor so the last sample lands exactly on t = 1. If sampleCount
+				// were 1, lastSample would be 0 and t would not be a number; with six points and at
+				// least one sample each, sampleCount is at least 6.
+				float t = (float)i / lastSample;
 				finalPoints [i] = SVGImporter.Rendering.SVGBezier.Interpolate (controlPoints, t);
 			}
 			Destroy (mesh);
@@ -232,8 +232,8 @@ public class DynamicRope : MonoBehaviour
 	void UpdateColliders() {
 		if (useColliders) {
 			Matrix4x4 matrix = transform.worldToLocalMatrix;
-			int l = _colliders.Length;
-			for (int i = 0; i < l; i++) {
+			int colliderCount = _colliders.Length;
+			for (int i = 0; i < colliderCount; i++) {
 				// Each collider sits on point i+1, so its first vertex is that body's own origin
 				// and the second is point i expressed in point i+1's local space, spanning one
 				// segment.
