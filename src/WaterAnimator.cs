@@ -326,8 +326,8 @@ public class WaterAnimator : MonoBehaviour {
 		float halfETime = eTime * 0.5f;
 
 		// Setup Triangles
-		int p = 0;
-		int m = 0;
+		int triangleIndex = 0;
+		int column = 0;
 
 		float distanceOffset = (maxRoundedX - minRoundedX) * 0.25f;
 
@@ -338,7 +338,7 @@ public class WaterAnimator : MonoBehaviour {
 			int c = i + 3;
 
 			// Vertex 0
-			vertices[i].x = minRoundedX + m * (maxColliderX - minColliderX) / (segmentsX - 1);
+			vertices[i].x = minRoundedX + column * (maxColliderX - minColliderX) / (segmentsX - 1);
 			int localSegmentIndex = Mathf.RoundToInt(Mathf.InverseLerp(minColliderX, maxColliderX, vertices[i].x) * (segmentsX - 1));
 			// Surface height is the ripple state plus two sine waves; the amplitude fields scale x
 			// inside the sine and the waveScale fields scale the height.
@@ -376,26 +376,26 @@ public class WaterAnimator : MonoBehaviour {
 
 			// The first column has no column before it, so triangles start from the second.
 			if (i != 0) {
-				triangles[p + 0] = i;
-				triangles[p + 1] = i - 3;
-				triangles[p + 2] = i - 2;
+				triangles[triangleIndex + 0] = i;
+				triangles[triangleIndex + 1] = i - 3;
+				triangles[triangleIndex + 2] = i - 2;
 
-				triangles[p + 3] = i - 2;
-				triangles[p + 4] = i + 1;
-				triangles[p + 5] = i;
+				triangles[triangleIndex + 3] = i - 2;
+				triangles[triangleIndex + 4] = i + 1;
+				triangles[triangleIndex + 5] = i;
 
-				triangles[p + 6] = i + 1;
-				triangles[p + 7] = i - 2;
-				triangles[p + 8] = i - 1;
+				triangles[triangleIndex + 6] = i + 1;
+				triangles[triangleIndex + 7] = i - 2;
+				triangles[triangleIndex + 8] = i - 1;
 
-				triangles[p + 9] = i - 1;
-				triangles[p + 10] = i + 2;
-				triangles[p + 11] = i + 1;
+				triangles[triangleIndex + 9] = i - 1;
+				triangles[triangleIndex + 10] = i + 2;
+				triangles[triangleIndex + 11] = i + 1;
 
-				p += 12;
+				triangleIndex += 12;
 			}
 
-			m++;
+			column++;
 		}
 
 		// Update mesh
