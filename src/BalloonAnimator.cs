@@ -186,11 +186,11 @@ public class BalloonAnimator : MonoBehaviour
 
         // Only stretch beyond the rope length pulls back, and the length shrinks with inflation:
         // length 2, inflation 0.5, distance 1.5 gives 0.5.
-        float l = Mathf.Clamp(distance - (ropeLength * inflation), 0f, float.PositiveInfinity);
+        float stretch = Mathf.Clamp(distance - (ropeLength * inflation), 0f, float.PositiveInfinity);
 
         // Update Balloon
         balloonVelocity += -Physics2D.gravity * gravity * 0.01f;
-        balloonVelocity += -normal * l * ropeSpring; // Limits distance to ground.
+        balloonVelocity += -normal * stretch * ropeSpring; // Limits distance to ground.
         // A dampening below 1 bleeds speed each step; at 1 or above the velocity never settles.
         balloonVelocity *= dampening;
 
