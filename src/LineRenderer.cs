@@ -145,7 +145,7 @@ public class LineRenderer: MonoBehaviour {
         Vector3 tangent;
         Vector3 nextTangent;
         Vector3 centerPoint;
-        Vector3 colliderNormal;
+        Vector3 endNormal;
 
         int triangleIndex = 0;
         nextTangent = Vector3.Cross(_normals[0], Vector3.forward);
@@ -214,11 +214,11 @@ public class LineRenderer: MonoBehaviour {
             // For a closed line, the first and last vertex pairs are both moved onto the shared
             // midpoint so the seam joins up.
             float sizeMiddle = Mathf.Lerp(points[0].size, points[pointsCount - 1].size, 0.5f) * 0.5f;
-            colliderNormal = Vector3.Cross(Vector3.Lerp(_normals[0], _normals[pointsCount - 1], 0.5f).normalized, Vector3.forward);
+            endNormal = Vector3.Cross(Vector3.Lerp(_normals[0], _normals[pointsCount - 1], 0.5f).normalized, Vector3.forward);
 
             Vector3 lerpCenter = Vector3.Lerp(_positions[0], _positions[pointsCount - 1], 0.5f);
-            Vector3 lerpA = lerpCenter - colliderNormal * sizeMiddle;
-            Vector3 lerpB = lerpCenter + colliderNormal * sizeMiddle;
+            Vector3 lerpA = lerpCenter - endNormal * sizeMiddle;
+            Vector3 lerpB = lerpCenter + endNormal * sizeMiddle;
 
             float lerpStepMinusOne = segments - 1;
             for (k = 0; k < segments; k++)
@@ -242,11 +242,11 @@ public class LineRenderer: MonoBehaviour {
             // For an open line, the end cap is set perpendicular to the final segment alone, not
             // mitred.
             float halfSize = points[pointsCount - 1].size * 0.5f;
-            colliderNormal = Vector3.Cross(_normals[pointsCount - 1], Vector3.forward);
+            endNormal = Vector3.Cross(_normals[pointsCount - 1], Vector3.forward);
 
             Vector3 pos = _positions[pointsCount - 1];
-            Vector3 posA = pos - colliderNormal * halfSize;
-            Vector3 posB = pos + colliderNormal * halfSize;
+            Vector3 posA = pos - endNormal * halfSize;
+            Vector3 posB = pos + endNormal * halfSize;
 
             float lerpStepMinusOne = segments - 1;
             for (k = 0; k < segments; k++)
