@@ -324,8 +324,8 @@ namespace SVGImporter {
 				material.SetTexture(_GradientShapeKey, gradientShape);
 			if (material.HasProperty(_ParamsKey) && gradientAtlas != null) {
 				// we need width & height of the atlas and the dimension of the gradients in the atlas
-				var glowParams = new Vector4(gradientAtlas.width, gradientAtlas.height, gradientWidth, gradientHeight);
-				material.SetVector(_ParamsKey, glowParams);
+				var gradientParams = new Vector4(gradientAtlas.width, gradientAtlas.height, gradientWidth, gradientHeight);
+				material.SetVector(_ParamsKey, gradientParams);
 			}
 		}
 
