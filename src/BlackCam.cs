@@ -22,8 +22,8 @@ public class BlackCam : MonoBehaviour
         if (BlackCam._instance == null)
         {
             GameObject original = Resources.Load<GameObject>("blackCam");
-            GameObject gameObject = UnityEngine.Object.Instantiate(original);
-            BlackCam._instance = gameObject.GetComponent<BlackCam>();
+            GameObject cover = UnityEngine.Object.Instantiate(original);
+            BlackCam._instance = cover.GetComponent<BlackCam>();
         }
     }
 
