@@ -20,8 +20,7 @@ public class BezierSplineComponent : MonoBehaviour {
 	/// </summary>
 	public float GetClosestPoint(Vector3 point, out Vector3 closestPoint)
 	{
-		float minDist = 0;
-		minDist = m_spline.GetClosestPoint(transform.worldToLocalMatrix.MultiplyPoint(point), out closestPoint);
+		float minDist = m_spline.GetClosestPoint(transform.worldToLocalMatrix.MultiplyPoint(point), out closestPoint);
 		closestPoint = transform.localToWorldMatrix.MultiplyPoint(closestPoint);
 
 		return minDist;
@@ -29,11 +28,8 @@ public class BezierSplineComponent : MonoBehaviour {
 
 	public float GetClosestProgress(Vector3 point, out float closestProgress)
 	{
-		float minDist = 0;
 		// Progress is a position along the local spline; the distance is in local units as well.
-		minDist = m_spline.GetClosestProgress(transform.worldToLocalMatrix.MultiplyPoint(point), out closestProgress);
-
-		return minDist;
+		return m_spline.GetClosestProgress(transform.worldToLocalMatrix.MultiplyPoint(point), out closestProgress);
 	}
 
 	private void DrawGizmos(Color color)
