@@ -65,7 +65,7 @@ public static class Ferr_JSON
 	/// </summary>
 	public static string[] _Split(string aText, char aDelimeter, bool aOuterOnly = false)
 	{
-		System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
+		List<string> list = new List<string>();
 		string current = string.Empty;
 		bool inQuotes = false;
 		int depth = 0;
