@@ -60,13 +60,13 @@ public class Levitation : MonoBehaviour
 		{
 			// i * speedOffset puts each target at a different phase; PingPong runs 0 to 1 and
 			// back, so one full swing takes 2 / speed seconds.
-			float value = animationCurve.Evaluate(Mathf.PingPong(elaspedMoveTime + (i * speedOffset), 1.0f));
+			float moveValue = animationCurve.Evaluate(Mathf.PingPong(elaspedMoveTime + (i * speedOffset), 1.0f));
 
-			float value2 = rotationCurve.Evaluate(Mathf.PingPong(elaspedRotateTime + (i * rotationSpeedOffset), 1.0f));
+			float rotateValue = rotationCurve.Evaluate(Mathf.PingPong(elaspedRotateTime + (i * rotationSpeedOffset), 1.0f));
 
-			targets[i].localPosition = Vector3.Lerp(originalLocalPositions[i] + localStartOffset, originalLocalPositions[i] + localEndOffset, value);
+			targets[i].localPosition = Vector3.Lerp(originalLocalPositions[i] + localStartOffset, originalLocalPositions[i] + localEndOffset, moveValue);
 			// Only Z rotation is driven, which suits 2D; any X or Y rotation is reset to zero.
-			targets[i].localRotation = Quaternion.Euler(0f, 0f, Mathf.Lerp(originalLocalRotations[i] + localStartRotation, originalLocalRotations[i] + localEndRotation, value2));
+			targets[i].localRotation = Quaternion.Euler(0f, 0f, Mathf.Lerp(originalLocalRotations[i] + localStartRotation, originalLocalRotations[i] + localEndRotation, rotateValue));
 		}
 	}
 }
