@@ -246,9 +246,8 @@ public class CloudController : UIBehaviour, ICraftable
             bounds.ShowBounds();
 		}
 
-        // A double tap splits the cloud, and so does a press from pointer id -2 or -3, which
-        // Unity's input module uses for the right and middle mouse buttons.
-        if (clickCounts > 1 || _currentPointerEventData.pointerId == -2 || _currentPointerEventData.pointerId == -3)
+        // A double tap splits the cloud, and so does a press of the right or middle mouse button.
+        if (clickCounts > 1 || _currentPointerEventData.pointerId == PointerInputModule.kMouseRightId || _currentPointerEventData.pointerId == PointerInputModule.kMouseMiddleId)
         {
             Split();
         }

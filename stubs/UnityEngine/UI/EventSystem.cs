@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.EventSystems.EventSystem, BaseInputModule and StandaloneInputModule: selection, raycasts, Input turned into pointer events each Update,
+// Stand-in for Unity's UnityEngine.EventSystems.EventSystem, BaseInputModule, PointerInputModule (its mouse button ids) and StandaloneInputModule: selection, raycasts, Input turned into pointer events each Update,
 // and the arrow keys and Return into Move and Submit events on the selected object.
 using System.Collections.Generic;
 
@@ -121,7 +121,13 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class StandaloneInputModule : BaseInputModule
+    public abstract class PointerInputModule : BaseInputModule
+    {
+        public const int kMouseRightId = -2;
+        public const int kMouseMiddleId = -3;
+    }
+
+    public class StandaloneInputModule : PointerInputModule
     {
         readonly HashSet<int> m_Touches = new HashSet<int>();
 
